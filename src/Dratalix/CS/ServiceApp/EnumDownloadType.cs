@@ -1,0 +1,11 @@
+namespace Dratalix.CS.ServiceApp
+{
+	public enum EnumDownloadType
+	{
+		/// <summary>
+		/// Load only loads firmware; the other value also activates it.
+		/// </summary>
+		dtLoadAndActivate = 0,
+		dtLoad = 1
+	}
+}

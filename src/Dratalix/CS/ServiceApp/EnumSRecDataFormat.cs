@@ -1,0 +1,11 @@
+namespace Dratalix.CS.ServiceApp
+{
+	public enum EnumSRecDataFormat
+	{
+		/// <summary>
+		/// Raw or XML layout of the record data.
+		/// </summary>
+		Raw = 0,
+		Xml = 1
+	}
+}
