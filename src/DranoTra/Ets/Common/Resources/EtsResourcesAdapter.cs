@@ -1,5 +1,5 @@
 using System.Windows.Media;
-using DranoTra.Ets.Common.Resources.Enumerations;
+using Knx.Ets.Common.Resources.Enumerations;
 using IEtsResourcesAddIns = Knx.Ets.Common.Resources.IEtsResources;
 
 namespace DranoTra.Ets.Common.Resources

@@ -1,5 +1,5 @@
 using System;
-using DranoTra.Ets.Common.Types.Enumerations;
+using Knx.Ets.Common.Types.Enumerations;
 
 namespace DranoTra.Ets.Common.Types
 {

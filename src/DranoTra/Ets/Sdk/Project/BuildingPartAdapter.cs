@@ -2,7 +2,7 @@ namespace DranoTra.Ets.Sdk.Project
 {
     using System;
     using global::Knx.Ets.Sdk.Project;
-    using global::DranoTra.Ets.Common.Types.Enumerations;
+    using global::Knx.Ets.Common.Types.Enumerations;
 
     /// <summary>
     /// Node of the building tree. It nests BuildingParts, links devices by reference and moves

@@ -1,0 +1,12 @@
+// Stands in for the host tool's SDK (Knx.Ets.Sdk); not the host's code.
+namespace Knx.Ets.Sdk.Product
+{
+    /// <summary>
+    /// Options of an application program.
+    /// </summary>
+    public class ApplicationOptions
+    {
+        internal ApplicationOptions(bool _fSupportsExtendedMemoryServices) { SupportsExtendedMemoryServices = _fSupportsExtendedMemoryServices; }
+        public bool SupportsExtendedMemoryServices { get; }
+    }
+}
