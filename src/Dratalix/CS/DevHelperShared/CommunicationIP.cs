@@ -422,6 +422,7 @@ namespace Dratalix.CS.DevHelperShared
 
         private void StartConnectionWithServer(ServerInfo _serverInfo)
         {
+            CommunicationState = EnumCommunicationState.Connecting;
             MessageIP msgToSend = new MessageIP("AUTORIZE_SELECTED", new string[] { "" });
             m_UdpClient.Send(msgToSend.ToByteArray(),
                 _serverInfo.IPAddress,
@@ -430,8 +431,6 @@ namespace Dratalix.CS.DevHelperShared
                 _serverInfo.IPAddress.ToString(),
                 m_UdpSendPort,
                 msgToSend.Command);
-
-            CommunicationState = EnumCommunicationState.Connecting;
         }
 
         private void RejectConnectionWithServer(ServerInfo _serverInfo)
@@ -662,9 +661,11 @@ namespace Dratalix.CS.DevHelperShared
                 case (EnumCommunicationMode.Unknown):
                     break;
                 default:
+                {
                     string sEM = string.Format("Invalid value for enum '{0}': {1}", "EnumCommunicationMode", m_eCommunicationMode);
                     ShowDebugMsg(sEM);
                     throw new InvalidOperationException(sEM);
+                }
             }
             return null;
         }
@@ -725,9 +726,11 @@ namespace Dratalix.CS.DevHelperShared
                 case (EnumCommunicationMode.Unknown):
                     break;
                 default:
+                {
                     string sEM = string.Format("Invalid value for enum '{0}': {1}", "EnumCommunicationMode", m_eCommunicationMode);
                     ShowDebugMsg(sEM);
                     throw new InvalidOperationException(sEM);
+                }
             }
             return null;
         }

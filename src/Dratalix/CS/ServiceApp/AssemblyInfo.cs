@@ -1,3 +1,13 @@
+using System.Reflection;
+
+[assembly: AssemblyTitle(Dratalix.CS.ServiceApp.AssemblyInfo.AssemblyTitle)]
+[assembly: AssemblyDescription(Dratalix.CS.ServiceApp.AssemblyInfo.AssemblyTitle)]
+[assembly: AssemblyCompany(Dratalix.CS.ServiceApp.AssemblyInfo.AssemblyCompany)]
+[assembly: AssemblyProduct(Dratalix.CS.ServiceApp.AssemblyInfo.AssemblyProduct)]
+[assembly: AssemblyCopyright(Dratalix.CS.ServiceApp.AssemblyInfo.AssemblyCopyright)]
+[assembly: AssemblyVersion(Dratalix.CS.ServiceApp.AssemblyInfoBase.AssemblyVersion)]
+[assembly: AssemblyFileVersion(Dratalix.CS.ServiceApp.AssemblyInfoBase.AssemblyVersion)]
+
 namespace Dratalix.CS.ServiceApp {
     /// <summary>
     /// Specialized Attributes for this concrete App, to improve consistency w/ source-code

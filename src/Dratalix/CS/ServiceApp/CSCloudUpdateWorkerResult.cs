@@ -1,4 +1,3 @@
-using Dratalix.CS.Base.Communication.Cloud;
 using System;
 using System.Collections.Generic;
 

@@ -6,7 +6,6 @@ using System.Text;
 using System.Xml;
 using System.Xml.Serialization;
 
-using Dratalix.CS.ServiceApp.Abstractions.All;
 
 namespace Dratalix.CS.ServiceApp
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 
-using DranoTra.Ets.Sdk.Backup;
 
 
 
@@ -121,7 +120,7 @@ namespace Dratalix.CS.ServiceApp
              0,
              EnumDownloadType.dtLoadAndActivate,
              EnumLoadedFirmwareType.None,
-             EnumDeviceState.Undefined,
+             EnumDeviceState.dsUnknown,
              new List<IInterfaceObject>(),
              new List<string>(),
              new List<string>())

@@ -7,6 +7,7 @@ using System.Diagnostics;
 using System.Threading;
 
 using DranoTra.Ets.Sdk.Network;
+using Knx.Ets.Sdk.Network;
 using DranoTra.Ets.Sdk.Project;
 
 using Dratalix.CS.ServiceApp.Events;

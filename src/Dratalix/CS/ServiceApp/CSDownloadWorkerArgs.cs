@@ -2,6 +2,7 @@ using System.Collections.Generic;
 
 using DranoTra.Ets.Sdk;
 using DranoTra.Ets.Sdk.Network;
+using Knx.Ets.Sdk.Network;
 using DranoTra.Ets.Sdk.Project;
 
 using Dratalix.CS.ServiceApp.Events;

@@ -11,7 +11,6 @@ using Dratalix.CS.ServiceApp.Events;
 
 
 
-using Dratalix.CS.ServiceApp.Resources;
 
 
 

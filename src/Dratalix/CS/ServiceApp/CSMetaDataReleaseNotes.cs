@@ -1,6 +1,5 @@
 using System.Linq;
 
-using Dratalix.CS.ServiceApp.Abstractions.All;
 
 namespace Dratalix.CS.ServiceApp {
 	/// <summary>

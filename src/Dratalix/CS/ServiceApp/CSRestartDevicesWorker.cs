@@ -12,7 +12,6 @@ using Dratalix.CS.ServiceApp.Events;
 
 
 
-using Dratalix.CS.ServiceApp.Resources;
 
 using Application = System.Windows.Application;
 using Threading = System.Windows.Threading;

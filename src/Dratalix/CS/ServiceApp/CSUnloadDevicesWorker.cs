@@ -9,7 +9,6 @@ using DranoTra.Ets.Sdk.Project;
 
 using Dratalix.CS.ServiceApp.Events;
 
-using Dratalix.CS.ServiceApp.Resources;
 using Application = System.Windows.Application;
 using Threading = System.Windows.Threading;
 

@@ -24,20 +24,20 @@ namespace Dratalix.CS.ServiceApp
 		/// Version numbers are null when the value cannot be read or the read is cancelled.
 		/// </summary>
 		ushort? GetFirmwareVersionToActivate(Func<bool> _fncDoCancel);
-		string GetInstalledApplicationVersion(Func<bool> _fncDoCancel);
+		string GetInstalledApplicationVersion(Func<bool> _fncDoCancel = null);
 		string GetInstalledStackVersion(Func<bool> _fncDoCancel);
-		ushort? GetInstalledFirmwareVersion(Func<bool> _fncDoCancel);
-		IInterfaceObjectDevice GetInterfaceObjectDevice(Func<bool> _fncDoCancel);
+		ushort? GetInstalledFirmwareVersion(Func<bool> _fncDoCancel = null);
+		IInterfaceObjectDevice GetInterfaceObjectDevice(Func<bool> _fncDoCancel = null);
 		IInterfaceObjectUpdate GetInterfaceObjectUpdate(byte _bObjectIndex, Func<bool> _fncDoCancel);
 		IInterfaceObjectUpdate GetInterfaceObjectUpdateFirmwareApp(Func<bool> _fncDoCancel);
 		IInterfaceObjectUpdate GetInterfaceObjectUpdateUpdater(Func<bool> _fncDoCancel);
-		ushort? GetLoadedFirmwareVersion(Func<bool> _fncDoCancel);
+		ushort? GetLoadedFirmwareVersion(Func<bool> _fncDoCancel = null);
 		ushort? GetManufacturerIdFromProductDataBase();
 		/// <summary>
 		/// A null argument means that condition is not checked.
 		/// </summary>
 		bool IsMatchDevice(bool? _fnIsSelected, EnumDeviceState? _enStates);
-		bool IsUpdateOpen(Func<bool> _fncDoCancel);
+		bool IsUpdateOpen(Func<bool> _fncDoCancel = null);
 		/// <summary>
 		/// Clears only the stored state; the next call clears the interface objects as well, the
 		/// last one only the objects.

@@ -38,7 +38,7 @@ namespace Dratalix.CS.ServiceApp
 		/// <summary>
 		/// Interface objects may be read lazily; the callback can stop the read.
 		/// </summary>
-		IEnumerable<IInterfaceObjectUpdate> InterfaceObjectsUpdate(Func<bool> _fncDoCancel);
+		IEnumerable<IInterfaceObjectUpdate> InterfaceObjectsUpdate(Func<bool> _fncDoCancel = null);
 		bool IsMatchDevice(bool? _fnIsSelected, EnumDeviceState? _enStates);
 	}
 }

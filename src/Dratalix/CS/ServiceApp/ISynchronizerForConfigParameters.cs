@@ -1,5 +1,4 @@
 using DranoTra.Ets.Sdk.Project;
-using static Dratalix.CS.ServiceApp.EnumHelper;
 
 namespace Dratalix.CS.ServiceApp
 {

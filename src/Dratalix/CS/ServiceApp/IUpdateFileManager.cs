@@ -1,7 +1,6 @@
 using Dratalix.CS.ServiceApp.Data;
 using Dratalix.CS.ServiceApp.Data.Persister;
 using System.Collections.Generic;
-using static Dratalix.CS.ServiceApp.EnumHelper;
 
 namespace Dratalix.CS.ServiceApp
 {

@@ -95,7 +95,7 @@ namespace Dratalix.CS.ServiceApp
     public CSInterfaceObjectDevice(ushort _wVersion) : this(_wVersion, 0, new byte[6], new byte[6], new byte[10], ConstsIntObj.wINTERFACE_OBJECT_TYPE_INVALID, new byte[8]) { }
 
     public CSInterfaceObjectDevice(ushort _wVersion, ushort _wManufacturerId, byte[] _baHardwareType, byte [] _baSerialNumber, byte[] _baSwVersion, ushort _wSchemaVersion, byte[] _baHardwareReference)
-      : this(EnumbLoadState.LS_LOADED, _wVersion, _wManufacturerId, _baHardwareType, _baSerialNumber, _baSwVersion, _wSchemaVersion, _baHardwareReference)
+      : this(EnumbLoadState.Loaded, _wVersion, _wManufacturerId, _baHardwareType, _baSerialNumber, _baSwVersion, _wSchemaVersion, _baHardwareReference)
     { }
 
     public CSInterfaceObjectDevice(EnumbLoadState _eLoadState, ushort _wVersion, ushort _wManufacturerId, byte[] _baHardwareType, byte [] _baSerialNumber, byte[] _baSwVersion, ushort _wSchemaVersion, byte[] _baHardwareReference)

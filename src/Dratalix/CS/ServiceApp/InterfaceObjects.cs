@@ -2,7 +2,7 @@ using System;
 
 using DranoTra.Ets.Sdk.Network;
 using DranoTra.Ets.Common.Types;
-using DranoTra.Ets.Common.Types.Enumerations;
+using Knx.Ets.Common.Types.Enumerations;
 using System.IO;
 
 namespace Dratalix.CS.ServiceApp
@@ -126,7 +126,7 @@ namespace Dratalix.CS.ServiceApp
       ushort wstartElement = 1;
       ushort wCount = 1;
       // Falls back to unloaded when the device returns no data.
-      byte bState = (byte)EnumbLoadState.LS_UNLOADED;
+      byte bState = (byte)EnumbLoadState.Unloaded;
       byte[] baPropertyData = ReadProperty(_devMgmnt, _bObjectIndex, bPropertyId, ePropertyType, wstartElement, wCount);
       if ((baPropertyData != null) && (baPropertyData.Length >= 1))
       {

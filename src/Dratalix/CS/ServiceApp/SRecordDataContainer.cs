@@ -1,7 +1,6 @@
 using DranoTra.Ets.Sdk.Project;
 using System;
 using System.Collections.Generic;
-using static Dratalix.CS.ServiceApp.EnumHelper;
 
 namespace Dratalix.CS.ServiceApp
 {
@@ -20,7 +19,7 @@ namespace Dratalix.CS.ServiceApp
 		/// <summary>
 		/// The callback is polled so that a long count can be cancelled.
 		/// </summary>
-		ulong					GetTotalNumberOfSRecordDataBytes( Func<bool> _fncDoCancel );
+		ulong					GetTotalNumberOfSRecordDataBytes( Func<bool> _fncDoCancel = null );
 		void					RemoveAllSRecordData();
 
 		#endregion

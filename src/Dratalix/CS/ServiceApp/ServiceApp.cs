@@ -232,7 +232,7 @@ namespace Dratalix.CS.ServiceApp
             // the actual ETS version.
             CheckEtsSdkVersion();
 
-            Knx.Ets.Sdk.AddIns.AddInViews.IInitializationContext u_initializationContextMapping = new Knx.Ets.Sdk.AddIns.AddInViews.InitializationContextAdapter(initializationContext);
+            DranoTra.Ets.Sdk.AddIns.AddInViews.IInitializationContext u_initializationContextMapping = new DranoTra.Ets.Sdk.AddIns.AddInViews.InitializationContextAdapter(initializationContext);
             m_project = u_initializationContextMapping.Project;
 
             var u_configParametersDefaults = new CSConfigParametersDefaultsOem();
@@ -273,7 +273,7 @@ namespace Dratalix.CS.ServiceApp
             return s_pluginName;
         }
 
-        private IConfigParameters CreateConfigParametersFromInitializationContext(Knx.Ets.Sdk.AddIns.AddInViews.IInitializationContext _initializationContext, string _sFolderPathConfigTemplates, IConfigParametersDefaults _configParametersDefaults)
+        private IConfigParameters CreateConfigParametersFromInitializationContext(DranoTra.Ets.Sdk.AddIns.AddInViews.IInitializationContext _initializationContext, string _sFolderPathConfigTemplates, IConfigParametersDefaults _configParametersDefaults)
         {
             return new CSConfigParameters(m_log, _initializationContext.Configuration, _initializationContext.UserConfiguration, _sFolderPathConfigTemplates, _configParametersDefaults);
         }
@@ -519,7 +519,7 @@ namespace Dratalix.CS.ServiceApp
         private Dratalix.CS.ServiceApp.Manufacturer.IManufacturerSettings m_manufacturerSettings;
         private ILogger m_log;
         private IEtsInfo m_etsInfo;
-        private Knx.Ets.Sdk.Project.IProject m_project;
+        private DranoTra.Ets.Sdk.Project.IProject m_project;
         private IProjectConfigParameters m_projectConfigParameters;
         private ServiceAppUI m_serviceAppUI;
         private IConfigParameters m_configParameters;

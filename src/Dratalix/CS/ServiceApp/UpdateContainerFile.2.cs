@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
-using static Dratalix.CS.ServiceApp.EnumHelper;
 
 namespace Dratalix.CS.ServiceApp
 {

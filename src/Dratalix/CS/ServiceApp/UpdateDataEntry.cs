@@ -1,5 +1,4 @@
 using Dratalix.CS.ServiceApp.Events;
-using DranoTra.Ets.Common.Types.Enumerations;
 using DranoTra.Ets.Sdk;
 using System;
 using System.Collections.Generic;
@@ -102,6 +101,13 @@ namespace Dratalix.CS.ServiceApp
 
 		#endregion
 
+	}
+
+	/// <summary>
+	/// Interface IUpdateDataEntrySoftwareUpdater
+	/// </summary>
+	public interface IUpdateDataEntrySoftwareUpdater : IUpdateDataEntrySoftware
+	{
 	}
 
 	/// <summary>

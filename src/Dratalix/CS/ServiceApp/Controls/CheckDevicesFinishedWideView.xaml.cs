@@ -1,5 +1,4 @@
 using DranoTra.Ets.Sdk.Project;
-using DranoTra.Ets.Sdk.Publisher;
 using System;
 using System.Windows;
 using System.Windows.Controls;

@@ -1,6 +1,5 @@
 using Dratalix.CS.ServiceApp.Events;
 using DranoTra.Ets.Sdk.Project;
-using DranoTra.Ets.Sdk.Publisher;
 using System;
 using System.Windows;
 using System.Windows.Controls;

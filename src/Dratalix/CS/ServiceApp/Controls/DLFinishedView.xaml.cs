@@ -156,8 +156,8 @@ namespace Dratalix.CS.ServiceApp.Controls
             m_deviceManager.GetSelectedDevicesFromCache(ref lstDeviceListSelected);
 
             // Continue is enabled only while at least one selected device is still in the
-            // DownloadError state; with no selected devices it stays disabled.
-            bool fHasSelectedDeviceDownloadErrors = CSDeviceManager.HasDevice(lstDeviceListSelected, null, EnumDeviceState.DownloadError);
+            // error state (dsError); with no selected devices it stays disabled.
+            bool fHasSelectedDeviceDownloadErrors = CSDeviceManager.HasDevice(lstDeviceListSelected, null, EnumDeviceState.dsError);
             SetButtonIsEnabled(btnContinue, fHasSelectedDeviceDownloadErrors);
         }
 

@@ -1,9 +1,8 @@
 using Dratalix.CS.Controls;
 using Dratalix.CS.ServiceApp.Events;
 using Dratalix.CS.ServiceApp.Helper;
-using DranoTra.Ets.Common.Resources.Enumerations;
+using Knx.Ets.Common.Resources.Enumerations;
 using DranoTra.Ets.Sdk.Project;
-using Zenvidex.CS;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -14,7 +13,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
-using DranoTra.Ets.Common.Types.Enumerations;
+using Knx.Ets.Common.Types.Enumerations;
 
 namespace Dratalix.CS.ServiceApp.Controls
 {

@@ -15,7 +15,6 @@ using Dratalix.CS.KnxEtsAppLibrary.MessageBoxes;
 using Dratalix.CS.ServiceApp.Data;
 using Dratalix.CS.ServiceApp.Events;
 using Dratalix.CS.ServiceApp.Helper;
-using Dratalix.CS.ServiceApp.Helper.ComparableDevice;
 using Dratalix.CS.ServiceApp.Manufacturer;
 using Dratalix.CS.ServiceApp.Properties;
 using Dratalix.CS.ServiceApp.Timer;
@@ -23,6 +22,7 @@ using Microsoft.Win32;
 using MessageBoxButton = Dratalix.CS.KnxEtsAppLibrary.MessageBoxes.MessageBoxButton;
 using MessageBoxImage = Dratalix.CS.KnxEtsAppLibrary.MessageBoxes.MessageBoxImage;
 using MessageBoxResult = Dratalix.CS.KnxEtsAppLibrary.MessageBoxes.MessageBoxResult;
+using TimerElapsedEventArgs = Dratalix.CS.ServiceApp.Timer.TimerElapsedEventArgs;
 
 namespace Dratalix.CS.ServiceApp.Controls
 {
@@ -114,7 +114,7 @@ namespace Dratalix.CS.ServiceApp.Controls
         private bool m_fDisposed;
         private ILogger m_log;
         private IEtsInfo m_etsInfo;
-        private Knx.Ets.Sdk.Project.IProject m_project;
+        private DranoTra.Ets.Sdk.Project.IProject m_project;
         private IProjectConfigParameters m_projectConfigParameters;
         private IDeviceManager m_deviceManager;
         private ICloudUpdateManager m_cloudUpdateManager;
@@ -222,7 +222,7 @@ namespace Dratalix.CS.ServiceApp.Controls
         /// <param name="_cloudUpdateManager">ICloudUpdateManager object</param>
         /// <param name="_fHideStartWizard">To hide StartWizard.</param>
         public void Init(ILogger _log, IEtsInfo _etsInfo, IManufacturerSettings _manufacturerSettings,
-            Knx.Ets.Sdk.Project.IProject _project, IProjectConfigParameters _projectConfigParameters,
+            DranoTra.Ets.Sdk.Project.IProject _project, IProjectConfigParameters _projectConfigParameters,
             IDeviceManager _deviceManager, IUpdateDataManager _updateDataManager,
             IUpdateFileManager _updateFileManager,
             ICloudUpdateManager _cloudUpdateManager, bool _fHideStartWizard)
@@ -1799,7 +1799,7 @@ namespace Dratalix.CS.ServiceApp.Controls
 
                                 // result2 stays Cancel when messages are suppressed, so no status
                                 // check starts.
-                                if (result2 == MessageBoxResult.OK)
+                                if (result2 == MessageBoxResult.Ok)
                                 {
                                     DoCheckDeviceStatusFromUpdateBaseView();
                                 }
@@ -2372,7 +2372,7 @@ namespace Dratalix.CS.ServiceApp.Controls
         }
 
         /// <summary>
-        /// Both warnings are hidden first and shown again only for DownloadOnly. The downdate
+        /// Both warnings are hidden first and shown again only for manual update. The downdate
         /// warning appears when the selected version is a downdate; the commissioning warning when
         /// the list is not empty.
         /// </summary>
@@ -2384,7 +2384,7 @@ namespace Dratalix.CS.ServiceApp.Controls
             ucPreDownloadInfoView.HidePreDownloadInfoViewDowndateWarning();
             ucPreDownloadInfoView.HidePreDownloadInfoViewWarning();
 
-            if (ucPrepareUpdateView.GetSelectedUpdateType() == EnumUpdateType.DownloadOnly)
+            if (ucPrepareUpdateView.GetSelectedUpdateType() == EnumUpdateType.DownloadAndManualUpdate)
             {
                 if (fIsDowndate)
                 {
@@ -3057,7 +3057,7 @@ namespace Dratalix.CS.ServiceApp.Controls
 
             // High priority sets the worker delay to 100, otherwise 0. The duration estimate adds
             // its 20 % buffer under the same condition.
-            if (ucPrepareUpdateView.GetSelectedDownloadPriority() == EnumDLPriority.High)
+            if (ucPrepareUpdateView.GetSelectedDownloadPriority() == EnumDownloadPriority.Hight)
             {
                 args.Delay = Convert.ToUInt32(100u);
             }
@@ -3102,7 +3102,7 @@ namespace Dratalix.CS.ServiceApp.Controls
             var dTimeInSec = (_nTotalNumberOfBytesToDownload) / _dTransmissionSpeed;
             var tsTimespan = new TimeSpan(0, 0, Convert.ToInt32(dTimeInSec));
 
-            if (ucPrepareUpdateView.GetSelectedDownloadPriority() == EnumDLPriority.High)
+            if (ucPrepareUpdateView.GetSelectedDownloadPriority() == EnumDownloadPriority.Hight)
             {
                 var dTimeInSecPlusBuffer = (dTimeInSec) * 1.2;
                 tsTimespan = new TimeSpan(0, 0, Convert.ToInt32(dTimeInSecPlusBuffer));
@@ -5075,7 +5075,7 @@ namespace Dratalix.CS.ServiceApp.Controls
         {
             int nCountDevices = GetDevicesFromDevicesView(ref _liCSDevices, _fnIsSelected, _enStates);
 
-            List<Knx.Ets.Sdk.Project.IDevice> liAllETSDevices = new List<Knx.Ets.Sdk.Project.IDevice>();
+            List<DranoTra.Ets.Sdk.Project.IDevice> liAllETSDevices = new List<DranoTra.Ets.Sdk.Project.IDevice>();
             List<ICSDevice> liCSDevicesFromCache = new List<ICSDevice>();
             int nCount = m_deviceManager.GetDevicesFromCache(ref liAllETSDevices, ref liCSDevicesFromCache, true, _fnIsSelected, _enStates);
             if (nCount > nCountDevices)

@@ -2,7 +2,6 @@ using DataFramework;
 using Dratalix.CS.KnxEtsAppLibrary;
 using Dratalix.CS.KnxEtsAppLibrary.MessageBoxes;
 using Dratalix.CS.ServiceApp.Controls;
-using Dratalix.CS.ServiceApp.FileSystem;
 using Dratalix.CS.ServiceApp.Properties;
 using Dratalix.CS.ServiceApp.Reports;
 using Microsoft.Win32;

@@ -44,15 +44,15 @@ namespace Dratalix.CS.ServiceApp.Data
 		/// <summary>
 		/// Maps each manufacturer ID to the set of hardware types found in the update data.
 		/// </summary>
-		Dictionary<ushort, HashSet<ulong>>	GetDictionaryOfHardwareTypesForAllManufacturers( Func<bool> _fncDoCancel );
+		Dictionary<ushort, HashSet<ulong>>	GetDictionaryOfHardwareTypesForAllManufacturers( Func<bool> _fncDoCancel = null );
 		bool								GetEtsCommissioningFlagForDeviceAndFWVersion( ICSDevice _csDevice, ushort _wFirmwareVersion, Func<bool> _fncDoCancel );
 		/// <summary>
 		/// Splits the available firmware for the device into downdates and updates; with the
 		/// ignore-state flag set, the device state is left out.
 		/// </summary>
-		void								GetFirmwareDataInfoForDevice( ICSDevice _csDevice, ref List<IUpdateDataEntrySoftwareApp> _liFirmwareDowndates, ref List<IUpdateDataEntrySoftwareApp> _liFirmwareUpdates, bool _fIgnoreState, Func<bool> _fncDoCancel );
+		void								GetFirmwareDataInfoForDevice( ICSDevice _csDevice, ref List<IUpdateDataEntrySoftwareApp> _liFirmwareDowndates, ref List<IUpdateDataEntrySoftwareApp> _liFirmwareUpdates, bool _fIgnoreState = false, Func<bool> _fncDoCancel = null );
 		List<IUpdateDataEntrySoftwareApp>	GetFirmwareUpdateInfoForDevice( ICSDevice _csDevice, bool _fIgnoreState, Func<bool> _fncDoCancel );
-		ushort								GetLatestFirmwareAppVersionForDevice( ICSDevice _csDevice, Func<bool> _fncDoCancel );
+		ushort								GetLatestFirmwareAppVersionForDevice( ICSDevice _csDevice, Func<bool> _fncDoCancel = null );
 
 		ushort                              GetLatestFirmwareUpdaterVersionForDevice( ICSDevice _csDevice, Func<bool> _fncDoCancel );
 		/// <summary>
@@ -64,14 +64,14 @@ namespace Dratalix.CS.ServiceApp.Data
 		/// <summary>
 		/// Release notes metadata for one firmware version, in the named language.
 		/// </summary>
-		CSMetaDataReleaseNotes				GetMetaDataReleaseNotesForDeviceFWVersion( ICSDevice _csDevice, ushort _wFirmwareVersion, string _sLanguageName, Func<bool> _fncDoCancel );
-		CSMetaDataReleaseNotes				GetMetaDataReleaseNotesForLatestFirmwareVersionForDevice( ICSDevice _csDevice, string _sLanguageName, Func<bool> _fncDoCancel );
+		CSMetaDataReleaseNotes				GetMetaDataReleaseNotesForDeviceFWVersion( ICSDevice _csDevice, ushort _wFirmwareVersion, string _sLanguageName, Func<bool> _fncDoCancel = null );
+		CSMetaDataReleaseNotes				GetMetaDataReleaseNotesForLatestFirmwareVersionForDevice( ICSDevice _csDevice, string _sLanguageName, Func<bool> _fncDoCancel = null );
 		CSMetaReleaseNotes					GetMetaReleaseNotesForDeviceFWVersion( ICSDevice _csDevice, ushort _wFirmwareVersion, Func<bool> _fncDoCancel );
 
 		/// <summary>
 		/// Release notes for one version, in the named language.
 		/// </summary>
-		CSLanguageDependentMetaReleaseNotes GetReleaseNotesForDeviceFWVersion( ICSDevice _csDevice, ushort _wFirmwareVersion, string _sLanguageName, Func<bool> _fncDoCancel );
+		CSLanguageDependentMetaReleaseNotes GetReleaseNotesForDeviceFWVersion( ICSDevice _csDevice, ushort _wFirmwareVersion, string _sLanguageName, Func<bool> _fncDoCancel = null );
 		/// <summary>
 		/// Picks the named language out of release notes that were already loaded.
 		/// </summary>
@@ -93,8 +93,8 @@ namespace Dratalix.CS.ServiceApp.Data
 		/// <summary>
 		/// Checks the stored update data and can be cancelled through the callback.
 		/// </summary>
-		bool								IsUpdateDataValid( Func<bool> _fncDoCancel );
-		bool								IsValidFirmwareAppVersionForDevice( ICSDevice _csDevice, ushort _wFirmwareAppVersion, Func<bool> _fncDoCancel );
+		bool								IsUpdateDataValid( Func<bool> _fncDoCancel = null );
+		bool								IsValidFirmwareAppVersionForDevice( ICSDevice _csDevice, ushort _wFirmwareAppVersion, Func<bool> _fncDoCancel = null );
 
 		/// <summary>
 		/// Stores the container file; the flag controls whether existing data is overwritten.

@@ -4,7 +4,7 @@ using System.ComponentModel;
 using System.Linq;
 
 using Dratalix.CS.Base.Pattern;
-using Dratalix.CS.DataFramework;
+using DataFramework;
 
 namespace Dratalix.CS.ServiceApp.Reports
 {

@@ -27,7 +27,7 @@ namespace Dratalix.CS.KnxEtsAppLibrary.MessageBoxes.Views
 		/// Hosts this view as content of a new modal window; ShowDialog blocks until that window is
 		/// closed.
 		/// </summary>
-		private void OnShow(object sender, MessageBoxEventArgs e)
+		internal void OnShow(object sender, MessageBoxEventArgs e)
 		{
 			m_window = new CustomWindow();
 			m_window.Title = string.Empty;
@@ -61,7 +61,7 @@ namespace Dratalix.CS.KnxEtsAppLibrary.MessageBoxes.Views
 		/// <summary>
 		/// Valid only after OnShow, which creates m_window.
 		/// </summary>
-		private void OnClose(object sender, EventArgs e)
+		internal void OnClose(object sender, EventArgs e)
 		{
 			m_window.Close();
 		}
