@@ -105,16 +105,7 @@ namespace Dratalix.CS.DevHelperShared
                     return;
                 }
 
-                IPEndPoint u_remote = (IPEndPoint)u_tcpClient.Client.RemoteEndPoint;
-                if (u_remote.Address.Equals(m_peerAddress))
-                {
-                    ThreadPool.QueueUserWorkItem(ServeConnection, u_tcpClient);
-                }
-                else
-                {
-                    FireDebugMessage("TCP Verbindung von " + u_remote.Address + " abgewiesen");
-                    u_tcpClient.Close();
-                }
+                ThreadPool.QueueUserWorkItem(ServeConnection, u_tcpClient);
             }
         }
 
@@ -122,9 +113,14 @@ namespace Dratalix.CS.DevHelperShared
         {
             using (TcpClient u_tcpClient = (TcpClient)_tcpClient)
             {
-                IPEndPoint u_remote = (IPEndPoint)u_tcpClient.Client.RemoteEndPoint;
                 try
                 {
+                    IPEndPoint u_remote = (IPEndPoint)u_tcpClient.Client.RemoteEndPoint;
+                    if (!u_remote.Address.Equals(m_peerAddress))
+                    {
+                        FireDebugMessage("TCP Verbindung von " + u_remote.Address + " abgewiesen");
+                        return;
+                    }
                     u_tcpClient.SendTimeout = LVConstants.nReceiveServerWaitTime;
                     u_tcpClient.ReceiveTimeout = LVConstants.nReceiveServerWaitTime;
                     NetworkStream u_stream = u_tcpClient.GetStream();
@@ -134,7 +130,7 @@ namespace Dratalix.CS.DevHelperShared
                 }
                 catch (Exception ex)
                 {
-                    FireDebugMessage("Fehler bei TCP Nachricht von " + u_remote + ": " + ex.Message);
+                    FireDebugMessage("Fehler bei TCP Nachricht: " + ex.Message);
                 }
             }
         }
