@@ -161,7 +161,9 @@ namespace DataFramework
 
           do
           {
-            sLine = sr.ReadLine();
+            // CountLines rewound the stream behind the reader, so a byte order mark comes back as
+            // the first character of the first line; it is dropped here.
+            sLine = (nCounter == 0) ? sr.ReadLine()?.TrimStart('\uFEFF') : sr.ReadLine();
             if (sLine != null)
             {
               nCounter++;
