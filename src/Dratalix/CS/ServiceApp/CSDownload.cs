@@ -1080,8 +1080,7 @@ namespace Dratalix.CS.ServiceApp
 
                         // The two-argument overload always verifies the hardware type. A device
                         // whose hardware type differs from the database never receives the
-                        // update-control write. In that case fOK stays true, because nothing sets
-                        // it false on that path.
+                        // update-control write and fails.
                         if (CheckDeviceProperties(_device, devMgmnt))
                         {
                             ShowDebugMsg("Passendes Gerät");
@@ -1162,6 +1161,10 @@ namespace Dratalix.CS.ServiceApp
 
                             // Report: Everything is ok
                             m_log.Report("Update finish - device {0} - success", sDeviceName);
+                        }
+                        else
+                        {
+                            fOK = false;
                         }
                     }
                     catch (Exception ex)

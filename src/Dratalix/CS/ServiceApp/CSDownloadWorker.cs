@@ -609,6 +609,10 @@ namespace Dratalix.CS.ServiceApp
                         worker.ReportProgress(100, new DLProgressEventArgs(piDuo, new CSDevice(dev), false));
                       }
                     }
+                    else
+                    {
+                      fDeviceError = true;
+                    }
                   }
                   catch (Exception ex)
                   {

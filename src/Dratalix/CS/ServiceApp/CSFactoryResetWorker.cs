@@ -77,10 +77,6 @@ namespace Dratalix.CS.ServiceApp
             BackgroundWorker worker = sender as BackgroundWorker;
             List<ICSDevice> liCSDevices = (e.Argument as CSFactoryResetWorkerArgs).Devices;
             
-            // Once one reset has succeeded this flag stays true, so every later progress report in
-            // the same run asks for an update, even for failed devices.
-            bool fDoUpdate = false;
-            
             int nCountCompleted = 0;
             int nCountFailedDevices = 0;
             int nProgressPercentage = 0;
@@ -108,6 +104,7 @@ namespace Dratalix.CS.ServiceApp
                 worker.ReportProgress(-1, updateProgressEventArgs);
 
                 //DoReset
+                bool fDoUpdate = false;
                 byte nChannelNo = 255;
                 // 255 is passed as the channel number together with the fixed code 233; both
                 // values are handed through as they are.

@@ -45,6 +45,8 @@ namespace Knx.Ets.Sdk.Network
         private const byte bRESULT_NOTHING_LOADED = 0x01;
         private const byte bRESULT_UNKNOWN_COMMAND = 0xFF;
         private const ushort wIO_TYPE_UPDATE = 55555;
+        /// <summary>Bus time of a written byte (TP1, 9600 bit/s: about 1 ms), so a download runs at bus speed.</summary>
+        private const int nWRITE_MEMORY_MS_PER_BYTE = 1;
 
         #endregion
 
@@ -287,6 +289,7 @@ namespace Knx.Ets.Sdk.Network
 
         internal void WriteMemory(uint _dwAddress, byte[] _baData, byte[] _baMask)
         {
+            System.Threading.Thread.Sleep(_baData.Length * nWRITE_MEMORY_MS_PER_BYTE);
             lock (m_lock)
             {
                 if (WriteMemoryFailures > 0)
