@@ -50,9 +50,9 @@ namespace Dratalix.CS.ServiceApp
       Dictionary<ICSDevice, ushort> dicDevicesAndFirmwareVersion = new Dictionary<ICSDevice, ushort>();
 
       bool fSetHwTypeAndFwVersionForDevice = false;
-      // The flag is false, so this pass only chooses and checks versions without writing hardware
-      // type or firmware version back to the devices. The returned count alone decides whether any
-      // update data is gathered.
+      // The flag goes into the activation-only parameter: false, so a download may choose any
+      // offered version, not only one waiting for activation. The returned count alone decides
+      // whether any update data is gathered.
       int nCountOfDevicesToCommission = updateDataManager.GetAndCheckFirmwareVersionForDevices(liDevices, wSelectedFirmwareVersion, fUseLatestVersion, fSetHwTypeAndFwVersionForDevice, ref dicDevicesAndFirmwareVersion, fncDoCancel);
       ulong nTotalNumberOfSRecordDataBytes = 0;
       List<ICSDevice> liDevicesToBeCommissioned = new List<ICSDevice>();

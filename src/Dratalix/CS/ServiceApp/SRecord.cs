@@ -195,7 +195,7 @@ namespace Dratalix.CS.ServiceApp
             _nDataSize = 0;
             
             // A block is added to the result list only when a termination line closes it (or the
-            // next block starts). A block still open at the end of input is dropped.
+            // next block starts). A block still open at the end of input makes the data invalid.
             SRecordBlock srecBlockOpen = null;
             // Exclusive end of the last data line. Closing passes this value minus 1 as the
             // inclusive max address.
@@ -276,6 +276,12 @@ namespace Dratalix.CS.ServiceApp
                     }
                 }
 
+                // A block opened after the last termination line was never terminated.
+                if ((srecBlockOpen != null) && (EnumSRecordBlockState.Opened == srecBlockOpen.State))
+                {
+                    fInvalid = true;
+                }
+
                 if (fInvalid)
                 {
                     throw new InvalidDataException("No valid S-record blocks found or blocks not terminated!");
@@ -284,12 +290,13 @@ namespace Dratalix.CS.ServiceApp
         }
 
         /// <summary>
-        /// Does nothing when no block has been opened yet. Otherwise it closes the block, widens
-        /// the overall max address and adds the block size to the total.
+        /// Does nothing when no block is open (none opened yet, or the last one already closed).
+        /// Otherwise it closes the block, widens the overall max address and adds the block size to
+        /// the total.
         /// </summary>
         private void CloseSRecordBlockIfOpen(SRecordBlock _srecBlock, UInt32 _dwBlockMaxAddress, ref List<SRecordBlock> _liSRecordBlocks, ref UInt32 _dwMaxAddress, ref UInt64 _nDataSize)
         {
-            if (_srecBlock != null)
+            if ((_srecBlock != null) && (EnumSRecordBlockState.Opened == _srecBlock.State))
             {
                 this.CloseAndAddSRecordBlock(_srecBlock, _dwBlockMaxAddress, ref _liSRecordBlocks);
 

@@ -90,11 +90,12 @@ namespace Dratalix.CS.ServiceApp.Timer
 		}
 
 		/// <summary>
-		/// Fires Elapsed directly with a caller-chosen time, whether or not the timer is running.
+		/// Fires Elapsed directly with a caller-chosen time, whether or not the timer is running. The
+		/// sender is null, which marks the call as a manual raise.
 		/// </summary>
 		public void Raise(DateTime _dtSignalTime)
 		{
-			Elapsed?.Invoke(this, new TimerElapsedEventArgs(_dtSignalTime));
+			Elapsed?.Invoke(null, new TimerElapsedEventArgs(_dtSignalTime));
 		}
 
 		public void StartTimer()
