@@ -24,7 +24,7 @@ namespace Zenvidex.CS.ServiceApp.Tests
                 IArea area = project.DefaultInstallation.Areas.Cast<IArea>().Single();
                 Assert.Equal(new[] { "1.1", "1.2" }, area.Lines.Cast<ILine>().Select(l => l.AddressString).ToArray());
                 Assert.Equal(new[] { "1.1.5", "1.1.6" }, area.Lines.Cast<ILine>().First().Devices.Cast<IDevice>().Select(d => d.IndividualAddressString).ToArray());
-                IDevice device = project.DefaultInstallation.AllDevices.Cast<IDevice>().Single(d => d.IndividualAddress == 0x1105);
+                IDevice device = project.DefaultInstallation.AllDevices[(ushort)0x1105];
                 Assert.Equal(test.Updatable.Id, device.Id);
                 Assert.Equal(TestProject.wMANUFACTURER, device.Hardware2Program.ApplicationProgram.Manufacturer.KnxManufacturerId);
 
