@@ -35,19 +35,16 @@ namespace EtsHost
         /// </summary>
         private const string sLOG_PATTERN = "%date{yyyy-MM-dd HH:mm:ss,fff} [%thread] %-5level %logger - %message%newline";
 
+        /// <summary>
+        /// The host's configuration of the add-in: the update server on this machine; the add-in takes its defaults
+        /// for every other parameter.
+        /// </summary>
         private const string sCONFIGURATION =
-            "<?xml version=\"1.0\" encoding=\"utf-8\"?>" +
             "<ConfigData xmlns:sXSI=\"http://www.w3.org/2001/XMLSchema-instance\"><Sections><Section Name=\"Parameters\"><Parameters>" +
             "<Parameter sXSI:type=\"String\" Name=\"CloudUpdateUrl\" IsReadOnly=\"false\" IsVisible=\"false\" Value=\"http://127.0.0.1:8080/dataserv/Update\" MinLength=\"0\" MaxLength=\"255\" />" +
-            "<Parameter sXSI:type=\"Bool\" Name=\"UseProxy\" IsReadOnly=\"false\" IsVisible=\"true\" Value=\"false\" />" +
-            "<Parameter sXSI:type=\"String\" Name=\"ProxyUrl\" IsReadOnly=\"false\" IsVisible=\"true\" Value=\"\" MinLength=\"0\" MaxLength=\"255\" />" +
-            "<Parameter sXSI:type=\"Long\" Name=\"ProxyPort\" IsReadOnly=\"false\" IsVisible=\"true\" Value=\"80\" MinValue=\"1\" MaxValue=\"65535\" />" +
-            "<Parameter sXSI:type=\"Bool\" Name=\"TolerantDeviceDownload\" IsReadOnly=\"false\" IsVisible=\"false\" Value=\"true\" />" +
             "</Parameters></Section></Sections></ConfigData>";
 
-        private const string sUSER_CONFIGURATION =
-            "<?xml version=\"1.0\" encoding=\"utf-8\"?>" +
-            "<ConfigData xmlns:sXSI=\"http://www.w3.org/2001/XMLSchema-instance\"><Sections /></ConfigData>";
+        private const string sUSER_CONFIGURATION = "<ConfigData><Sections /></ConfigData>";
 
         #endregion
 

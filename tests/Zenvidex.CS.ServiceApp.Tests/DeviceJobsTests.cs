@@ -1,16 +1,8 @@
-using System;
-using System.Collections.Concurrent;
 using System.Collections.Generic;
-using System.ComponentModel;
-using System.IO;
 using System.Linq;
-using System.Threading;
 
 using Dratalix.CS.ServiceApp;
-using Dratalix.CS.ServiceApp.Data;
 using Dratalix.CS.ServiceApp.Events;
-using Dratalix.CS.ServiceApp.Manufacturer;
-using DranoTra.Ets.Sdk.Project;
 using Knx.Ets.Common.Types.Enumerations;
 using Knx.Ets.Sdk.Network;
 using Xunit;
@@ -24,87 +16,22 @@ namespace Zenvidex.CS.ServiceApp.Tests
     public class DeviceJobsTests
     {
         /// <summary>
-        /// The object graph of GetAddInUI and TDUV.Init on the stand-in project, with a container imported as TDUV's
-        /// file import does and the devices loaded as after that import.
+        /// The chain of GetAddInUI and TDUV.Init on the stand-in project, with a container imported as TDUV's file
+        /// import does and the devices loaded as after that import.
         /// </summary>
-        private sealed class Bench : IDisposable
+        private sealed class Bench : UpdateDataChain
         {
-            public readonly TestProject Test = new TestProject();
-            public readonly IUpdateDataManager UpdateDataManager;
-            public readonly CSDeviceManager DeviceManager;
-            public readonly CSDownload Download;
-
-            public Bench(Action<TestProject> _setUpProject = null)
+            public Bench(TestProject _test) : base(_test)
             {
-                _setUpProject?.Invoke(Test);
-                ILogger log = Test.Logger;
-                IProject project = Test.ProjectAdapter;
-                string sTemplates = Path.GetDirectoryName(typeof(CSDownload).Assembly.Location);
-                var context = new DranoTra.Ets.Sdk.AddIns.AddInViews.InitializationContextAdapter(new Knx.Ets.Sdk.AddIns.AddInViews.InitializationContext(Test.Project, null, null));
-                IEtsInfo etsInfo = new CSEtsInfo(log, context, TestProject.sAPP_ID, new CSConfigParameters(log, null, null, sTemplates, new CSConfigParametersDefaultsOem()));
-
-                IDataManager dataManager = new CSAddinDataManager(log, project, TestProject.sAPP_ID, new CSAddinDataPersister(log, project, TestProject.sAPP_ID));
-                UpdateDataManager = new CSUpdateDataManager(log, etsInfo, project, dataManager, CSUpdateDataManager.ReadUpdateContainerData(log, dataManager) ?? new UpdateContainerData());
-                IUpdateFileManager updateFileManager = new CSUpdateFileManager(log, etsInfo, project, UpdateDataManager);
-                DeviceManager = new CSDeviceManager(log, project, UpdateDataManager, null);
-                DeviceManager.Init(new ManufacturerSettings().SupportedManufacturers);
-                Download = new CSDownload(log, etsInfo, project, new CSProjectConfigParameters(log, null, sTemplates), DeviceManager, UpdateDataManager);
-
-                Assert.True(updateFileManager.GenerateAndPersistUpdateData(Test.WriteContainer("ZVX_TEST_0102.zip")));
-                Assert.True(DeviceManager.DoLoadDevicesFromEtsProjectSync(UpdateDataManager.GetDictionaryOfHardwareTypesForAllManufacturers(), (n, o) => false));
+                Assert.True(ImportAndReload(_test.WriteContainer("ZVX_TEST_0102.zip")));
                 // The versions the images report once loaded (formats.md §4.7).
-                Test.BusDevice.SetImageVersion(5, 0x0102);
-                Test.BusDevice.SetImageVersion(6, 0x0005);
+                _test.BusDevice.SetImageVersion(5, 0x0102);
+                _test.BusDevice.SetImageVersion(6, 0x0005);
             }
 
             public ICSDevice Device(string _sAddress = "1.1.5")
             {
                 return DeviceManager.GetListOfCachedDevices().Single(d => d.Device.IndividualAddressString == _sAddress);
-            }
-
-            /// <summary>
-            /// Starts a job as the view does and runs the worker's events in order on this thread, as the UI
-            /// dispatcher would, until the job completes (bounded wait).
-            /// </summary>
-            public RunWorkerCompletedEventArgs Run(Action<EventHandler<RunWorkerCompletedEventArgs>> _subscribe, Action<EventHandler<RunWorkerCompletedEventArgs>> _unsubscribe, Action _start)
-            {
-                RunWorkerCompletedEventArgs result = null;
-                EventHandler<RunWorkerCompletedEventArgs> onComplete = (s, e) => result = e;
-                SynchronizationContext previous = SynchronizationContext.Current;
-                DispatcherContext dispatcher = new DispatcherContext();
-                _subscribe(onComplete);
-                SynchronizationContext.SetSynchronizationContext(dispatcher);
-                try
-                {
-                    _start();
-                    while (result == null)
-                    {
-                        Action u_callback;
-                        Assert.True(dispatcher.Queue.TryTake(out u_callback, TimeSpan.FromSeconds(60)), "the job did not complete");
-                        u_callback();
-                    }
-                }
-                finally
-                {
-                    SynchronizationContext.SetSynchronizationContext(previous);
-                    _unsubscribe(onComplete);
-                }
-                Assert.Null(result.Error);
-                return result;
-            }
-
-            public RunWorkerCompletedEventArgs Run(IBackgroundWorker _worker, Action _start, List<object> _liProgress = null)
-            {
-                EventHandler<ProgressChangedEventArgs> onProgress = (s, e) => _liProgress?.Add(e.UserState);
-                _worker.ProgressChangedEvent += onProgress;
-                try
-                {
-                    return Run(h => _worker.CompleteEvent += h, h => _worker.CompleteEvent -= h, _start);
-                }
-                finally
-                {
-                    _worker.ProgressChangedEvent -= onProgress;
-                }
             }
 
             public CSCheckDevicesWorkerResult Check(List<ICSDevice> _liDevices, bool _fVerifyHardwareType = true)
@@ -123,23 +50,6 @@ namespace Zenvidex.CS.ServiceApp.Tests
                 var args = new CSDownloadWorkerArgs(DeviceManager, _liDevices, 233, WriteOptions.NoVerify, ResourceAddressSpace.Entity, 233u, 0u, false);
                 return (CSDownloadWorkerResult)Run(Download.DownloadWorker, () => Download.DownloadWorker.DoDownload(args)).Result;
             }
-
-            public void Dispose()
-            {
-                Download.Dispose();
-                DeviceManager.Dispose();
-                Test.Dispose();
-            }
-        }
-
-        /// <summary>
-        /// Queues what a worker posts, for Bench.Run to run in order.
-        /// </summary>
-        private sealed class DispatcherContext : SynchronizationContext
-        {
-            public readonly BlockingCollection<Action> Queue = new BlockingCollection<Action>();
-
-            public override void Post(SendOrPostCallback _callback, object _state) { Queue.Add(() => _callback(_state)); }
         }
 
         private static List<ICSDevice> List(params ICSDevice[] _aDevices) { return _aDevices.ToList(); }
@@ -147,20 +57,24 @@ namespace Zenvidex.CS.ServiceApp.Tests
         [Fact]
         public void LoadDevicesTakesOnlyDevicesOfSupportedManufacturerAndHardwareType()
         {
-            using (Bench bench = new Bench())
+            using (TestProject test = new TestProject())
+            using (UpdateDataChain chain = new UpdateDataChain(test))
             {
-                bench.Run(h => bench.DeviceManager.DeviceCacheLoadDevicesCompleteEvent += h, h => bench.DeviceManager.DeviceCacheLoadDevicesCompleteEvent -= h,
-                    () => bench.DeviceManager.DoLoadDevicesFromEtsProject(bench.UpdateDataManager.GetDictionaryOfHardwareTypesForAllManufacturers()));
+                // A container imported without the reload, then the devices loaded as the view's load button does.
+                Assert.True(chain.UpdateFileManager.GenerateAndPersistUpdateData(test.WriteContainer("ZVX_TEST_0102.zip")));
+                chain.Run(h => chain.DeviceManager.DeviceCacheLoadDevicesCompleteEvent += h, h => chain.DeviceManager.DeviceCacheLoadDevicesCompleteEvent -= h,
+                    () => chain.DeviceManager.DoLoadDevicesFromEtsProject(chain.UpdateDataManager.GetDictionaryOfHardwareTypesForAllManufacturers()));
 
-                Assert.Equal(new[] { "1.1.5" }, bench.DeviceManager.GetListOfCachedDevices().Select(d => d.Device.IndividualAddressString).ToArray());
-                Assert.Equal(TestProject.baHW_TYPE, bench.Device().Info.HardwareType);
+                Assert.Equal(new[] { "1.1.5" }, chain.DeviceManager.GetListOfCachedDevices().Select(d => d.Device.IndividualAddressString).ToArray());
+                Assert.Equal(TestProject.baHW_TYPE, chain.Updatable(test).Info.HardwareType);
             }
         }
 
         [Fact]
         public void CheckDevicesReadsTheObjectsOfTheDeviceAndSetsItsState()
         {
-            using (Bench bench = new Bench())
+            using (TestProject test = new TestProject())
+            using (Bench bench = new Bench(test))
             {
                 ICSDevice device = bench.Device();
                 Assert.Empty(bench.Check(List(device)).FailedDevices);
@@ -175,7 +89,8 @@ namespace Zenvidex.CS.ServiceApp.Tests
         [Fact]
         public void DownloadWritesEveryBlockOfTheImagesAndLeavesTheUpdateOpen()
         {
-            using (Bench bench = new Bench())
+            using (TestProject test = new TestProject())
+            using (Bench bench = new Bench(test))
             {
                 ICSDevice device = bench.Device();
                 bench.Check(List(device));
@@ -185,19 +100,20 @@ namespace Zenvidex.CS.ServiceApp.Tests
                 Assert.Equal(EnumDeviceState.dsOpenUpdate, device.GetDeviceState());
                 // Both images were loaded: updater first (object 6), then the application (object 5) over it at the
                 // same allocation base 0x4000: blocks 0x10000-0x1001F and 0x10100-0x1010F at 0x4000 and 0x4100.
-                Assert.Equal(new byte[] { 0x00, 0x05 }, bench.Test.BusDevice.GetProperty(6, 0x19));
-                Assert.Equal(new byte[] { 0x01, 0x02 }, bench.Test.BusDevice.GetProperty(5, 0x19));
+                Assert.Equal(new byte[] { 0x00, 0x05 }, test.BusDevice.GetProperty(6, 0x19));
+                Assert.Equal(new byte[] { 0x01, 0x02 }, test.BusDevice.GetProperty(5, 0x19));
                 byte[] baExpected = Enumerable.Repeat((byte)0xFF, 0x120).ToArray();
                 Enumerable.Range(0, 0x20).ToList().ForEach(i => baExpected[i] = (byte)i);
                 Enumerable.Range(0x100, 0x10).ToList().ForEach(i => baExpected[i] = 0xA5);
-                Assert.Equal(baExpected, bench.Test.BusDevice.ReadMemory(0x4000, 0x120));
+                Assert.Equal(baExpected, test.BusDevice.ReadMemory(0x4000, 0x120));
             }
         }
 
         [Fact]
         public void ActivationRestartsTheDeviceAndTheRecheckShowsTheNewVersion()
         {
-            using (Bench bench = new Bench())
+            using (TestProject test = new TestProject())
+            using (Bench bench = new Bench(test))
             {
                 ICSDevice device = bench.Device();
                 bench.Check(List(device));
@@ -212,7 +128,7 @@ namespace Zenvidex.CS.ServiceApp.Tests
                 var checkable = ((CSUpdateFirmwareWorkerResult)waitResult.ObjectPassThrough).CheckableDevicesAfterUpdate;
                 Assert.Empty(bench.Check(checkable, false).FailedDevices);
 
-                Assert.Equal(1, bench.Test.BusDevice.RestartCount);
+                Assert.Equal(1, test.BusDevice.RestartCount);
                 Assert.Equal(EnumDeviceState.dsNoUpdate, device.GetDeviceState());
                 Assert.Equal(0x0102, device.GetInterfaceObjectDevice().Version);
             }
@@ -221,21 +137,22 @@ namespace Zenvidex.CS.ServiceApp.Tests
         [Fact]
         public void FactoryResetResetsTheDeviceAndClearsItsProgrammingFlags()
         {
-            using (Bench bench = new Bench())
+            using (TestProject test = new TestProject())
+            using (Bench bench = new Bench(test))
             {
                 ICSDevice device = bench.Device();
                 bench.Check(List(device));
-                bench.Test.Updatable.ApplicationProgramLoaded = true;
-                bench.Test.Updatable.IndividualAddressLoaded = true;
+                test.Updatable.ApplicationProgramLoaded = true;
+                test.Updatable.IndividualAddressLoaded = true;
 
                 var liProgress = new List<object>();
                 IFactoryResetWorker reset = bench.Download.FactoryResetWorker;
                 var result = (CSFactoryResetWorkerResult)bench.Run(reset, () => reset.DoFactoryReset(List(device)), liProgress).Result;
 
                 Assert.Equal(0, result.CountFailedDevices);
-                Assert.Equal(1, bench.Test.BusDevice.FactoryResetCount);
-                Assert.Equal(1, bench.Test.BusDevice.RestartCount);
-                Assert.False(bench.Test.Updatable.ApplicationProgramLoaded || bench.Test.Updatable.IndividualAddressLoaded);
+                Assert.Equal(1, test.BusDevice.FactoryResetCount);
+                Assert.Equal(1, test.BusDevice.RestartCount);
+                Assert.False(test.Updatable.ApplicationProgramLoaded || test.Updatable.IndividualAddressLoaded);
                 Assert.True(liProgress.Cast<UpdateProgressEventArgs>().Last().EtsCommissioning);
                 Assert.Equal(EnumDeviceState.dsUnknown, device.GetDeviceState());
             }
@@ -244,7 +161,8 @@ namespace Zenvidex.CS.ServiceApp.Tests
         [Fact]
         public void RestartRestartsTheDeviceAndKeepsItsState()
         {
-            using (Bench bench = new Bench())
+            using (TestProject test = new TestProject())
+            using (Bench bench = new Bench(test))
             {
                 ICSDevice device = bench.Device();
                 bench.Check(List(device));
@@ -253,7 +171,7 @@ namespace Zenvidex.CS.ServiceApp.Tests
                 var result = (CSRestartDevicesWorkerResult)bench.Run(restart, () => restart.DoRestartDevices(List(device))).Result;
 
                 Assert.Equal(0, result.CountFailedDevices);
-                Assert.Equal(1, bench.Test.BusDevice.RestartCount);
+                Assert.Equal(1, test.BusDevice.RestartCount);
                 Assert.Equal(EnumDeviceState.dsUpdate, device.GetDeviceState());
             }
         }
@@ -261,73 +179,75 @@ namespace Zenvidex.CS.ServiceApp.Tests
         [Fact]
         public void DeviceThatDoesNotAnswerFailsEveryJob()
         {
-            // A second updatable device that answers, reset before the silent one.
-            SimulatedBusDevice second = new SimulatedBusDevice(0x07B0);
-            using (Bench bench = new Bench(t =>
+            using (TestProject test = new TestProject())
             {
-                Knx.Ets.Sdk.Project.Device device = t.Project.DefaultInstallation.AllDevices.Add(t.Updatable.Line, 8, "Second", TestProject.wMANUFACTURER, TestProject.baHW_TYPE, t.Updatable.Hardware2Program.ApplicationProgram);
+                // A second updatable device that answers, reset before the silent one.
+                SimulatedBusDevice second = new SimulatedBusDevice(0x07B0);
                 second.SetUpUpdateDevice(TestProject.wMANUFACTURER, TestProject.baHW_TYPE, 0x0001, 0x10, 0x0101, 0x0101, 0x0004, 1);
-                device.BusDevice = second;
-            }))
-            {
-                ICSDevice device = bench.Device();
-                ICSDevice other = bench.Device("1.1.8");
-                bench.Check(List(other, device));
-                bench.Test.BusDevice.IsReachable = false;
+                test.Project.DefaultInstallation.AllDevices.Add(test.Updatable.Line, 8, "Second", TestProject.wMANUFACTURER, TestProject.baHW_TYPE, test.Updatable.Hardware2Program.ApplicationProgram).BusDevice = second;
+                using (Bench bench = new Bench(test))
+                {
+                    ICSDevice device = bench.Device();
+                    ICSDevice other = bench.Device("1.1.8");
+                    bench.Check(List(other, device));
+                    test.BusDevice.IsReachable = false;
 
-                Assert.True(bench.DownloadLatest(List(device)).FailedDevices.Contains(device));
-                IUpdateFirmwareWorker update = bench.Download.UpdateFirmwareWorker;
-                Assert.Equal(1, ((CSUpdateFirmwareWorkerResult)bench.Run(update, () => update.DoUpdateFirmware(List(device))).Result).CountFailedDevices);
-                IRestartDevicesWorker restart = bench.Download.RestartDevicesWorker;
-                Assert.Equal(1, ((CSRestartDevicesWorkerResult)bench.Run(restart, () => restart.DoRestartDevices(List(device))).Result).CountFailedDevices);
-                // Unload stops at the reachability check, before its UI-thread part.
-                IUnloadDevicesWorker unload = bench.Download.UnloadDevicesWorker;
-                Assert.Equal(1, ((CSUnloadDevicesWorkerResult)bench.Run(unload, () => unload.DoUnloadDevices(List(device), false)).Result).CountFailedDevices);
-                // Only the device that was reset needs commissioning.
-                var liProgress = new List<object>();
-                IFactoryResetWorker reset = bench.Download.FactoryResetWorker;
-                Assert.Equal(1, ((CSFactoryResetWorkerResult)bench.Run(reset, () => reset.DoFactoryReset(List(other, device)), liProgress).Result).CountFailedDevices);
-                Assert.Equal(new[] { "1.1.8" }, liProgress.Cast<UpdateProgressEventArgs>().Where(p => p.EtsCommissioning).Select(p => p.Device.Device.IndividualAddressString).Distinct().ToArray());
-                Assert.Equal(new[] { device }, bench.Check(List(device)).FailedDevices.Values);
-                Assert.Equal(EnumDeviceState.dsError, device.GetDeviceState());
-                Assert.Equal(0, bench.Test.BusDevice.RestartCount + bench.Test.BusDevice.FactoryResetCount);
+                    Assert.True(bench.DownloadLatest(List(device)).FailedDevices.Contains(device));
+                    IUpdateFirmwareWorker update = bench.Download.UpdateFirmwareWorker;
+                    Assert.Equal(1, ((CSUpdateFirmwareWorkerResult)bench.Run(update, () => update.DoUpdateFirmware(List(device))).Result).CountFailedDevices);
+                    IRestartDevicesWorker restart = bench.Download.RestartDevicesWorker;
+                    Assert.Equal(1, ((CSRestartDevicesWorkerResult)bench.Run(restart, () => restart.DoRestartDevices(List(device))).Result).CountFailedDevices);
+                    // Unload stops at the reachability check, before its UI-thread part.
+                    IUnloadDevicesWorker unload = bench.Download.UnloadDevicesWorker;
+                    Assert.Equal(1, ((CSUnloadDevicesWorkerResult)bench.Run(unload, () => unload.DoUnloadDevices(List(device), false)).Result).CountFailedDevices);
+                    // Only the device that was reset needs commissioning.
+                    var liProgress = new List<object>();
+                    IFactoryResetWorker reset = bench.Download.FactoryResetWorker;
+                    Assert.Equal(1, ((CSFactoryResetWorkerResult)bench.Run(reset, () => reset.DoFactoryReset(List(other, device)), liProgress).Result).CountFailedDevices);
+                    Assert.Equal(new[] { "1.1.8" }, liProgress.Cast<UpdateProgressEventArgs>().Where(p => p.EtsCommissioning).Select(p => p.Device.Device.IndividualAddressString).Distinct().ToArray());
+                    Assert.Equal(new[] { device }, bench.Check(List(device)).FailedDevices.Values);
+                    Assert.Equal(EnumDeviceState.dsError, device.GetDeviceState());
+                    Assert.Equal(0, test.BusDevice.RestartCount + test.BusDevice.FactoryResetCount);
+                }
             }
         }
 
         [Fact]
         public void DeviceOfAnotherManufacturerOrHardwareTypeFailsCheckDownloadAndActivation()
         {
-            using (Bench bench = new Bench())
+            using (TestProject test = new TestProject())
+            using (Bench bench = new Bench(test))
             {
                 ICSDevice device = bench.Device();
                 bench.Check(List(device));
-                bench.Test.BusDevice.SetProperty(0, 0x4E, PropType.PDT_GENERIC_06, new byte[] { 0, 0, 0, 0x0A, 0x0B, 0x02 });
+                test.BusDevice.SetProperty(0, 0x4E, PropType.PDT_GENERIC_06, new byte[] { 0, 0, 0, 0x0A, 0x0B, 0x02 });
 
                 Assert.True(bench.DownloadLatest(List(device)).FailedDevices.Contains(device));
                 IUpdateFirmwareWorker update = bench.Download.UpdateFirmwareWorker;
                 Assert.Equal(1, ((CSUpdateFirmwareWorkerResult)bench.Run(update, () => update.DoUpdateFirmware(List(device))).Result).CountFailedDevices);
-                Assert.Equal(new byte[] { 0x01, 0x01 }, bench.Test.BusDevice.GetProperty(5, 0x19));
+                Assert.Equal(new byte[] { 0x01, 0x01 }, test.BusDevice.GetProperty(5, 0x19));
                 Assert.Single(bench.Check(List(device)).FailedDevices);
                 // Without the hardware type check (recheck after activation) only the manufacturer fails it.
                 Assert.Empty(bench.Check(List(device), false).FailedDevices);
-                bench.Test.BusDevice.SetProperty(0, 0x0C, PropType.PDT_UNSIGNED_INT, new byte[] { 0x00, 0x83 });
+                test.BusDevice.SetProperty(0, 0x0C, PropType.PDT_UNSIGNED_INT, new byte[] { 0x00, 0x83 });
                 Assert.Single(bench.Check(List(device), false).FailedDevices);
-                Assert.Equal(0, bench.Test.BusDevice.RestartCount);
+                Assert.Equal(0, test.BusDevice.RestartCount);
             }
         }
 
         [Fact]
         public void LoadStateTheDeviceRefusesFailsTheDownload()
         {
-            using (Bench bench = new Bench())
+            using (TestProject test = new TestProject())
+            using (Bench bench = new Bench(test))
             {
                 ICSDevice device = bench.Device();
                 bench.Check(List(device));
-                bench.Test.BusDevice.RefusedLoadEvent = 2;
+                test.BusDevice.RefusedLoadEvent = 2;
 
                 Assert.True(bench.DownloadLatest(List(device)).FailedDevices.Contains(device));
                 Assert.Equal(EnumDeviceState.dsError, device.GetDeviceState());
-                Assert.Equal(new byte[] { 0x03 }, bench.Test.BusDevice.GetProperty(6, 0x05));
+                Assert.Equal(new byte[] { 0x03 }, test.BusDevice.GetProperty(6, 0x05));
             }
         }
     }

@@ -19,12 +19,6 @@ namespace Zenvidex.CS.ServiceApp.Tests
     {
         private const string sNAME_PROJECT_CONFIGURATION = "ProjectConfiguration";
 
-        /// <summary> As GetAddInUI: the data manager wraps the persister. </summary>
-        private static IDataManager CreateDataManager(TestProject _test, IProject _project)
-        {
-            return new CSAddinDataManager(_test.Logger, _project, TestProject.sAPP_ID, new CSAddinDataPersister(_test.Logger, _project, TestProject.sAPP_ID));
-        }
-
         /// <summary> As ServiceApp.ReadProjectConfiguration. </summary>
         private static XmlDocument ReadProjectConfiguration(TestProject _test, IProject _project)
         {
@@ -37,24 +31,19 @@ namespace Zenvidex.CS.ServiceApp.Tests
         public void UpdateContainerDataIsReadBackOnTheNextStart()
         {
             using (TestProject test = new TestProject())
+            using (UpdateDataChain chain = new UpdateDataChain(test))
             {
-                IProject project = test.ProjectAdapter;
-                IDataManager dataManager = CreateDataManager(test, project);
-                IUpdateContainerData containerData = CSUpdateDataManager.ReadUpdateContainerData(test.Logger, dataManager) ?? new UpdateContainerData();
-                CSEtsInfo etsInfo = StartPathTests.CreateEtsInfo(test, null, null);
-                IUpdateDataManager updateDataManager = new CSUpdateDataManager(test.Logger, etsInfo, project, dataManager, containerData);
-                IUpdateFileManager updateFileManager = new CSUpdateFileManager(test.Logger, etsInfo, project, updateDataManager);
-                Assert.True(updateFileManager.GenerateAndPersistUpdateData(test.WriteContainer("Update.zip")));
+                Assert.True(chain.UpdateFileManager.GenerateAndPersistUpdateData(test.WriteContainer("Update.zip")));
 
-                IProject nextProject = test.ProjectAdapter;
-                IDataManager nextDataManager = CreateDataManager(test, nextProject);
-                IUpdateContainerData next = CSUpdateDataManager.ReadUpdateContainerData(test.Logger, nextDataManager);
-
-                Assert.Equal(3, containerData.Files.Single().UpdateDataEntries.Count);
-                Assert.Equal(containerData.Files, next.Files);
-                Assert.Equal(containerData.Files[0].UpdateDataEntries.Select(e => e.Data), next.Files[0].UpdateDataEntries.Select(e => e.Data));
-                Assert.All(next.Files[0].UpdateDataEntries, e => Assert.NotEmpty(e.Data));
-                Assert.True(new CSUpdateDataManager(test.Logger, etsInfo, nextProject, nextDataManager, next).IsUpdateDataValid(null));
+                using (UpdateDataChain next = new UpdateDataChain(test))
+                {
+                    IUpdateContainerData containerData = chain.UpdateContainerData;
+                    Assert.Equal(3, containerData.Files.Single().UpdateDataEntries.Count);
+                    Assert.Equal(containerData.Files, next.UpdateContainerData.Files);
+                    Assert.Equal(containerData.Files[0].UpdateDataEntries.Select(e => e.Data), next.UpdateContainerData.Files[0].UpdateDataEntries.Select(e => e.Data));
+                    Assert.All(next.UpdateContainerData.Files[0].UpdateDataEntries, e => Assert.NotEmpty(e.Data));
+                    Assert.True(next.UpdateDataManager.IsUpdateDataValid(null));
+                }
             }
         }
 
@@ -83,9 +72,10 @@ namespace Zenvidex.CS.ServiceApp.Tests
         public void AbsentForeignOrUnreadableStoredDataReadsAsNull()
         {
             using (TestProject test = new TestProject())
+            using (UpdateDataChain chain = new UpdateDataChain(test))
             {
-                IProject project = test.ProjectAdapter;
-                IDataManager dataManager = CreateDataManager(test, project);
+                IProject project = chain.Project;
+                IDataManager dataManager = chain.DataManager;
 
                 // Nothing stored: no project configuration (the template's values apply), no update container data.
                 Assert.Null(ReadProjectConfiguration(test, project));

@@ -104,7 +104,7 @@ namespace Zenvidex.CS.ServiceApp.Tests
         }
 
         [Fact]
-        public void ReportEntriesOfTheAddInComeBackFromTheImportByDay()
+        public void ReportEntriesOfTheAddInComeBackFromTheImportByDayAndGoIntoTheCsvExport()
         {
             WriteReports();
 
@@ -118,13 +118,6 @@ namespace Zenvidex.CS.ServiceApp.Tests
                          dicDays[new DateTime(2024, 3, 5)]);
             Assert.Equal(new[] { "ReportEntry: App loaded", "ReportEntry: Check device start - device " + sDEVICE, "ReportEntry: App closed" },
                          dicDays[DateTime.Today]);
-        }
-
-        [Fact]
-        public void ExportToCsvFileHoldsTheImportedReportEntries()
-        {
-            WriteReports();
-            Import(m_sLogFolder);
 
             string sCsv = Path.Combine(m_sRoot, "Reports.csv");
             Assert.True(m_manager.ExportToCsvFile(sCsv));

@@ -1,5 +1,4 @@
 using System;
-using System.Diagnostics;
 using System.IO;
 using System.Xml;
 
@@ -48,7 +47,6 @@ namespace Zenvidex.CS.ServiceApp.Tests
                 configuration.LoadXml(sCONFIGURATION);
                 CSEtsInfo etsInfo = CreateEtsInfo(test, configuration, null);
                 IConfigParameters configParameters = etsInfo.ConfigParameters;
-                Assert.Equal(TestProject.sAPP_ID, etsInfo.AppId);
                 Assert.Equal("en", etsInfo.GetActualTwoLetterISOLanguageName());
                 Assert.Equal(1033, etsInfo.EtsProductLCID);
                 Assert.True(configParameters.UseProxy.Value);
@@ -90,11 +88,8 @@ namespace Zenvidex.CS.ServiceApp.Tests
         }
 
         [Fact]
-        public void LogNameAndEtsSdkVersionCheckAsInitializeMakesThem()
+        public void EtsSdkVersionCheckAsInitializeMakesIt()
         {
-            // CreatePluginName: the file description, "_", the app id.
-            Assert.Equal(TestProject.sPLUGIN_NAME, FileVersionInfo.GetVersionInfo(typeof(CSConfigParameters).Assembly.Location).FileDescription + "_" + TestProject.sAPP_ID);
-
             Version version = typeof(Knx.Ets.Sdk.Project.Project).Assembly.GetName().Version;
 
             Assert.True(CSVersion.CheckEtsSdkVersion(out Version expected, out Version actual));

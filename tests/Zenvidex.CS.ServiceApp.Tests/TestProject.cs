@@ -62,8 +62,8 @@ namespace Zenvidex.CS.ServiceApp.Tests
             Updatable.BusDevice = BusDevice;
 
             ApplicationProgram foreignApp = new ApplicationProgram(Project.Root, new Manufacturer(Project.Root, 0x0083), new MaskVersion(Project.Root, 0x07B0), 0x0002, 0x10);
-            Foreign = Project.DefaultInstallation.AllDevices.Add(line1, 6, "Foreign", 0x0083, baHW_TYPE, foreignApp);
-            OtherType = Project.DefaultInstallation.AllDevices.Add(line2, 7, "Other type", wMANUFACTURER, new byte[] { 0, 0, 0, 0x0A, 0x0B, 0x02 }, app);
+            Project.DefaultInstallation.AllDevices.Add(line1, 6, "Foreign", 0x0083, baHW_TYPE, foreignApp);
+            Project.DefaultInstallation.AllDevices.Add(line2, 7, "Other type", wMANUFACTURER, new byte[] { 0, 0, 0, 0x0A, 0x0B, 0x02 }, app);
 
             Logger = new CSLoggerEts(sPLUGIN_NAME);
         }
@@ -72,24 +72,22 @@ namespace Zenvidex.CS.ServiceApp.Tests
         public Project Project { get; }
         public Device Updatable { get; }
         public SimulatedBusDevice BusDevice { get; }
-        public Device Foreign { get; }
-        public Device OtherType { get; }
         public ILogger Logger { get; }
 
         /// <summary> The project as the add-in sees it, through the adapter layer. </summary>
         public DranoTra.Ets.Sdk.Project.IProject ProjectAdapter => new DranoTra.Ets.Sdk.Project.ProjectAdapter(Project);
 
         /// <summary>
-        /// Meta_Update.xml of formats.md §2.2 for the given manufacturer(s), hardware type(s) and app version.
+        /// Meta_Update.xml of formats.md §2.2 for the given manufacturer(s) and hardware type(s).
         /// </summary>
-        public static string MetaUpdate(string _sManufacturers = "<Manufacturer>021B</Manufacturer>", string _sHwTypes = "<HWType>0000000A0B01</HWType>", string _sAppVersion = "0102")
+        public static string MetaUpdate(string _sManufacturers = "<Manufacturer>021B</Manufacturer>", string _sHwTypes = "<HWType>0000000A0B01</HWType>")
         {
             return "<?xml version=\"1.0\" encoding=\"utf-8\"?><Meta>" +
                 "<Manufacturers>" + _sManufacturers + "</Manufacturers>" +
                 "<HWTypes hw_version=\"1\">" + _sHwTypes + "</HWTypes><Updatefiles>" +
                 "<Updatefile name=\"Update_2.srec\" version=\"0005\" interface-object-index=\"6\" interface-object-type=\"55555\" processingorder=\"1\">" +
                 "<SWVersion usage=\"updater\">1.0.5</SWVersion></Updatefile>" +
-                "<Updatefile name=\"Update_1.srec\" version=\"" + _sAppVersion + "\" schema-version=\"0001\" interface-object-index=\"5\" interface-object-type=\"55555\" " +
+                "<Updatefile name=\"Update_1.srec\" version=\"0102\" schema-version=\"0001\" interface-object-index=\"5\" interface-object-type=\"55555\" " +
                 "category=\"bugfix\" ets-commissioning=\"false\" activation-duration=\"1\" processingorder=\"2\">" +
                 "<SWVersion usage=\"application\">1.2.0</SWVersion><SWVersion usage=\"stack\">3.4.1</SWVersion></Updatefile>" +
                 "</Updatefiles></Meta>";

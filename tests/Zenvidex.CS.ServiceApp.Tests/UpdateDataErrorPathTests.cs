@@ -66,9 +66,11 @@ namespace Zenvidex.CS.ServiceApp.Tests
         {
             using (TestProject test = new TestProject())
             {
+                // The add-in's download folder lies in the test folder (see UpdateDataJobsTests).
+                CSDLConst.sDOWNLOAD_DATA_FOLDER = Path.Combine(test.Folder, "Download");
                 string sServed = Directory.CreateDirectory(Path.Combine(test.Folder, "served")).FullName;
                 using (CloudFolderServer server = new CloudFolderServer(sServed))
-                using (UpdateDataChain chain = new UpdateDataChain(test, server.Url))
+                using (UpdateDataChain chain = new UpdateDataChain(test))
                 {
                     chain.CloudUpdateManager.InitCloudUpdate(server.Url, "Updatelist.txt", CSDLConst.sDOWNLOAD_DATA_FOLDER);
                     foreach (bool fListServed in new[] { true, false })
@@ -89,7 +91,6 @@ namespace Zenvidex.CS.ServiceApp.Tests
                         Assert.Null(chain.CloudUpdateManager.LastCloudUpdate);
                         Assert.Equal(0, chain.ProjectConfigParameters.DateTimeOfLastCloudUpdate.Value);
                     }
-                    chain.UpdateFileManager.DeleteTempUpdateFiles();
                 }
             }
         }

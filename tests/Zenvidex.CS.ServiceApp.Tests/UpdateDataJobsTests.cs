@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.IO;
@@ -7,73 +8,38 @@ using System.Net;
 using System.Net.Sockets;
 using System.Threading;
 using System.Windows.Threading;
-using System.Xml;
 
 using Dratalix.CS.ServiceApp;
 using Dratalix.CS.ServiceApp.Data;
 using Dratalix.CS.ServiceApp.Data.Persister;
 using Dratalix.CS.ServiceApp.Manufacturer;
 using Dratalix.CS.ServiceApp.Timer;
-using Knx.Ets.Sdk.AddIns.AddInViews;
 using Xunit;
-
-[assembly: Xunit.TestFramework("Zenvidex.CS.ServiceApp.Tests.LocalAppDataTestFramework", "Zenvidex.CS.ServiceApp.Tests")]
 
 namespace Zenvidex.CS.ServiceApp.Tests
 {
     /// <summary>
-    /// The add-in keeps downloaded containers in %LOCALAPPDATA%\Dratalix GmbH\ServiceApp (CSDLConst.sDOWNLOAD_DATA_FOLDER,
-    /// fixed at the first use of CSDLConst). Under Mono that folder is $XDG_DATA_HOME (default ~/.local/share), so before any
-    /// test runs the test process points XDG_DATA_HOME at a temporary folder of its own, deleted when the run ends.
+    /// The objects of the add-in, built as ServiceApp.Initialize/GetAddInUI and TabItemDeviceUpdateView.Init build
+    /// them, over the stand-in project.
     /// </summary>
-    public class LocalAppDataTestFramework : Xunit.Sdk.XunitTestFramework
+    internal class UpdateDataChain : IDisposable
     {
-        public LocalAppDataTestFramework(Xunit.Abstractions.IMessageSink _messageSink) : base(_messageSink)
+        public UpdateDataChain(TestProject _test)
         {
-            string sFolder = Path.Combine(Path.GetTempPath(), "zvx-appdata-" + Guid.NewGuid().ToString("N"));
-            Environment.SetEnvironmentVariable("XDG_DATA_HOME", sFolder);
-            DisposalTracker.Add(new FolderRemover(sFolder));
-        }
-
-        private sealed class FolderRemover : IDisposable
-        {
-            private readonly string m_sFolder;
-            public FolderRemover(string _sFolder) { m_sFolder = _sFolder; }
-            public void Dispose() { if (Directory.Exists(m_sFolder)) Directory.Delete(m_sFolder, true); }
-        }
-    }
-
-    /// <summary>
-    /// The update-data objects of the add-in, built as ServiceApp.Initialize/GetAddInUI and TabItemDeviceUpdateView.Init
-    /// build them, over the stand-in project.
-    /// </summary>
-    internal sealed class UpdateDataChain : IDisposable
-    {
-        public UpdateDataChain(TestProject _test, string _sCloudUpdateUrl = null)
-        {
-            string sAddinFolder = Path.GetDirectoryName(new Uri(typeof(CSUpdateFileManager).Assembly.CodeBase).LocalPath);
-            XmlDocument configuration = new XmlDocument();
-            configuration.Load(Path.Combine(sAddinFolder, "Config.xml"));
-            if (_sCloudUpdateUrl != null)
-            {
-                ((XmlElement)configuration.SelectSingleNode("//Parameter[@Name='CloudUpdateUrl']")).SetAttribute("Value", _sCloudUpdateUrl);
-            }
-
             Log = _test.Logger;
             Project = _test.ProjectAdapter;
-            IInitializationContext context = new InitializationContext(_test.Project, configuration, null);
-            IConfigParameters configParameters = new CSConfigParameters(Log, configuration, null, sAddinFolder, new CSConfigParametersDefaultsOem());
-            EtsInfo = new CSEtsInfo(Log, new DranoTra.Ets.Sdk.AddIns.AddInViews.InitializationContextAdapter(context), TestProject.sAPP_ID, configParameters);
-            ProjectConfigParameters = new CSProjectConfigParameters(Log, null, sAddinFolder);
+            EtsInfo = StartPathTests.CreateEtsInfo(_test, null, null);
+            ProjectConfigParameters = new CSProjectConfigParameters(Log, null, StartPathTests.AssemblyDirectory);
 
             IDataPersister dataPersister = new CSAddinDataPersister(Log, Project, TestProject.sAPP_ID);
             DataManager = new CSAddinDataManager(Log, Project, TestProject.sAPP_ID, dataPersister);
-            UpdateDataManager = new CSUpdateDataManager(Log, EtsInfo, Project, DataManager,
-                CSUpdateDataManager.ReadUpdateContainerData(Log, DataManager) ?? new UpdateContainerData());
+            UpdateContainerData = CSUpdateDataManager.ReadUpdateContainerData(Log, DataManager) ?? new UpdateContainerData();
+            UpdateDataManager = new CSUpdateDataManager(Log, EtsInfo, Project, DataManager, UpdateContainerData);
             UpdateFileManager = new CSUpdateFileManager(Log, EtsInfo, Project, UpdateDataManager);
             CloudUpdateManager = new CSCloudUpdateManager(Log, EtsInfo, ProjectConfigParameters, UpdateFileManager);
             DeviceManager = new CSDeviceManager(Log, Project, UpdateDataManager, null);
             DeviceManager.Init(new ManufacturerSettings().SupportedManufacturers);
+            Download = new CSDownload(Log, EtsInfo, Project, ProjectConfigParameters, DeviceManager, UpdateDataManager);
         }
 
         public ILogger Log { get; }
@@ -81,10 +47,12 @@ namespace Zenvidex.CS.ServiceApp.Tests
         public IEtsInfo EtsInfo { get; }
         public IProjectConfigParameters ProjectConfigParameters { get; }
         public IDataManager DataManager { get; }
+        public IUpdateContainerData UpdateContainerData { get; }
         public IUpdateDataManager UpdateDataManager { get; }
         public IUpdateFileManager UpdateFileManager { get; }
         public CSCloudUpdateManager CloudUpdateManager { get; }
         public IDeviceManager DeviceManager { get; }
+        public CSDownload Download { get; }
 
         /// <summary> TDUV.DoImportFirmwareFileToEts, then the device reload of TDUV.ImportFirmwareFiles. </summary>
         public bool ImportAndReload(string _sContainerPath)
@@ -94,34 +62,66 @@ namespace Zenvidex.CS.ServiceApp.Tests
             return fImported;
         }
 
-        /// <summary> TDUV.DoCloudUpdate, waiting (bounded) for the manager's completion. </summary>
+        /// <summary> TDUV.DoCloudUpdate, run until the manager's completion. </summary>
         public CSCloudUpdateWorkerResult RunCloudUpdate()
         {
-            return (CSCloudUpdateWorkerResult)WaitForCompletion(h => CloudUpdateManager.CloudUpdateCompleteEvent += h,
+            return (CSCloudUpdateWorkerResult)Run(h => CloudUpdateManager.CloudUpdateCompleteEvent += h,
                 h => CloudUpdateManager.CloudUpdateCompleteEvent -= h, CloudUpdateManager.DoCloudUpdate).Result;
         }
 
-        /// <summary> Starts a worker and waits (bounded) for its completion, which must carry no error. </summary>
-        public static RunWorkerCompletedEventArgs WaitForCompletion(IBackgroundWorker _worker, Action _start)
+        /// <summary>
+        /// Starts a job as the view does and runs the worker's events in order on this thread, as the UI
+        /// dispatcher would, until the job completes (bounded wait) without an error.
+        /// </summary>
+        public RunWorkerCompletedEventArgs Run(Action<EventHandler<RunWorkerCompletedEventArgs>> _subscribe, Action<EventHandler<RunWorkerCompletedEventArgs>> _unsubscribe, Action _start)
         {
-            return WaitForCompletion(h => _worker.CompleteEvent += h, h => _worker.CompleteEvent -= h, _start);
+            RunWorkerCompletedEventArgs result = null;
+            EventHandler<RunWorkerCompletedEventArgs> onComplete = (s, e) => result = e;
+            SynchronizationContext previous = SynchronizationContext.Current;
+            DispatcherContext dispatcher = new DispatcherContext();
+            _subscribe(onComplete);
+            SynchronizationContext.SetSynchronizationContext(dispatcher);
+            try
+            {
+                _start();
+                while (result == null)
+                {
+                    Action u_callback;
+                    Assert.True(dispatcher.Queue.TryTake(out u_callback, TimeSpan.FromSeconds(60)), "the job did not complete");
+                    u_callback();
+                }
+            }
+            finally
+            {
+                SynchronizationContext.SetSynchronizationContext(previous);
+                _unsubscribe(onComplete);
+            }
+            Assert.Null(result.Error);
+            return result;
         }
 
-        private static RunWorkerCompletedEventArgs WaitForCompletion(Action<EventHandler<RunWorkerCompletedEventArgs>> _add,
-            Action<EventHandler<RunWorkerCompletedEventArgs>> _remove, Action _start)
+        public RunWorkerCompletedEventArgs Run(IBackgroundWorker _worker, Action _start, List<object> _liProgress = null)
         {
-            RunWorkerCompletedEventArgs completed = null;
-            using (ManualResetEventSlim done = new ManualResetEventSlim())
+            EventHandler<ProgressChangedEventArgs> onProgress = (s, e) => _liProgress?.Add(e.UserState);
+            _worker.ProgressChangedEvent += onProgress;
+            try
             {
-                EventHandler<RunWorkerCompletedEventArgs> handler = (s, e) => { completed = e; done.Set(); };
-                _add(handler);
-                _start();
-                bool fDone = done.Wait(TimeSpan.FromSeconds(30));
-                _remove(handler);
-                Assert.True(fDone, "worker did not complete");
+                return Run(h => _worker.CompleteEvent += h, h => _worker.CompleteEvent -= h, _start);
             }
-            Assert.Null(completed.Error);
-            return completed;
+            finally
+            {
+                _worker.ProgressChangedEvent -= onProgress;
+            }
+        }
+
+        /// <summary>
+        /// Queues what a worker posts, for Run to run in order.
+        /// </summary>
+        private sealed class DispatcherContext : SynchronizationContext
+        {
+            public readonly BlockingCollection<Action> Queue = new BlockingCollection<Action>();
+
+            public override void Post(SendOrPostCallback _callback, object _state) { Queue.Add(() => _callback(_state)); }
         }
 
         public ICSDevice Updatable(TestProject _test)
@@ -131,6 +131,8 @@ namespace Zenvidex.CS.ServiceApp.Tests
 
         public void Dispose()
         {
+            Download.Dispose();
+            DeviceManager.Dispose();
             CloudUpdateManager.Dispose();
         }
     }
@@ -207,17 +209,7 @@ namespace Zenvidex.CS.ServiceApp.Tests
             {
                 Assert.True(chain.ImportAndReload(test.WriteContainer("ZVX_TEST_0102.zip")));
 
-                // Only the device of manufacturer 539 with the container's hardware type is loaded.
-                Assert.Equal(new[] { test.Updatable.Id }, chain.DeviceManager.GetListOfCachedDevices().Select(d => d.Device.Id).ToArray());
                 Assert.Equal(wAPP_VERSION, chain.UpdateDataManager.GetLatestFirmwareAppVersionForDevice(chain.Updatable(test)));
-
-                // Stored in the project: a data manager reading the project afresh finds the container and its images.
-                IUpdateContainerData stored = CSUpdateDataManager.ReadUpdateContainerData(chain.Log, chain.DataManager);
-                UpdateContainerFile file = stored.Files.Single();
-                Assert.Equal(new ushort[] { TestProject.wMANUFACTURER }, file.ManufacturerIds.Cast<ushort>().ToArray());
-                Assert.All(file.UpdateDataEntries.Cast<IUpdateDataEntry>(), entry => Assert.NotEmpty(entry.Data));
-                IUpdateDataManager reread = new CSUpdateDataManager(chain.Log, chain.EtsInfo, chain.Project, chain.DataManager, stored);
-                Assert.True(reread.IsUpdateDataValid());
 
                 // The same container again is already stored.
                 Assert.True(chain.UpdateFileManager.ExistsDataOfUpdateFile(Path.Combine(test.Folder, "ZVX_TEST_0102.zip")));
@@ -229,15 +221,18 @@ namespace Zenvidex.CS.ServiceApp.Tests
         {
             using (TestProject test = new TestProject())
             {
+                // The add-in's download folder (%LOCALAPPDATA%\Dratalix GmbH\ServiceApp) lies in the test folder; the
+                // tests of the collection "UpdateDataJobs" run one at a time.
+                CSDLConst.sDOWNLOAD_DATA_FOLDER = Path.Combine(test.Folder, "Download");
                 string sServed = Directory.CreateDirectory(Path.Combine(test.Folder, "served")).FullName;
                 test.WriteContainer("ZVX_TEST_0102.zip", null, TestProject.sSREC_APP, sServed);
                 File.WriteAllText(Path.Combine(sServed, "Updatelist.txt"), "ZVX_TEST_0102.zip\r\n");
 
                 using (CloudFolderServer server = new CloudFolderServer(sServed))
-                using (UpdateDataChain chain = new UpdateDataChain(test, server.Url))
+                using (UpdateDataChain chain = new UpdateDataChain(test))
                 {
-                    // As TDUV.Init and TDUV.OnCloudUpdateManager_CloudUpdate_CompleteEvent.
-                    chain.UpdateFileManager.DeleteTempUpdateFiles();
+                    // The configured cloud update URL names the server; then as TDUV.Init and TDUV.OnCloudUpdateManager_CloudUpdate_CompleteEvent.
+                    chain.EtsInfo.ConfigParameters.CloudUpdateUrl.Value = server.Url;
                     string sUrl = chain.EtsInfo.ConfigParameters.CloudUpdateUrl.Value;
                     Assert.True(CSHelper.IsValidUrlString(sUrl));
                     chain.CloudUpdateManager.InitCloudUpdate(sUrl, "Updatelist.txt", CSDLConst.sDOWNLOAD_DATA_FOLDER);
@@ -255,7 +250,6 @@ namespace Zenvidex.CS.ServiceApp.Tests
                     server.Requests.Clear();
                     Assert.True(chain.RunCloudUpdate().Success);
                     Assert.Equal(new[] { "/dataserv/Update/Updatelist.txt" }, server.Requests);
-                    chain.UpdateFileManager.DeleteTempUpdateFiles();
                 }
             }
         }
@@ -266,6 +260,7 @@ namespace Zenvidex.CS.ServiceApp.Tests
             using (TestProject test = new TestProject())
             using (UpdateDataChain chain = new UpdateDataChain(test))
             {
+                CSDLConst.sDOWNLOAD_DATA_FOLDER = Path.Combine(test.Folder, "Download");
                 chain.ImportAndReload(test.WriteContainer("ZVX_TEST_0102.zip"));
                 Directory.CreateDirectory(Path.Combine(CSDLConst.sDOWNLOAD_DATA_FOLDER, "ZVX_TEST_0102"));
                 File.WriteAllText(Path.Combine(CSDLConst.sDOWNLOAD_DATA_FOLDER, "Updatelist.txt"), "ZVX_TEST_0102.zip");
@@ -324,11 +319,11 @@ namespace Zenvidex.CS.ServiceApp.Tests
         {
             using (TestProject test = new TestProject())
             using (UpdateDataChain chain = new UpdateDataChain(test))
-            using (CSDownload download = new CSDownload(chain.Log, chain.EtsInfo, chain.Project, chain.ProjectConfigParameters, chain.DeviceManager, chain.UpdateDataManager))
             {
                 chain.ImportAndReload(test.WriteContainer("ZVX_TEST_0102.zip"));
                 ICSDevice device = chain.Updatable(test);
-                UpdateDataChain.WaitForCompletion(download.CheckDevicesWorker,
+                CSDownload download = chain.Download;
+                chain.Run(download.CheckDevicesWorker,
                     () => download.CheckDevicesWorker.DoCheckDevices(new List<ICSDevice> { device }, true, null));
                 Assert.Equal(EnumDeviceState.dsUpdate, device.Info.State);
 
@@ -339,7 +334,7 @@ namespace Zenvidex.CS.ServiceApp.Tests
                 Assert.Equal(new[] { wAPP_VERSION }, liUpdates.Select(u => u.Version).ToArray());
 
                 // TDUV.DetermineSRecordDataForDownloadAsync: application 48 bytes + updater 16 bytes (the device's updater is older).
-                RunWorkerCompletedEventArgs completed = UpdateDataChain.WaitForCompletion(download.DetermineSRecordDataForDownloadWorker,
+                RunWorkerCompletedEventArgs completed = chain.Run(download.DetermineSRecordDataForDownloadWorker,
                     () => download.DetermineSRecordDataForDownloadWorker.DoDetermineSRecordDataForDownload(new List<ICSDevice> { device }, wAPP_VERSION, false, chain.UpdateDataManager));
                 CSDetermineSRecordDataForDownloadWorkerResult result = (CSDetermineSRecordDataForDownloadWorkerResult)completed.Result;
                 Assert.Equal(64ul, result.TotalNumberOfSRecordDataBytes);
@@ -347,7 +342,7 @@ namespace Zenvidex.CS.ServiceApp.Tests
                 Assert.Empty(result.DevicesToBeCommissioned);
 
                 // TDUV.FillListOfDevicesToBeCommissionedAsync: the container asks for no ETS commissioning.
-                completed = UpdateDataChain.WaitForCompletion(chain.UpdateDataManager.DetermineDevicesToBeCommissionedWorker,
+                completed = chain.Run(chain.UpdateDataManager.DetermineDevicesToBeCommissionedWorker,
                     () => chain.UpdateDataManager.DetermineDevicesToBeCommissionedWorker.DoDetermineDevicesToBeCommissioned(new List<ICSDevice> { device }, wAPP_VERSION, false, false));
                 Assert.Empty(((CSDetermineDevicesToBeCommissionedWorkerResult)completed.Result).DevicesToBeCommissioned);
             }

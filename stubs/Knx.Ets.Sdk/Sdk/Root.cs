@@ -17,16 +17,16 @@ namespace Knx.Ets.Sdk
         {
             PresentationLanguage = CultureInfo.GetCultureInfo("en-US");
             ProductLanguage = CultureInfo.GetCultureInfo("en-US");
-            LocalGatewayConfiguration = new LocalGatewayConfiguration(this);
+            LocalGatewayConfiguration = new LocalGatewayConfiguration();
         }
 
-        public CultureInfo PresentationLanguage { get; set; }
-        public CultureInfo ProductLanguage { get; set; }
+        public CultureInfo PresentationLanguage { get; }
+        public CultureInfo ProductLanguage { get; }
 
         /// <summary>
-        /// Setup: the bus interface the stand-in "connects" through (its address and APDU length).
+        /// The bus interface the stand-in "connects" through (its address and APDU length).
         /// </summary>
-        public LocalGatewayConfiguration LocalGatewayConfiguration { get; set; }
+        public LocalGatewayConfiguration LocalGatewayConfiguration { get; }
 
         /// <summary>
         /// Setup: the add-in id stamped on AddinData entries added from now on (the host knows its caller).
@@ -34,22 +34,17 @@ namespace Knx.Ets.Sdk
         public string CurrentAddinId { get; set; }
 
         /// <summary>
-        /// The project this root belongs to.
-        /// </summary>
-        internal global::Knx.Ets.Sdk.Project.Project OpenProject { get; set; }
-
-        /// <summary>
         /// A connection to the stand-in bus device attached to _device (Device.BusDevice).
         /// </summary>
         public DeviceManagement CreateDeviceManagement(ProjectDevice device, bool connectionless = false)
         {
-            return new DeviceManagement(this, device, connectionless);
+            return new DeviceManagement(device);
         }
 
         /// <summary>
         /// Network management over the local interface; the line may be null.
         /// </summary>
-        public NetworkManagement CreateNetworkManagement(ProjectLine line) { return new NetworkManagement(this, LocalGatewayConfiguration); }
+        public NetworkManagement CreateNetworkManagement(ProjectLine line) { return new NetworkManagement(LocalGatewayConfiguration); }
 
         /// <summary>
         /// Unloads the device: a full unload clears all five loaded flags, otherwise the individual address and

@@ -45,8 +45,6 @@ namespace Dratalix.CS.KnxEtsAppLibrary
 		/// <returns>Result of the operation (result, cancelled or error).</returns>
 		public static ProgressBoxResult Show(string _sMessage, string _sTitle, string _sTitleExt, MessageBoxImage _eImage, Func<object> _operation, bool _fCanBeCanceled = false)
 		{
-			ProgressBoxViewModel previousViewModel = Current;
-
 			using (ProgressBoxViewModel viewModel = new ProgressBoxViewModel())
 			{
 				viewModel.ProgressBoxButton = _fCanBeCanceled ? ProgressBoxButton.Cancel : ProgressBoxButton.None;
@@ -72,9 +70,7 @@ namespace Dratalix.CS.KnxEtsAppLibrary
 				}
 				finally
 				{
-					Current = previousViewModel;
-					viewModel.ShowProgressBoxEventHandler -= view.OnShow;
-					viewModel.CloseProgressBoxEventHandler -= view.OnClose;
+					Current = null;
 				}
 			}
 		}

@@ -1,7 +1,6 @@
 using System.Reflection;
 
 [assembly: AssemblyTitle(Dratalix.CS.ServiceApp.AssemblyInfo.AssemblyTitle)]
-[assembly: AssemblyDescription(Dratalix.CS.ServiceApp.AssemblyInfo.AssemblyTitle)]
 [assembly: AssemblyCompany(Dratalix.CS.ServiceApp.AssemblyInfo.AssemblyCompany)]
 [assembly: AssemblyProduct(Dratalix.CS.ServiceApp.AssemblyInfo.AssemblyProduct)]
 [assembly: AssemblyCopyright(Dratalix.CS.ServiceApp.AssemblyInfo.AssemblyCopyright)]

@@ -63,12 +63,6 @@ namespace Dratalix.CS.ServiceApp
         /// <summary> Maske Device Address </summary>
         public const ushort wMASK_DEVICE_ADDRESS = 0x00FF;
 
-        /// <summary> Index of the device object </summary>
-        public const byte bIO_IDX_0_DEVICE = ConstsIntObj.bINTERFACE_OBJECT_INDEX_DEVICE;
-
-        /// <summary> Object type of the update objects </summary>
-        public const ushort wIO_TYPE_55555_UPDATE = ConstsIntObj.wINTERFACE_OBJECT_TYPE_UPDATE;
-
         /// <summary>
         /// Niedrige Priorität bei Kommunikation -> Wartezeit in ms
         /// </summary>

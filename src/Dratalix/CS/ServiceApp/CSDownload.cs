@@ -461,32 +461,32 @@ namespace Dratalix.CS.ServiceApp
                           device.Name);
             ShowDebugMsg("-------------------------------------------------");
             ShowDebugMsg("Device object (idx)  : {0}",
-                          CSDLConst.bIO_IDX_0_DEVICE);
+                          ConstsIntObj.bINTERFACE_OBJECT_INDEX_DEVICE);
 
-            ushort wManufacturerId = CSPropertyAccess.ReadPropertyManufacturerId(_devMgmnt, CSDLConst.bIO_IDX_0_DEVICE);
+            ushort wManufacturerId = CSPropertyAccess.ReadPropertyManufacturerId(_devMgmnt, ConstsIntObj.bINTERFACE_OBJECT_INDEX_DEVICE);
             string sManufacturerId = string.Format(sFORMAT_2_OCTET_HEX, wManufacturerId);
             ShowDebugMsg("Manufacturer id      : {0} ({1})", sManufacturerId, wManufacturerId);
 
-            byte[] ba = CSPropertyAccess.ReadPropertyHardwareType(_devMgmnt, CSDLConst.bIO_IDX_0_DEVICE);
+            byte[] ba = CSPropertyAccess.ReadPropertyHardwareType(_devMgmnt, ConstsIntObj.bINTERFACE_OBJECT_INDEX_DEVICE);
             string s = CSHelper.ConvertByteArrayToString(ba);
             ShowDebugMsgData("Hardware type        : ", ba);
 
-            byte[] baSerialNumber = CSPropertyAccess.ReadPropertySerialNumber(_devMgmnt, CSDLConst.bIO_IDX_0_DEVICE);
+            byte[] baSerialNumber = CSPropertyAccess.ReadPropertySerialNumber(_devMgmnt, ConstsIntObj.bINTERFACE_OBJECT_INDEX_DEVICE);
             string sSerialNumber = CSHelper.ConvertByteArrayToString(baSerialNumber);
             ShowDebugMsgData("Serial number        : ", baSerialNumber);
 
-            ushort wDeviceRunningFirmwareVersion = CSPropertyAccess.ReadPropertyVersion(_devMgmnt, CSDLConst.bIO_IDX_0_DEVICE);
+            ushort wDeviceRunningFirmwareVersion = CSPropertyAccess.ReadPropertyVersion(_devMgmnt, ConstsIntObj.bINTERFACE_OBJECT_INDEX_DEVICE);
             string sDeviceRunningFirmwareVersion = string.Format(sFORMAT_2_OCTET_HEX, wDeviceRunningFirmwareVersion);
             ShowDebugMsg("Version              : {0} ({1})", sDeviceRunningFirmwareVersion, wDeviceRunningFirmwareVersion);
 
-            byte[] baSWVersion = CSPropertyAccess.ReadPropertySwVersion(_devMgmnt, CSDLConst.bIO_IDX_0_DEVICE);
+            byte[] baSWVersion = CSPropertyAccess.ReadPropertySwVersion(_devMgmnt, ConstsIntObj.bINTERFACE_OBJECT_INDEX_DEVICE);
             ShowDebugMsgData("SW-Version           : ", baSWVersion);
 
-            ushort wSchemaVersion = CSPropertyAccess.ReadPropertySchemaVersion(_devMgmnt, CSDLConst.bIO_IDX_0_DEVICE);
+            ushort wSchemaVersion = CSPropertyAccess.ReadPropertySchemaVersion(_devMgmnt, ConstsIntObj.bINTERFACE_OBJECT_INDEX_DEVICE);
             string sSchemaVersion = string.Format(sFORMAT_2_OCTET_HEX, wSchemaVersion);
             ShowDebugMsg("Schema version       : {0} ({1})", sSchemaVersion, wSchemaVersion);
 
-            byte[] baHardwareReference = CSPropertyAccess.ReadPropertyHardwareReference(_devMgmnt, CSDLConst.bIO_IDX_0_DEVICE);
+            byte[] baHardwareReference = CSPropertyAccess.ReadPropertyHardwareReference(_devMgmnt, ConstsIntObj.bINTERFACE_OBJECT_INDEX_DEVICE);
             ShowDebugMsgData("Hardware Reference   : ", baHardwareReference);
 
             IInterfaceObjectDevice devInterfaceObject = new CSInterfaceObjectDevice(
@@ -610,7 +610,7 @@ namespace Dratalix.CS.ServiceApp
             ShowDebugMsgData("Hardware type (DB)    : ", baHardwareTypeArray_DB);
 
             ShowDebugMsg("Read property 'hardware type' from device...");
-            byte[] baHardwareTypeArray_Device = CSPropertyAccess.ReadPropertyHardwareType(_devMgmnt, CSDLConst.bIO_IDX_0_DEVICE);
+            byte[] baHardwareTypeArray_Device = CSPropertyAccess.ReadPropertyHardwareType(_devMgmnt, ConstsIntObj.bINTERFACE_OBJECT_INDEX_DEVICE);
             ShowDebugMsgData("Hardware type (Device): ", baHardwareTypeArray_Device);
 
             ShowDebugMsg("Check hardware type...");
@@ -650,7 +650,7 @@ namespace Dratalix.CS.ServiceApp
             ShowDebugMsg("Manufacturer id (DB)    : {0}", wManufacturerId);
 
             ShowDebugMsg("Read property 'manufacturer id' from device...");
-            ushort wManufactureridFromDevice = CSPropertyAccess.ReadPropertyManufacturerId(_devMgmnt, CSDLConst.bIO_IDX_0_DEVICE);
+            ushort wManufactureridFromDevice = CSPropertyAccess.ReadPropertyManufacturerId(_devMgmnt, ConstsIntObj.bINTERFACE_OBJECT_INDEX_DEVICE);
             ShowDebugMsg("Manufacturer id (Device): {0}", wManufactureridFromDevice);
 
             ShowDebugMsg("Check manufacturer id...");
@@ -746,12 +746,12 @@ namespace Dratalix.CS.ServiceApp
             // entries, which is read separately.
             for (ushort wIoListIndex = 1; wIoListIndex <= wNumberOfInterfaceObjects; wIoListIndex++)
             {
-                byte bObjectIndex = CSDLConst.bIO_IDX_0_DEVICE;
+                byte bObjectIndex = ConstsIntObj.bINTERFACE_OBJECT_INDEX_DEVICE;
                 ushort wObjectType = CSPropertyAccess.ReadPropertyIoList_Element(_devMgmnt, bObjectIndex, wIoListIndex);
                 // Only entries of the update object type are counted. The first one found is taken
                 // as ApplicationAndStack and the second as Updater. Any further one is marked
                 // Unknown and reported as an unknown device model.
-                if (wObjectType == CSDLConst.wIO_TYPE_55555_UPDATE)
+                if (wObjectType == ConstsIntObj.wINTERFACE_OBJECT_TYPE_UPDATE)
                 {
                     EnumUpdateFileUsage eUsage = EnumUpdateFileUsage.Unknown;
                     if (liInterfaceObjectsUpdate.Count == 0)

@@ -1,5 +1,4 @@
 using log4net;
-using System;
 
 namespace Dratalix.CS.ServiceApp
 {
@@ -133,8 +132,7 @@ namespace Dratalix.CS.ServiceApp
         #region Private methods
 
         /// <summary>
-        /// Without arguments the text is taken as it is, so braces in it do no harm; a format that
-        /// does not fit its arguments is written unformatted.
+        /// Without arguments the text is taken as it is, so braces in it do no harm.
         /// </summary>
         private static string FormatMessage(string _sFormat, object[] _obj)
         {
@@ -143,14 +141,7 @@ namespace Dratalix.CS.ServiceApp
                 return _sFormat;
             }
 
-            try
-            {
-                return string.Format(_sFormat, _obj);
-            }
-            catch (FormatException)
-            {
-                return _sFormat;
-            }
+            return string.Format(_sFormat, _obj);
         }
 
         #endregion

@@ -9,20 +9,14 @@ namespace Knx.Ets.Sdk.MasterData
         /// <summary>
         /// Setup: mask version _wVersion, e.g. 0x07B0 gives Id "MV-07B0".
         /// </summary>
-        public MaskVersion(Root _root, ushort _wVersion, string _sName = null)
-            : base(_root, GetId(_wVersion))
+        public MaskVersion(Root _root, ushort _wVersion)
+            : base(_root, string.Format("MV-{0:X4}", _wVersion))
         {
             Version = _wVersion;
-            Name = _sName ?? Id;
         }
 
         public ushort Version { get; }
         public string Name { get; }
         public byte[] MgmtDescriptor01 { get; }
-
-        internal static string GetId(ushort _wVersion)
-        {
-            return string.Format("MV-{0:X4}", _wVersion);
-        }
     }
 }

@@ -6,17 +6,10 @@ namespace Knx.Ets.Sdk.MasterData
     /// </summary>
     public class MediumType : DomObject
     {
-        /// <summary>
-        /// Setup: the medium with this number.
-        /// </summary>
-        public MediumType(Root _root, uint _dwNumber, string _sName)
+        internal MediumType(Root _root, uint _dwNumber)
             : base(_root)
         {
             Number = _dwNumber;
-            Name = _sName;
-            Text = _sName;
-            // Powerline and RF lines have a domain address (2 and 6 bytes).
-            DomainAddressLength = (short)(_dwNumber == 1 ? 2 : (_dwNumber == 2 ? 6 : 0));
         }
 
         public uint Number { get; }

@@ -12,22 +12,17 @@ namespace Knx.Ets.Sdk.Network
     /// </summary>
     public class DeviceManagement : IDisposable
     {
-        private readonly Root m_root;
         private readonly Device m_device;
         private bool m_fConnected;
         private int m_nMaxUsedApduLength = 15;
 
-        internal DeviceManagement(Root _root, Device _device, bool _fConnectionless)
+        internal DeviceManagement(Device _device)
         {
-            m_root = _root;
             m_device = _device;
         }
 
-        /// <summary>
-        /// Access level of the connection: 15, the level without authorization.
-        /// </summary>
-        public byte AccessLevel { get { return 15; } }
-        public bool IsDirectConnection { get { return false; } }
+        public byte AccessLevel { get { throw new NotSupportedException(); } }
+        public bool IsDirectConnection { get { throw new NotSupportedException(); } }
         public int MaxApduLength { get { return GetBusDevice().MaxApduLength; } }
 
         /// <summary>
@@ -57,7 +52,7 @@ namespace Knx.Ets.Sdk.Network
             m_fConnected = false;
         }
 
-        public DeviceDescriptor GetDeviceDescriptor() { return new DeviceDescriptor(new MaskVersion(m_root, GetConnectedDevice().MaskVersion)); }
+        public DeviceDescriptor GetDeviceDescriptor() { return new DeviceDescriptor(new MaskVersion(m_device.Root, GetConnectedDevice().MaskVersion)); }
 
         /// <summary>
         /// The bytes the device holds for the element range (size is what the caller expects).
@@ -74,12 +69,12 @@ namespace Knx.Ets.Sdk.Network
 
         public void WriteProperty(byte objectIndex, byte propertyId, PropType propertyType, ushort startElement, ushort count, byte[] data, byte[] mask, WriteOptions writeOptions)
         {
-            throw NotSimulated("WriteProperty");
+            throw new NotSupportedException();
         }
 
         public void CompareProperty(byte objectIndex, byte propertyId, PropType propertyType, ushort startElement, ushort count, byte[] data, byte[] mask)
         {
-            throw NotSimulated("CompareProperty");
+            throw new NotSupportedException();
         }
 
         /// <summary>
@@ -111,17 +106,17 @@ namespace Knx.Ets.Sdk.Network
 
         public byte ReadFunctionProperty(byte objectIndex, byte propertyId, byte[] data, ref byte[] returnedBytes)
         {
-            throw NotSimulated("ReadFunctionProperty");
+            throw new NotSupportedException();
         }
 
-        public byte LocateObject(ushort objectType, byte occurrence) { throw NotSimulated("LocateObject"); }
+        public byte LocateObject(ushort objectType, byte occurrence) { throw new NotSupportedException(); }
 
         public void WriteMemory(ResourceAddressSpace addressSpace, uint startAddress, byte[] data, byte[] mask, WriteOptions writeOptions)
         {
             GetConnectedDevice().WriteMemory(startAddress, data, mask);
         }
 
-        public void TryChangeAuthorization(uint newBcuKey, byte maxAccessLevel) { throw NotSimulated("TryChangeAuthorization"); }
+        public void TryChangeAuthorization(uint newBcuKey, byte maxAccessLevel) { throw new NotSupportedException(); }
 
         private SimulatedBusDevice GetBusDevice()
         {
@@ -140,11 +135,6 @@ namespace Knx.Ets.Sdk.Network
                 throw new InvalidOperationException(string.Format("No connection to device {0}.", m_device.IndividualAddressString));
             }
             return GetBusDevice();
-        }
-
-        private static NotSupportedException NotSimulated(string _sService)
-        {
-            return new NotSupportedException(_sService + " is not simulated by the stand-in bus device.");
         }
     }
 }

@@ -4,23 +4,20 @@ using Knx.Ets.Sdk.MasterData;
 namespace Knx.Ets.Sdk.Network
 {
     /// <summary>
-    /// The local bus interface the host talks through. Defaults: address 1.1.255, APDU length 254, TP.
+    /// The local bus interface the host talks through: address 1.1.255, APDU length 254.
     /// </summary>
     public class LocalGatewayConfiguration
     {
-        internal LocalGatewayConfiguration(Root _root)
+        internal LocalGatewayConfiguration()
         {
             IndividualAddress = 0x11FF;
             ApduLength = 254;
-            MaskVersion = new MaskVersion(_root, 0x07B0, "Local interface");
-            MediumType = new MediumType(_root, 0, "TP");
-            DomainAddressAsByteArray = new byte[0];
         }
 
-        /// <summary>Setup: the interface's individual address (area/line = the local line).</summary>
-        public ushort IndividualAddress { get; set; }
-        /// <summary>Setup: the largest APDU the interface carries.</summary>
-        public int ApduLength { get; set; }
+        /// <summary>The interface's individual address (area/line = the local line).</summary>
+        public ushort IndividualAddress { get; }
+        /// <summary>The largest APDU the interface carries.</summary>
+        public int ApduLength { get; }
         public int RepeaterFlag { get; }
         public MaskVersion MaskVersion { get; }
         public byte[] DomainAddressAsByteArray { get; }

@@ -45,6 +45,8 @@ namespace Knx.Ets.Sdk.Network
         private const byte bRESULT_NOTHING_LOADED = 0x01;
         private const byte bRESULT_UNKNOWN_COMMAND = 0xFF;
         private const ushort wIO_TYPE_UPDATE = 55555;
+        /// <summary>Base address an allocation (load event 3, 0x0B) puts into PID 7 of the object.</summary>
+        private const uint dwALLOCATION_BASE_ADDRESS = 0x4000;
         /// <summary>Bus time of a written byte (TP1, 9600 bit/s: about 1 ms), so a download runs at bus speed.</summary>
         private const int nWRITE_MEMORY_MS_PER_BYTE = 1;
 
@@ -73,21 +75,16 @@ namespace Knx.Ets.Sdk.Network
             MaskVersion = _wMaskVersion;
             MaxApduLength = 254;
             IsReachable = true;
-            AllocationBaseAddress = 0x4000;
         }
 
         /// <summary>Mask version reported by the device descriptor.</summary>
-        public ushort MaskVersion { get; set; }
+        public ushort MaskVersion { get; }
         /// <summary>Largest APDU the device accepts.</summary>
-        public int MaxApduLength { get; set; }
+        public int MaxApduLength { get; }
         /// <summary>False: the device does not answer (Connect and every access throw).</summary>
         public bool IsReachable { get; set; }
-        /// <summary>Base address an allocation (load event 3, 0x0B) puts into PID 7 of the object.</summary>
-        public uint AllocationBaseAddress { get; set; }
         /// <summary>Load event (1-4) the device refuses: it answers Error (3) and enters that state. 0 = none.</summary>
         public byte RefusedLoadEvent { get; set; }
-        /// <summary>Number of the next memory writes that throw (each failure counts down by one).</summary>
-        public int WriteMemoryFailures { get; set; }
         /// <summary>Restarts received.</summary>
         public int RestartCount { get; private set; }
         /// <summary>Factory resets received (update control 00 00 02).</summary>
@@ -120,15 +117,14 @@ namespace Knx.Ets.Sdk.Network
         /// <summary>
         /// Sets the version that an image loaded into update object _bObjectIndex reports (the add-in never sends
         /// it): on LoadCompleted it becomes the object's PID 0x19; once activated and restarted also the running
-        /// version (object 0 PID 0x19), with _baAppSwVersion (3 bytes; default major, minor, 0 of the version)
-        /// as application part of PID 0xC9.
+        /// version (object 0 PID 0x19), with major, minor, 0 of the version as application part of PID 0xC9.
         /// </summary>
-        public void SetImageVersion(byte _bObjectIndex, ushort _wVersion, byte[] _baAppSwVersion = null)
+        public void SetImageVersion(byte _bObjectIndex, ushort _wVersion)
         {
             lock (m_lock)
             {
                 m_dictImageVersions[_bObjectIndex] = _wVersion;
-                m_dictImageAppSwVersions[_bObjectIndex] = _baAppSwVersion ?? new byte[] { (byte)(_wVersion >> 8), (byte)_wVersion, 0 };
+                m_dictImageAppSwVersions[_bObjectIndex] = new byte[] { (byte)(_wVersion >> 8), (byte)_wVersion, 0 };
             }
         }
 
@@ -137,7 +133,7 @@ namespace Knx.Ets.Sdk.Network
         /// number, running version, software version, schema version 1, hardware reference ending in
         /// _bHardwareVersion, IO list 0,1,2,3,4,55555,55555), object 4 (program version of the application) and the
         /// update objects 5 ("APP_UPDATE", application and stack) and 6 ("UPDATER"), both loaded with the given
-        /// versions; allocations answer AllocationBaseAddress.
+        /// versions; allocations answer 0x4000.
         /// </summary>
         public void SetUpUpdateDevice(ushort _wManufacturerId, byte[] _baHardwareType, ushort _wApplicationNumber, byte _bApplicationVersion,
             ushort _wRunningVersion, ushort _wAppObjectVersion, ushort _wUpdaterObjectVersion, byte _bHardwareVersion = 0)
@@ -172,7 +168,7 @@ namespace Knx.Ets.Sdk.Network
             SetProperty(_bObjectIndex, bPID_OBJECT_NAME, PropType.PDT_UNSIGNED_CHAR, Encoding.ASCII.GetBytes(_sName.PadRight(13)));
             SetProperty(_bObjectIndex, bPID_LOAD_STATE_CONTROL, PropType.PDT_CONTROL, new[] { bSTATE_LOADED });
             SetProperty(_bObjectIndex, bPID_VERSION, PropType.PDT_VERSION, Word(_wVersion));
-            SetProperty(_bObjectIndex, bPID_TABLE_REFERENCE, PropType.PDT_UNSIGNED_LONG, DWord(AllocationBaseAddress));
+            SetProperty(_bObjectIndex, bPID_TABLE_REFERENCE, PropType.PDT_UNSIGNED_LONG, DWord(dwALLOCATION_BASE_ADDRESS));
         }
 
         #endregion
@@ -247,7 +243,7 @@ namespace Knx.Ets.Sdk.Network
                 }
                 else if ((u_bEvent == bLOAD_EVENT_ADDITIONAL) && (u_bState == bSTATE_LOADING) && (_baData.Length >= 6) && (_baData[1] == bADDITIONAL_ALLOCATION))
                 {
-                    m_dictPropertyValues[Key(_bObjectIndex, bPID_TABLE_REFERENCE)] = DWord(AllocationBaseAddress);
+                    m_dictPropertyValues[Key(_bObjectIndex, bPID_TABLE_REFERENCE)] = DWord(dwALLOCATION_BASE_ADDRESS);
                     m_dictPropertyTypes[Key(_bObjectIndex, bPID_TABLE_REFERENCE)] = PropType.PDT_UNSIGNED_LONG;
                 }
                 else
@@ -292,11 +288,6 @@ namespace Knx.Ets.Sdk.Network
             System.Threading.Thread.Sleep(_baData.Length * nWRITE_MEMORY_MS_PER_BYTE);
             lock (m_lock)
             {
-                if (WriteMemoryFailures > 0)
-                {
-                    WriteMemoryFailures--;
-                    throw new TimeoutException(string.Format("Memory write at 0x{0:X4} was not confirmed.", _dwAddress));
-                }
                 for (int i = 0; i < _baData.Length; i++)
                 {
                     byte u_bOld;
@@ -350,8 +341,7 @@ namespace Knx.Ets.Sdk.Network
 
         private int GetElementSize(byte _bObjectIndex, byte _bPropertyId)
         {
-            PropType u_eType = m_dictPropertyTypes[Key(_bObjectIndex, _bPropertyId)];
-            return PropTypeExtension.HasByteCount(u_eType) ? PropTypeExtension.GetByteCountForReadAccess(u_eType) : 1;
+            return PropTypeExtension.GetByteCountForReadAccess(m_dictPropertyTypes[Key(_bObjectIndex, _bPropertyId)]);
         }
 
         private static ushort Key(byte _bObjectIndex, byte _bPropertyId) { return (ushort)((_bObjectIndex << 8) | _bPropertyId); }

@@ -6,7 +6,7 @@ namespace Knx.Ets.Sdk.Product
     /// </summary>
     public class ApplicationOptions
     {
-        internal ApplicationOptions(bool _fSupportsExtendedMemoryServices) { SupportsExtendedMemoryServices = _fSupportsExtendedMemoryServices; }
+        internal ApplicationOptions() { }
         public bool SupportsExtendedMemoryServices { get; }
     }
 }

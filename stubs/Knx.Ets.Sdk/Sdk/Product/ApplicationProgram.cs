@@ -11,14 +11,14 @@ namespace Knx.Ets.Sdk.Product
         /// <summary>
         /// Setup: an application program of _manufacturer for devices of _maskVersion.
         /// </summary>
-        public ApplicationProgram(Root _root, Manufacturer _manufacturer, MaskVersion _maskVersion, ushort _wApplicationNumber, byte _bApplicationVersion, bool _fSupportsExtendedMemoryServices = false)
+        public ApplicationProgram(Root _root, Manufacturer _manufacturer, MaskVersion _maskVersion, ushort _wApplicationNumber, byte _bApplicationVersion)
             : base(_root)
         {
             Manufacturer = _manufacturer;
             MaskVersion = _maskVersion;
             ApplicationNumber = _wApplicationNumber;
             ApplicationVersion = _bApplicationVersion;
-            ApplicationProgramOptions = new ApplicationOptions(_fSupportsExtendedMemoryServices);
+            ApplicationProgramOptions = new ApplicationOptions();
         }
 
         public Manufacturer Manufacturer { get; }

@@ -1,4 +1,5 @@
 // Stands in for the host tool's SDK (Knx.Ets.Sdk); not the host's code.
+using System;
 using System.Collections.Generic;
 
 namespace Knx.Ets.Sdk.Project
@@ -8,8 +9,6 @@ namespace Knx.Ets.Sdk.Project
     /// </summary>
     public class AdditionalDeviceAddressCollection : DomObject
     {
-        private readonly List<ushort> m_liAddresses = new List<ushort>();
-
         internal AdditionalDeviceAddressCollection(Device _parent)
             : base(_parent.Root)
         {
@@ -17,10 +16,10 @@ namespace Knx.Ets.Sdk.Project
         }
 
         public Device Parent { get; }
-        public ushort this[int index] { get { return m_liAddresses[index]; } }
-        public int Count { get { return m_liAddresses.Count; } }
-        public void Add(ushort additionalAddress) { m_liAddresses.Add(additionalAddress); }
-        public void Add(IEnumerable<ushort> additionalAddresses) { m_liAddresses.AddRange(additionalAddresses); }
-        public IEnumerator<ushort> GetEnumerator() { return new List<ushort>(m_liAddresses).GetEnumerator(); }
+        public ushort this[int index] { get { throw new NotSupportedException(); } }
+        public int Count { get { throw new NotSupportedException(); } }
+        public void Add(ushort additionalAddress) { throw new NotSupportedException(); }
+        public void Add(IEnumerable<ushort> additionalAddresses) { throw new NotSupportedException(); }
+        public IEnumerator<ushort> GetEnumerator() { throw new NotSupportedException(); }
     }
 }

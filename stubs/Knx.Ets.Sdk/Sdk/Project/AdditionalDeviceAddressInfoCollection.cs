@@ -1,4 +1,5 @@
 // Stands in for the host tool's SDK (Knx.Ets.Sdk); not the host's code.
+using System;
 using System.Collections.Generic;
 
 namespace Knx.Ets.Sdk.Project
@@ -17,13 +18,7 @@ namespace Knx.Ets.Sdk.Project
         public Device Parent { get; }
         public AdditionalDeviceAddressInfo this[int index] { get { return ItemAt<AdditionalDeviceAddressInfo>(index); } }
 
-        public void Add(IEnumerable<ushort> additionalAddresses)
-        {
-            foreach (ushort u_wAddress in additionalAddresses)
-            {
-                AddItem(new AdditionalDeviceAddressInfo(this, u_wAddress));
-            }
-        }
+        public void Add(IEnumerable<ushort> additionalAddresses) { throw new NotSupportedException(); }
 
         public new IEnumerator<AdditionalDeviceAddressInfo> GetEnumerator() { return Items<AdditionalDeviceAddressInfo>().GetEnumerator(); }
     }

@@ -1,6 +1,6 @@
 // Stands in for the host tool's SDK (Knx.Ets.Sdk); not the host's code.
+using System;
 using System.Collections.Generic;
-using System.Linq;
 using Knx.Ets.Common.Types.Enumerations;
 
 namespace Knx.Ets.Sdk.Project
@@ -35,43 +35,12 @@ namespace Knx.Ets.Sdk.Project
         /// The enclosing part; null for a top-level building.
         /// </summary>
         public BuildingPart ParentBuildingPart { get { return ParentCollection.Owner; } }
-        internal BuildingPartCollection ParentCollection { get; private set; }
-        public void Link(Device device) { Devices.AddItem(device); }
-
-        public void Link(IEnumerable<Device> devices)
-        {
-            foreach (Device u_device in devices.ToList())
-            {
-                Link(u_device);
-            }
-        }
-
-        public void Unlink(Device device) { Devices.RemoveItem(device); }
-
-        public void Unlink(IEnumerable<Device> devices)
-        {
-            foreach (Device u_device in devices.ToList())
-            {
-                Unlink(u_device);
-            }
-        }
-
-        /// <summary>
-        /// Moves the part (with its subtree) below this part.
-        /// </summary>
-        public void Move(BuildingPart sourceBuildingPart)
-        {
-            sourceBuildingPart.ParentCollection.RemoveItem(sourceBuildingPart);
-            sourceBuildingPart.ParentCollection = BuildingParts;
-            BuildingParts.AddItem(sourceBuildingPart);
-        }
-
-        public void Move(IEnumerable<BuildingPart> sourceBuildingParts)
-        {
-            foreach (BuildingPart u_buildingPart in sourceBuildingParts.ToList())
-            {
-                Move(u_buildingPart);
-            }
-        }
+        internal BuildingPartCollection ParentCollection { get; }
+        public void Link(Device device) { throw new NotSupportedException(); }
+        public void Link(IEnumerable<Device> devices) { throw new NotSupportedException(); }
+        public void Unlink(Device device) { throw new NotSupportedException(); }
+        public void Unlink(IEnumerable<Device> devices) { throw new NotSupportedException(); }
+        public void Move(BuildingPart sourceBuildingPart) { throw new NotSupportedException(); }
+        public void Move(IEnumerable<BuildingPart> sourceBuildingParts) { throw new NotSupportedException(); }
     }
 }

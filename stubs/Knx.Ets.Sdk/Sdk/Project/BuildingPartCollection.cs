@@ -1,7 +1,6 @@
 // Stands in for the host tool's SDK (Knx.Ets.Sdk); not the host's code.
 using System.Collections.Generic;
 using System.Linq;
-using Knx.Ets.Common.Types.Enumerations;
 
 namespace Knx.Ets.Sdk.Project
 {
@@ -29,24 +28,6 @@ namespace Knx.Ets.Sdk.Project
         /// The part with this Puid, or null.
         /// </summary>
         public BuildingPart this[ushort address] { get { return Items<BuildingPart>().FirstOrDefault(u_buildingPart => u_buildingPart.Puid == address); } }
-
-        /// <summary>
-        /// Setup: adds a building part.
-        /// </summary>
-        public BuildingPart Add(BuildingPartType _eType, string _sName)
-        {
-            BuildingPart u_buildingPart = new BuildingPart(this, _eType, _sName);
-            AddItem(u_buildingPart);
-            return u_buildingPart;
-        }
-
-        /// <summary>
-        /// The parts of this collection and all their sub-parts.
-        /// </summary>
-        internal IEnumerable<BuildingPart> AllBuildingParts()
-        {
-            return Items<BuildingPart>().SelectMany(u_buildingPart => new[] { u_buildingPart }.Concat(u_buildingPart.BuildingParts.AllBuildingParts()));
-        }
 
         public new IEnumerator<BuildingPart> GetEnumerator() { return Items<BuildingPart>().GetEnumerator(); }
     }

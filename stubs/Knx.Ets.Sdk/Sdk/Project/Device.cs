@@ -44,9 +44,6 @@ namespace Knx.Ets.Sdk.Project
             IndividualAddressLoaded = true;
             MediumConfigLoaded = true;
             ParametersLoaded = true;
-            MaxRoutingApduLength = 254;
-            PersistedUniqueIdentifier = Guid.NewGuid();
-            LastModified = DateTime.Now;
         }
 
         /// <summary>
@@ -112,14 +109,10 @@ namespace Knx.Ets.Sdk.Project
         public uint DownloadCounter { get; set; }
         public byte[] SerialNumber { get; set; }
 
-        /// <summary>Setup: whether the device is a coupler (line/area coupler) of the topology.</summary>
-        public bool IsCoupler { get; set; }
-        /// <summary>Setup: largest APDU a coupler routes.</summary>
-        public ushort MaxRoutingApduLength { get; set; }
-        /// <summary>Setup: whether a tool key is loaded (secure device).</summary>
-        public bool IsToolKeyLoaded { get; set; }
-        /// <summary>Setup: whether the device is locked for editing.</summary>
-        public bool LockedForEditing { get; set; }
+        public bool IsCoupler { get; }
+        public ushort MaxRoutingApduLength { get; }
+        public bool IsToolKeyLoaded { get; }
+        public bool LockedForEditing { get; }
         public bool Broken { get; }
         public string DeviceAuthenticationCode { get; }
         public byte[] DeviceAuthenticationCodeHash { get; }

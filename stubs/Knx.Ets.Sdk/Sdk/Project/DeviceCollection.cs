@@ -1,4 +1,5 @@
 // Stands in for the host tool's SDK (Knx.Ets.Sdk); not the host's code.
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using Knx.Ets.Sdk.Product;
@@ -37,18 +38,7 @@ namespace Knx.Ets.Sdk.Project
             return u_device;
         }
 
-        /// <summary>
-        /// Removes the device from the installation, its line and every building part.
-        /// </summary>
-        public void Delete(Device device)
-        {
-            RemoveItem(device);
-            device.Line?.Devices.RemoveItem(device);
-            foreach (BuildingPart u_buildingPart in Parent.Buildings.AllBuildingParts())
-            {
-                u_buildingPart.Devices.RemoveItem(device);
-            }
-        }
+        public void Delete(Device device) { throw new NotSupportedException(); }
 
         public new IEnumerator<Device> GetEnumerator() { return Items<Device>().GetEnumerator(); }
     }

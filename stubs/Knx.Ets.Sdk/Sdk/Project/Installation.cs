@@ -11,12 +11,9 @@ namespace Knx.Ets.Sdk.Project
         internal Installation(Project _project)
             : base(_project)
         {
-            Name = "Default";
             Areas = new AreaCollection(this);
             Buildings = new BuildingPartCollection(this, null);
             AllDevices = new DeviceCollection(this);
-            RoutingMulticastAddress = IPAddress.Parse("224.0.23.12");
-            MulticastTtl = 16;
         }
 
         public AreaCollection Areas { get; }

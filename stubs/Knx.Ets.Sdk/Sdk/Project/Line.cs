@@ -15,7 +15,7 @@ namespace Knx.Ets.Sdk.Project
             Address = _wAddress;
             Name = _sName;
             // Medium number 0 is TP.
-            MediumType = _mediumType ?? new MediumType(Root, 0, "TP");
+            MediumType = _mediumType ?? new MediumType(Root, 0);
             Devices = new RefDeviceCollection(Root);
         }
 

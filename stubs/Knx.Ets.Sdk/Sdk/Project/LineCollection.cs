@@ -51,23 +51,9 @@ namespace Knx.Ets.Sdk.Project
         public IEnumerable<Line> Add(string name, MediumType mediumType = null) { return Add(name, 1, mediumType); }
         public IEnumerable<Line> Add(MediumType mediumType = null) { return Add(string.Empty, 1, mediumType); }
 
-        /// <summary>
-        /// Adds _copyCount lines with the name and medium of each source line (devices are not copied).
-        /// </summary>
-        public IEnumerable<Line> Copy(IEnumerable<Line> sourceLines, ushort copyCount)
-        {
-            return sourceLines.ToList().SelectMany(u_line => Add(u_line.Name, copyCount, u_line.MediumType)).ToList();
-        }
-
-        public void Delete(Line line) { RemoveItem(line); }
-
-        public void Delete(IEnumerable<Line> lines)
-        {
-            foreach (Line u_line in lines.ToList())
-            {
-                RemoveItem(u_line);
-            }
-        }
+        public IEnumerable<Line> Copy(IEnumerable<Line> sourceLines, ushort copyCount) { throw new NotSupportedException(); }
+        public void Delete(Line line) { throw new NotSupportedException(); }
+        public void Delete(IEnumerable<Line> lines) { throw new NotSupportedException(); }
 
         public new IEnumerator<Line> GetEnumerator() { return Items<Line>().GetEnumerator(); }
     }

@@ -16,7 +16,6 @@ namespace Knx.Ets.Sdk.Project
             Name = _sName;
             Value = _value;
             IsActive = true;
-            UniqueId = Id;
         }
 
         public Device Parent { get; }

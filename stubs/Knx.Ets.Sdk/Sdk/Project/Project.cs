@@ -15,13 +15,8 @@ namespace Knx.Ets.Sdk.Project
             : base(null)
         {
             Name = _sName;
-            Root.OpenProject = this;
             DefaultInstallation = new Installation(this);
             AddinData = new AddinDataCollection(this);
-            ProjectStart = DateTime.Now;
-            ProjectEnd = DateTime.Now;
-            LastModified = DateTime.Now;
-            ImportDate = DateTime.Now;
         }
 
         public static uint MaxNameLength { get { return 255; } }

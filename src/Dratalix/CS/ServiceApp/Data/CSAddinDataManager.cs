@@ -112,11 +112,6 @@ namespace Dratalix.CS.ServiceApp.Data
 		private List<string> GetNamesOfDataEntries( string _sRegExPattern )
 		{
 			List<string> liNames				= new List<string>();
-			if (m_project == null)
-			{
-				return liNames;
-			}
-
 			foreach (IAddinData addinData in m_project.AddinData)
 			{
 				if (addinData.AddinId != m_sAppId)

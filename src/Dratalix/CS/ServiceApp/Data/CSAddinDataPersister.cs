@@ -86,11 +86,6 @@ namespace Dratalix.CS.ServiceApp.Data
 		/// </summary>
 		public bool WriteDataEntry( IDataEntry _dataEntry, bool _fOverwriteExisting = true )
 		{
-			if ((_dataEntry == null) || string.IsNullOrEmpty(_dataEntry.Name) || (m_project == null))
-			{
-				return false;
-			}
-
 			try
 			{
 				IAddinData addinData			= FindAddinData(_dataEntry.Name);
@@ -149,11 +144,6 @@ namespace Dratalix.CS.ServiceApp.Data
 
 		public void WriteXmlDocument( string _sName, XmlDocument _xmlDoc, bool _fOverrideIfExists = true )
 		{
-			if (_xmlDoc == null)
-			{
-				return;
-			}
-
 			byte[] baData;
 			using (MemoryStream ms = new MemoryStream())
 			{
@@ -174,11 +164,6 @@ namespace Dratalix.CS.ServiceApp.Data
 		/// </summary>
 		private IAddinData FindAddinData( string _sName )
 		{
-			if ((m_project == null) || string.IsNullOrEmpty(_sName))
-			{
-				return null;
-			}
-
 			foreach (IAddinData addinData in m_project.AddinData)
 			{
 				if ((addinData.Name == _sName) && (addinData.AddinId == m_sAppId))

@@ -581,8 +581,7 @@ namespace Dratalix.CS.ServiceApp.Data
 		}
 
 		/// <summary>
-		/// Release notes carry their software version; for software entries it is the version of
-		/// usage "application" (app) or "updater" (updater). Null for a null entry.
+		/// The software version of usage "application" of an app entry. Null for a null entry.
 		/// </summary>
 		public string GetSWVersionFromUpdateData( IUpdateDataEntry _updateData )
 		{
@@ -591,19 +590,12 @@ namespace Dratalix.CS.ServiceApp.Data
 				return null;
 			}
 
-			IUpdateDataEntryReleaseNotes updateDataReleaseNotes = _updateData as IUpdateDataEntryReleaseNotes;
-			if (updateDataReleaseNotes != null)
-			{
-				return updateDataReleaseNotes.SWVersion;
-			}
-
 			IUpdateDataEntrySoftware updateDataSoftware = _updateData as IUpdateDataEntrySoftware;
 			if ((updateDataSoftware != null) && (updateDataSoftware.SoftwareVersions != null))
 			{
-				string sUsage					= (updateDataSoftware is IUpdateDataEntrySoftwareUpdater) ? MetaSoftwareVersion.sUSAGE_UPDATER : MetaSoftwareVersion.sUSAGE_APPLICATION;
 				foreach (SoftwareVersion softwareVersion in updateDataSoftware.SoftwareVersions)
 				{
-					if (softwareVersion.Usage == sUsage)
+					if (softwareVersion.Usage == MetaSoftwareVersion.sUSAGE_APPLICATION)
 					{
 						return softwareVersion.SWVersion;
 					}
@@ -752,7 +744,7 @@ namespace Dratalix.CS.ServiceApp.Data
 			}
 		}
 
-		private static CSMetaReleaseNotes CreateMetaReleaseNotes( IUpdateDataEntryReleaseNotes _updateDataReleaseNotes, ILogger _log )
+		private CSMetaReleaseNotes CreateMetaReleaseNotes( IUpdateDataEntryReleaseNotes _updateDataReleaseNotes )
 		{
 			if ((_updateDataReleaseNotes == null) || (_updateDataReleaseNotes.Data == null) || (_updateDataReleaseNotes.Data.Length == 0))
 			{
@@ -763,19 +755,14 @@ namespace Dratalix.CS.ServiceApp.Data
 			{
 				using (MemoryStream ms = new MemoryStream(_updateDataReleaseNotes.Data))
 				{
-					return new CSMetaReleaseNotes(_log, ms);
+					return new CSMetaReleaseNotes(m_log, ms);
 				}
 			}
 			catch (Exception e)
 			{
-				_log.Error("Release notes '{0}' not readable: {1}", _updateDataReleaseNotes.FileName, e.Message);
+				m_log.Error("Release notes '{0}' not readable: {1}", _updateDataReleaseNotes.FileName, e.Message);
 				return null;
 			}
-		}
-
-		private CSMetaReleaseNotes CreateMetaReleaseNotes( IUpdateDataEntryReleaseNotes _updateDataReleaseNotes )
-		{
-			return CreateMetaReleaseNotes(_updateDataReleaseNotes, m_log);
 		}
 
 		/// <summary>

@@ -1,4 +1,5 @@
 // Stands in for the host tool's SDK (Knx.Ets.Sdk); not the host's code.
+using System;
 using System.Xml;
 using Knx.Ets.Common.Resources;
 
@@ -12,17 +13,13 @@ namespace Knx.Ets.Sdk.AddIns.AddInViews
         private IEtsResources m_etsResources;
 
         /// <summary>
-        /// _configuration and _userConfiguration may be null (the add-in then reads its templates); null
-        /// _resources gives resources without images, null _hostNotification a HostNotification.
+        /// _configuration and _userConfiguration may be null (the add-in then reads its templates).
         /// </summary>
-        public InitializationContext(global::Knx.Ets.Sdk.Project.Project _project, XmlDocument _configuration, XmlDocument _userConfiguration,
-            IEtsResources _resources = null, IHostNotification _hostNotification = null)
+        public InitializationContext(global::Knx.Ets.Sdk.Project.Project _project, XmlDocument _configuration, XmlDocument _userConfiguration)
         {
             Project = _project;
             Configuration = _configuration;
             UserConfiguration = _userConfiguration;
-            m_etsResources = _resources;
-            HostNotification = _hostNotification ?? new HostNotification();
         }
 
         public global::Knx.Ets.Sdk.Project.Project Project { get; }
@@ -35,6 +32,6 @@ namespace Knx.Ets.Sdk.AddIns.AddInViews
 
         public XmlDocument Configuration { get; }
         public XmlDocument UserConfiguration { get; }
-        public IHostNotification HostNotification { get; }
+        public IHostNotification HostNotification { get { throw new NotSupportedException(); } }
     }
 }

@@ -4,17 +4,9 @@ using System;
 namespace Knx.Ets.Sdk.AddIns.AddInViews.EventArguments
 {
     /// <summary>
-    /// The status bar texts an add-in set (HostNotification.StatusbarTextChanged).
+    /// Status bar event data of the host. The adapter layer imports this namespace; nothing reads the type.
     /// </summary>
     public class StatusbarTextEventArgs : EventArgs
     {
-        public StatusbarTextEventArgs(string _sTextLeft, string _sTextRight)
-        {
-            TextLeft = _sTextLeft;
-            TextRight = _sTextRight;
-        }
-
-        public string TextLeft { get; }
-        public string TextRight { get; }
     }
 }
