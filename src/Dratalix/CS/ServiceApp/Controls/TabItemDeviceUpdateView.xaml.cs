@@ -3055,9 +3055,9 @@ namespace Dratalix.CS.ServiceApp.Controls
                 Knx.Ets.Sdk.Network.ResourceAddressSpace.Entity, 233u,
                 0u, _fDownloadAndAutoUpdate);
 
-            // High priority sets the worker delay to 100, otherwise 0. The duration estimate adds
+            // Low priority sets the worker delay to 100, otherwise 0. The duration estimate adds
             // its 20 % buffer under the same condition.
-            if (ucPrepareUpdateView.GetSelectedDownloadPriority() == EnumDownloadPriority.Hight)
+            if (ucPrepareUpdateView.GetSelectedDownloadPriority() == EnumDownloadPriority.Low)
             {
                 args.Delay = Convert.ToUInt32(100u);
             }
@@ -3092,7 +3092,7 @@ namespace Dratalix.CS.ServiceApp.Controls
 
         /// <summary>
         /// Estimate = bytes / transmission speed, in whole seconds, so the speed is taken as bytes
-        /// per second. Example: 48,000 bytes at 80 gives 600 s (10 min). With High priority 20 % is
+        /// per second. Example: 48,000 bytes at 80 gives 600 s (10 min). With Low priority 20 % is
         /// added, giving 720 s. Convert.ToInt32 rounds to the nearest integer, with halves going to
         /// even. A speed of zero makes the quotient infinite (NaN for zero bytes), and
         /// Convert.ToInt32 then throws OverflowException.
@@ -3102,7 +3102,7 @@ namespace Dratalix.CS.ServiceApp.Controls
             var dTimeInSec = (_nTotalNumberOfBytesToDownload) / _dTransmissionSpeed;
             var tsTimespan = new TimeSpan(0, 0, Convert.ToInt32(dTimeInSec));
 
-            if (ucPrepareUpdateView.GetSelectedDownloadPriority() == EnumDownloadPriority.Hight)
+            if (ucPrepareUpdateView.GetSelectedDownloadPriority() == EnumDownloadPriority.Low)
             {
                 var dTimeInSecPlusBuffer = (dTimeInSec) * 1.2;
                 tsTimespan = new TimeSpan(0, 0, Convert.ToInt32(dTimeInSecPlusBuffer));
