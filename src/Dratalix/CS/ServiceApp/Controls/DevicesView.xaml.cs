@@ -1489,7 +1489,16 @@ namespace Dratalix.CS.ServiceApp.Controls
 
         private void SelectTreeViewItem(TreeListViewItem _tvi, bool _fAllowMultiSelection, bool _fDontFireEventSelectionChanged = false)
         {
-            tvDevices.Select(_tvi, _fAllowMultiSelection, _fDontFireEventSelectionChanged);
+            if (_fAllowMultiSelection)
+            {
+                // Adds the item to the selection and keeps the others: the tree's Select clears
+                // them unless Ctrl is held, and it is not when a menu item is clicked.
+                _tvi.IsItemSelected = true;
+            }
+            else
+            {
+                tvDevices.Select(_tvi, _fAllowMultiSelection, _fDontFireEventSelectionChanged);
+            }
         }
 
         private void DeselectTreeViewItem(TreeListViewItem _tvi, bool _fDontFireEventSelectionChanged = false)
