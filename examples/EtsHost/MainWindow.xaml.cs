@@ -5,6 +5,7 @@ using System.Linq;
 using System.Reflection;
 using System.Windows;
 using System.Xml;
+using Knx.Ets.Common.Types.Enumerations;
 using Knx.Ets.Sdk.AddIns.AddInViews;
 using Knx.Ets.Sdk.MasterData;
 using Knx.Ets.Sdk.Network;
@@ -90,7 +91,8 @@ namespace EtsHost
         }
 
         /// <summary>
-        /// Area 1 with lines 1.1 and 1.2 and three devices of manufacturer 539 with hardware type 0000000A0B01.
+        /// Area 1 with lines 1.1 and 1.2 and three devices of manufacturer 539 with hardware type 0000000A0B01; the
+        /// first two are linked to room 1 on floor 1 of building 1, the third to no building part.
         /// </summary>
         private static Project CreateProject()
         {
@@ -100,8 +102,12 @@ namespace EtsHost
             Line u_line2 = u_area.Lines.Add("Line 2").First();
             ApplicationProgram u_app = new ApplicationProgram(u_project.Root, new Manufacturer(u_project.Root, wMANUFACTURER), new MaskVersion(u_project.Root, wMASK_VERSION), 0x0001, 0x10);
 
-            AddDevice(u_project, u_line1, 1, "Actuator 1", u_app);
-            AddDevice(u_project, u_line1, 2, "Actuator 2", u_app);
+            BuildingPart u_building = u_project.DefaultInstallation.Buildings.Add(BuildingPartType.Building, "Building 1");
+            BuildingPart u_floor = u_building.BuildingParts.Add(BuildingPartType.Floor, "Floor 1");
+            BuildingPart u_room = u_floor.BuildingParts.Add(BuildingPartType.Room, "Room 1");
+
+            u_room.Link(AddDevice(u_project, u_line1, 1, "Actuator 1", u_app));
+            u_room.Link(AddDevice(u_project, u_line1, 2, "Actuator 2", u_app));
             AddDevice(u_project, u_line2, 1, "Actuator 3", u_app);
             return u_project;
         }
@@ -110,13 +116,15 @@ namespace EtsHost
         /// Adds a device with a stand-in bus device in the state before an update (formats.md §4.7): running version
         /// 0x0101, application object 0x0101, updater object 0x0004; images loaded there report 0x0102 and 0x0005.
         /// </summary>
-        private static void AddDevice(Project _project, Line _line, ushort _wAddress, string _sName, ApplicationProgram _app)
+        private static Device AddDevice(Project _project, Line _line, ushort _wAddress, string _sName, ApplicationProgram _app)
         {
             SimulatedBusDevice u_busDevice = new SimulatedBusDevice(wMASK_VERSION);
             u_busDevice.SetUpUpdateDevice(wMANUFACTURER, baHW_TYPE, 0x0001, 0x10, 0x0101, 0x0101, 0x0004, 1);
             u_busDevice.SetImageVersion(5, 0x0102);
             u_busDevice.SetImageVersion(6, 0x0005);
-            _project.DefaultInstallation.AllDevices.Add(_line, _wAddress, _sName, wMANUFACTURER, baHW_TYPE, _app).BusDevice = u_busDevice;
+            Device u_device = _project.DefaultInstallation.AllDevices.Add(_line, _wAddress, _sName, wMANUFACTURER, baHW_TYPE, _app);
+            u_device.BusDevice = u_busDevice;
+            return u_device;
         }
 
         private static XmlDocument LoadXml(string _sXml)

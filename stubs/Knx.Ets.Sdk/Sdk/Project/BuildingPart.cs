@@ -36,7 +36,7 @@ namespace Knx.Ets.Sdk.Project
         /// </summary>
         public BuildingPart ParentBuildingPart { get { return ParentCollection.Owner; } }
         internal BuildingPartCollection ParentCollection { get; }
-        public void Link(Device device) { throw new NotSupportedException(); }
+        public void Link(Device device) { Devices.AddItem(device); }
         public void Link(IEnumerable<Device> devices) { throw new NotSupportedException(); }
         public void Unlink(Device device) { throw new NotSupportedException(); }
         public void Unlink(IEnumerable<Device> devices) { throw new NotSupportedException(); }

@@ -1,6 +1,7 @@
 // Stands in for the host tool's SDK (Knx.Ets.Sdk); not the host's code.
 using System.Collections.Generic;
 using System.Linq;
+using Knx.Ets.Common.Types.Enumerations;
 
 namespace Knx.Ets.Sdk.Project
 {
@@ -28,6 +29,16 @@ namespace Knx.Ets.Sdk.Project
         /// The part with this Puid, or null.
         /// </summary>
         public BuildingPart this[ushort address] { get { return Items<BuildingPart>().FirstOrDefault(u_buildingPart => u_buildingPart.Puid == address); } }
+
+        /// <summary>
+        /// Setup: adds a building part.
+        /// </summary>
+        public BuildingPart Add(BuildingPartType _eType, string _sName)
+        {
+            BuildingPart u_buildingPart = new BuildingPart(this, _eType, _sName);
+            AddItem(u_buildingPart);
+            return u_buildingPart;
+        }
 
         public new IEnumerator<BuildingPart> GetEnumerator() { return Items<BuildingPart>().GetEnumerator(); }
     }
