@@ -301,7 +301,7 @@ namespace DataFramework
 
           nPos = nPosClosingSqareBracket + 2;
           // The level is assumed to start exactly one character after ']'.
-          int nPosNextSpace = sLine.IndexOf(' ', nPos);
+          int nPosNextSpace = (nPos <= sLine.Length) ? sLine.IndexOf(' ', nPos) : -1;
 
           if (nPosNextSpace > -1)  // LogLevel found
           {
