@@ -21,6 +21,7 @@ namespace Knx.Ets.Sdk.Network
         public int RepeaterFlag { get; }
         public MaskVersion MaskVersion { get; }
         public byte[] DomainAddressAsByteArray { get; }
+        public int DomainAddress { get; }
         public MediumType MediumType { get; }
     }
 }

@@ -20,7 +20,7 @@ namespace DranoTra.Ets.Sdk.Network
         /// The array comes back from the SDK as is; this adapter does not copy it.
         /// </summary>
         public byte[] DomainAddressAsByteArray { get { return m_localGatewayConfiguration.DomainAddressAsByteArray; } }
-        public int DomainAddress { get { return m_localGatewayConfiguration.RepeaterFlag; } }
+        public int DomainAddress { get { return m_localGatewayConfiguration.DomainAddress; } }
         public int ApduLength { get { return m_localGatewayConfiguration.ApduLength; } }
         public IMediumType MediumType { get { return new MediumTypeAdapter(m_localGatewayConfiguration.MediumType); } }
     }
