@@ -61,9 +61,9 @@ namespace DranoTra.Ets.Sdk.Project
         {
             get
             {
-                // No null check is made here, unlike DeviceAdapter.Line, so the result is never
-                // null.
-                return new BuildingPartAdapter(this.m_buildingPart.ParentBuildingPart);
+                // As in DeviceAdapter.Line, the result is null when the SDK parent is null.
+                var parent = this.m_buildingPart.ParentBuildingPart;
+                return parent == null ? null : new BuildingPartAdapter(parent);
             }
         }
 
