@@ -19,11 +19,11 @@ namespace Dratalix.CS.Controls
         public const string sPROPERTY_NAME_ITEM_IS_CHECKABLE = "ItemIsCheckable";
 
         /// <summary>
-        /// Both properties are registered with TreeListView as owner type, so they apply to
-        /// instances of that derived class.
+        /// Both properties are registered with this control as owner type, so they also apply to
+        /// instances of derived classes.
         /// </summary>
-        public static readonly DependencyProperty EnableMultiSelectionProperty = DependencyProperty.Register(sPROPERTY_NAME_ENABLE_MULTI_SELECTION, typeof(bool), typeof(TreeListView), new FrameworkPropertyMetadata(true));
-        public static readonly DependencyProperty ItemIsCheckableProperty = DependencyProperty.Register(sPROPERTY_NAME_ITEM_IS_CHECKABLE, typeof(bool), typeof(TreeListView), new FrameworkPropertyMetadata(false));
+        public static readonly DependencyProperty EnableMultiSelectionProperty = DependencyProperty.Register(sPROPERTY_NAME_ENABLE_MULTI_SELECTION, typeof(bool), typeof(MultiSelectCheckableTreeView), new FrameworkPropertyMetadata(true));
+        public static readonly DependencyProperty ItemIsCheckableProperty = DependencyProperty.Register(sPROPERTY_NAME_ITEM_IS_CHECKABLE, typeof(bool), typeof(MultiSelectCheckableTreeView), new FrameworkPropertyMetadata(false));
 
         // Add Events
         public event EventHandler<RoutedPropertyChangedEventArgs<Object>> SelectedItemChanged;
@@ -147,7 +147,7 @@ namespace Dratalix.CS.Controls
             // selection.
             if (e.ChangedButton == MouseButton.Left && e.ClickCount == 1)
             {
-                MultiSelectCheckableTreeViewItem treeViewItem = GetTreeViewItem((FrameworkElement)e.OriginalSource);
+                MultiSelectCheckableTreeViewItem treeViewItem = GetTreeViewItem(e.OriginalSource as DependencyObject);
 
                 if (treeViewItem != null)
                 {
@@ -220,6 +220,19 @@ namespace Dratalix.CS.Controls
             if (_tvi.IsItemSelected)
             {
                 Deselect(_tvi);
+            }
+            else if (EnableMultiSelection)
+            {
+                ResetSelectionHasChanged();
+
+                SetIsItemSelected(_tvi, true);
+
+                m_tviLastItemSelected = _tvi;
+
+                if (SelectionHasChanged)
+                {
+                    FireEventSelectionChanged(_tvi);
+                }
             }
             else
             {
@@ -430,7 +443,7 @@ namespace Dratalix.CS.Controls
         {
             while (_sender != null && !(_sender is TreeViewItem))
             {
-                _sender = VisualTreeHelper.GetParent(_sender);
+                _sender = (_sender is Visual || _sender is System.Windows.Media.Media3D.Visual3D) ? VisualTreeHelper.GetParent(_sender) : LogicalTreeHelper.GetParent(_sender);
             }
 
             return _sender as MultiSelectCheckableTreeViewItem;
@@ -523,7 +536,7 @@ namespace Dratalix.CS.Controls
 
             // Indices are ordered so GetRange always runs forward; example: start 5, end 2 gives
             // start index 2, count 4.
-            Int32 nIndexNewStart = (nIndexStart > nIndexEnd) || nIndexStart == -1 ? nIndexEnd : nIndexStart;
+            Int32 nIndexNewStart = ((nIndexStart > nIndexEnd) && nIndexEnd != -1) || nIndexStart == -1 ? nIndexEnd : nIndexStart;
             Int32 nCount = nIndexStart > nIndexEnd ? nIndexStart - nIndexEnd + 1 : nIndexEnd - nIndexStart + 1;
 
             // If one end is missing only the other item is returned; if both are missing the range
