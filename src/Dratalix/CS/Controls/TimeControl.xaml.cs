@@ -12,14 +12,13 @@ namespace Dratalix.CS.Controls
     public partial class TimeControl : UserControl
     {
         /// <summary>
-        /// The default value is evaluated once, when the class is initialized, so every instance
-        /// shares that same time. A default value never triggers the callback, so Hours, Minutes
-        /// and Seconds stay 0 until Value is first set.
+        /// The default value is zero, matching Hours, Minutes and Seconds. A default value never
+        /// triggers the callback, so Hours, Minutes and Seconds stay 0 until Value is first set.
         /// </summary>
         public static readonly DependencyProperty ValueProperty = DependencyProperty.Register("Value",
                                                                                               typeof(System.TimeSpan),
                                                                                               typeof(TimeControl),
-                                                                                              new UIPropertyMetadata(DateTime.Now.TimeOfDay, new PropertyChangedCallback(OnProperty_ValueChanged)));
+                                                                                              new UIPropertyMetadata(TimeSpan.Zero, new PropertyChangedCallback(OnProperty_ValueChanged)));
 
 
         /// <summary>
