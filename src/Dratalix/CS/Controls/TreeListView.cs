@@ -94,8 +94,11 @@ namespace Dratalix.CS.Controls
         {
             // Keeps the separate header scroll viewer aligned with the body's visible width and
             // horizontal offset.
-            m_scrollViewerHeader.Width = e.ViewportWidth;
-            m_scrollViewerHeader.ScrollToHorizontalOffset(e.HorizontalOffset);
+            if (m_scrollViewerHeader != null)
+            {
+                m_scrollViewerHeader.Width = e.ViewportWidth;
+                m_scrollViewerHeader.ScrollToHorizontalOffset(e.HorizontalOffset);
+            }
             OptimizeGridViewColumnsWidthsForETS6(this);
             ResizeGridViewColumnsWidths(this);
         }
