@@ -633,7 +633,12 @@ namespace Dratalix.CS.DevHelperShared
                                     address.ToString(), m_TcpListenPort);
 
                                 CommunicationState = EnumCommunicationState.Operation;
-                                
+
+                                int nDelayTime = 2000;
+                                ShowDebugMsg("Warte {0} ms", nDelayTime);
+                                System.Threading.Thread.Sleep(nDelayTime);
+
+                                ShowDebugMsg("...beendet");
                                 string sError = string.Empty;
                                 
                                 SendMessageConnectionEstablished(ref sError);
