@@ -586,7 +586,6 @@ namespace Dratalix.CS.ServiceApp
 			// Passes when the parameter was added or already present, since SetParameter marks the
 			// existing one used; the section follows.
 			if ((fIsSuccess) &&
-				(_parameter.IsUsed) &&
 				(!IsUsed))
 				IsUsed = true;
 
