@@ -97,7 +97,8 @@ namespace Dratalix.CS.ServiceApp
         /// <summary>
         /// Orders devices by individual address. A device without an address on this side counts as
         /// 0, so it sorts before every addressed device. A null other, or one without an address,
-        /// always makes this instance sort after it.
+        /// makes this instance sort after it, unless this instance has no address either, in which
+        /// case both compare equal.
         /// </summary>
         public int CompareTo(ICSDevice _other)
         {
@@ -108,7 +109,7 @@ namespace Dratalix.CS.ServiceApp
 
             if (!_other.Device.IndividualAddress.HasValue)
             {
-                return 1;
+                return Device.IndividualAddress.HasValue ? 1 : 0;
             }
 
             ushort otherDeviceIndividualAddress = _other.Device.IndividualAddress.Value;
@@ -164,7 +165,7 @@ namespace Dratalix.CS.ServiceApp
             }
 
             bool bDoesDeviceSupportExtendedMemoryServices = false;
-            if (_device != null)
+            if ((_device != null) && (_device.Hardware2Program.ApplicationProgram != null))
             {
                 bDoesDeviceSupportExtendedMemoryServices = _device.Hardware2Program.ApplicationProgram.ApplicationProgramOptions.SupportsExtendedMemoryServices;
             }
@@ -177,7 +178,7 @@ namespace Dratalix.CS.ServiceApp
             CSDevice deviceItem = obj as CSDevice;
             // Only CSDevice instances can be equal, and only when their Device.Id strings match.
             // Other ICSDevice implementations never compare equal.
-            return (deviceItem != null) && EqualityComparer<string>.Default.Equals(m_device.Id, deviceItem.Device.Id);
+            return (deviceItem != null) && EqualityComparer<string>.Default.Equals((m_device != null) ? m_device.Id : null, (deviceItem.Device != null) ? deviceItem.Device.Id : null);
         }
 
         /// <summary>
