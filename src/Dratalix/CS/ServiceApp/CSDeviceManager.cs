@@ -267,7 +267,11 @@ namespace Dratalix.CS.ServiceApp
             UnregisterEventHandlerOfDeviceCollection();
             
             // Existing devices, may have changed
-            GetAllDevicesFromEtsProject(this.m_project).CollectionChanged += OnDeviceCollectionChanged;
+            IDeviceCollection deviceCollection = GetAllDevicesFromEtsProject(this.m_project);
+            if (deviceCollection != null)
+            {
+                deviceCollection.CollectionChanged += OnDeviceCollectionChanged;
+            }
         }
 
         /// <summary>
@@ -275,7 +279,11 @@ namespace Dratalix.CS.ServiceApp
         /// </summary>
         private void UnregisterEventHandlerOfDeviceCollection()
         {
-            GetAllDevicesFromEtsProject(this.m_project).CollectionChanged -= OnDeviceCollectionChanged;
+            IDeviceCollection deviceCollection = GetAllDevicesFromEtsProject(this.m_project);
+            if (deviceCollection != null)
+            {
+                deviceCollection.CollectionChanged -= OnDeviceCollectionChanged;
+            }
         }
 
         /// <summary>
