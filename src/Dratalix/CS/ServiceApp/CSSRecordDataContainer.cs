@@ -116,6 +116,8 @@ namespace Dratalix.CS.ServiceApp
                 // are not counted twice. The device key is kept (false) because the list fetched
                 // above is reused below.
                 RemoveSRecordDataByDeviceId(_sDeviceId, _eUsage, false);
+
+                bDeviceAdded = (lstRecordEntries.Count == 0);
             }
             else
             {
@@ -136,8 +138,8 @@ namespace Dratalix.CS.ServiceApp
             uint? uqTotalDevices = null;
             if (bDeviceAdded)
             {
-                // The device count grows only when the device id is new; replacing an entry keeps
-                // the count.
+                // The device count grows only when the device had no entries left before this add;
+                // replacing an entry keeps the count.
                 uqTotalDevices = m_piTotal.TotalDevices + 1;
             }
             // A null device count leaves the stored count as it is; only the byte total changes.
