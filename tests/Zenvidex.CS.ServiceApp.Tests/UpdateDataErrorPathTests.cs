@@ -49,9 +49,7 @@ namespace Zenvidex.CS.ServiceApp.Tests
             {
                 for (int i = 0; i < asBroken.Length; i++)
                 {
-                    IUpdateContainerFile file = chain.UpdateFileManager.GenerateUpdateData(test.WriteContainer("broken" + i + ".zip", null, asBroken[i]));
-                    IUpdateDataEntry app = file.UpdateDataEntries.Cast<IUpdateDataEntry>().Single(entry => entry is IUpdateDataEntrySoftwareApp);
-                    Assert.True(app.Data == null, "image " + i + " was taken");
+                    Assert.True(chain.UpdateFileManager.GenerateUpdateData(test.WriteContainer("broken" + i + ".zip", null, asBroken[i])) == null, "image " + i + " was taken");
                 }
 
                 // A repeated termination record leaves the image as it is (48 data bytes).

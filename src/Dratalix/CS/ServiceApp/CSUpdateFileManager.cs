@@ -380,7 +380,7 @@ private CSMetaReleaseNotes CreateMetaReleaseNotesFromZipArchive(
                     if (eFileType == CSUpdateFileManager.EnumFileType.ftFirmwareApp)
                     {
                         IUpdateDataEntrySoftwareApp updateDataEntrySoftwareApp = CreateUpdateDataEntrySoftwareApp(_zipArchive, updateFileInfo);
-                        string sSWVersion = m_updateDataManager.GetSWVersionFromUpdateData(updateDataEntrySoftwareApp);
+                        string sSWVersion = (updateDataEntrySoftwareApp != null) ? m_updateDataManager.GetSWVersionFromUpdateData(updateDataEntrySoftwareApp) : null;
                         // Release notes are attached per application image with that image's
                         // version and software version; built before the null check, so it is
                         // built even if the app entry is incomplete.
@@ -422,9 +422,13 @@ private CSMetaReleaseNotes CreateMetaReleaseNotesFromZipArchive(
                 ISoftwareVersion newSwVersion = new SoftwareVersion(swVersion.Usage, swVersion.Version);
                 swVersions.Add(newSwVersion);
             }
-            // A missing or unreadable image gives null data, yet an entry is still returned, so
-            // this alone does not fail the container.
+            // A missing or unreadable image gives null data, and then no entry is returned, so
+            // the container fails.
             byte[] baUpdateFileData = GetUpdateFileDataFromZipArchive(_zipArchive, _muFileInfo.FileName);
+            if (baUpdateFileData == null)
+            {
+                return null;
+            }
 
             return new UpdateDataEntrySoftwareApp(_muFileInfo.FileName, _muFileInfo.Version, _muFileInfo.InterfaceObjectIndex,
                 _muFileInfo.InterfaceObjectType, _muFileInfo.Category, _muFileInfo.ProcessingOrder, _muFileInfo.EtsCommissioning,
@@ -440,6 +444,10 @@ private CSMetaReleaseNotes CreateMetaReleaseNotesFromZipArchive(
                 swVersions.Add(newSwVersion);
             }
             byte[] baUpdateFileData = GetUpdateFileDataFromZipArchive(_zipArchive, _muFileInfo.FileName);
+            if (baUpdateFileData == null)
+            {
+                return null;
+            }
 
             return new UpdateDataEntrySoftwareUpdater(_muFileInfo.FileName, _muFileInfo.Version, _muFileInfo.InterfaceObjectIndex,
                 _muFileInfo.InterfaceObjectType, _muFileInfo.ProcessingOrder, swVersions, baUpdateFileData);
