@@ -13,6 +13,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
+using System.Windows.Threading;
 using Knx.Ets.Common.Types.Enumerations;
 
 namespace Dratalix.CS.ServiceApp.Controls
@@ -1523,16 +1524,20 @@ namespace Dratalix.CS.ServiceApp.Controls
         }
 
         /// <summary>
-        /// Clears the item references that were stored at opening.
+        /// Clears the item references that were stored at opening, after the clicked item's Click,
+        /// which the menu raises only once it has closed.
         /// </summary>
         private void OnCmTreeViewItem_ContextMenuClosing(object sender, ContextMenuEventArgs e)
         {
             #region Tag nach Schlieszen von ContextMenu löschen
-            m_cmiCheckDeviceStatus.Tag = null;
-            m_cmiSelectDevicesWithSameType.Tag = null;
-            m_cmiRestartDevice.Tag = null;
-            m_cmiUnloadDevice.Tag = null;
-            m_cmiFactoryResetDevice.Tag = null;
+            Dispatcher.BeginInvoke(DispatcherPriority.Background, new Action(() =>
+            {
+                m_cmiCheckDeviceStatus.Tag = null;
+                m_cmiSelectDevicesWithSameType.Tag = null;
+                m_cmiRestartDevice.Tag = null;
+                m_cmiUnloadDevice.Tag = null;
+                m_cmiFactoryResetDevice.Tag = null;
+            }));
             #endregion
         }
 
