@@ -418,8 +418,8 @@ namespace Dratalix.CS.ServiceApp.Controls
         }
 
         /// <summary>
-        /// A null time, or one already in the past, is replaced by the current time. This only sets
-        /// the controls; m_dtnScheduler is updated through their change handlers.
+        /// A null time, or one already in the past, is replaced by the current time. This sets the
+        /// controls and, once a time is stored, also writes the shown date and time to m_dtnScheduler.
         /// </summary>
         private void SetPrepareUpdateSchedulerDateTime(DateTime? _dtnScheduler)
         {
@@ -432,6 +432,10 @@ namespace Dratalix.CS.ServiceApp.Controls
             dpSchedulerDate.SelectedDate = ((DateTime)_dtnScheduler).Date;
             tcSchedulerTime.Hours = ((DateTime)_dtnScheduler).Hour;
             tcSchedulerTime.Minutes = ((DateTime)_dtnScheduler).Minute;
+            if (m_dtnScheduler != null)
+            {
+                SetSchedulerDateTime(((DateTime)_dtnScheduler).Date + new TimeSpan(((DateTime)_dtnScheduler).Hour, ((DateTime)_dtnScheduler).Minute, 0));
+            }
         }
         #endregion // PrepareUpdateSchedulerDateTime
 
