@@ -343,6 +343,7 @@ namespace Dratalix.CS.ServiceApp.Controls
 		private		void	OnBtnReportsProgressCancel_Click(object sender, RoutedEventArgs e)
 		{
 			CancelUpdate();
+			m_reportsManager.CancelImport();
 		}
 
 		/// <summary>
