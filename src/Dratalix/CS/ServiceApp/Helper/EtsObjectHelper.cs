@@ -99,13 +99,12 @@ namespace Dratalix.CS.ServiceApp.Helper
         public int CompareByIndividualAddressTo(ComparableDevice _compDevice)
         {
             int iRetVal = -1;
-            if (this.m_Device != null && _compDevice != null)
+            if (this.m_Device != null && _compDevice != null && _compDevice.Device != null)
             {
                 // 1. check null for individual address
                 if (m_Device.IndividualAddress != null)
                 {
-                    // The other device's Device property is dereferenced without a check, so a
-                    // wrapper holding a null device throws here.
+                    // The other device's Device property is checked for null above.
                     if (_compDevice.Device.IndividualAddress != null)
                     {
                         // both individual addresses are not null, compare them
@@ -144,11 +143,17 @@ namespace Dratalix.CS.ServiceApp.Helper
                     // this comes first
                     iRetVal = -1;
                 }
+                else if (!CSDeviceManager.IsIndividualAddressParked(this.m_Device) && CSDeviceManager.IsIndividualAddressParked(_compDevice.Device))
+                {
+                    // other comes first
+                    iRetVal = 1;
+                }
                 else
                 {
                     // Here both addresses are null, so this branch yields 1 only if an address
                     // appeared in the meantime. Otherwise it returns 0 for this device (unparked)
-                    // against a parked or unparked device.
+                    // against an unparked device.
+                    iRetVal = 0;
                     if (m_Device.IndividualAddress == null)
                     {
                         if (_compDevice.Device.IndividualAddress != null)
@@ -223,9 +228,9 @@ namespace Dratalix.CS.ServiceApp.Helper
         public int CompareByAreaAddressTo(ComparableDevice _compDevice)
         {
             int iRetVal = -1;
-            // This device's Line.Area is not checked for null, although the other device's Area
-            // is.
+            // Both devices' Line.Area are checked for null.
             if (this.m_Device != null && this.m_Device.Line != null 
+                && this.m_Device.Line.Area != null
                 && _compDevice != null && _compDevice.Device.Line != null
                 && _compDevice.Device.Line.Area != null)
             {
@@ -309,7 +314,7 @@ namespace Dratalix.CS.ServiceApp.Helper
         public int CompareTo(ComparableLine _compLine)
         {
             int iRetVal = 0;
-            if (this.m_Line != null && _compLine != null)
+            if (this.m_Line != null && _compLine != null && _compLine.Line != null)
             {
                 iRetVal = this.m_Line.Address.CompareTo(_compLine.Line.Address);
             }
