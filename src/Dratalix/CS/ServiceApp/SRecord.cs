@@ -248,6 +248,8 @@ namespace Dratalix.CS.ServiceApp
                 if (srecLine.IsEndOfBlock())
                 {
                     this.CloseSRecordBlockIfOpen(srecBlockOpen, dwBlockLastAddress - 1, ref _liSRecordBlocks, ref _dwMaxAddress, ref _nDataSize);
+                    srecBlockOpen = null;
+                    dwBlockLastAddress = 0;
                 }
             }
 
@@ -277,7 +279,7 @@ namespace Dratalix.CS.ServiceApp
                 }
 
                 // A block opened after the last termination line was never terminated.
-                if ((srecBlockOpen != null) && (EnumSRecordBlockState.Opened == srecBlockOpen.State))
+                if (srecBlockOpen != null)
                 {
                     fInvalid = true;
                 }
@@ -290,13 +292,12 @@ namespace Dratalix.CS.ServiceApp
         }
 
         /// <summary>
-        /// Does nothing when no block is open (none opened yet, or the last one already closed).
-        /// Otherwise it closes the block, widens the overall max address and adds the block size to
-        /// the total.
+        /// Does nothing when no block has been opened yet. Otherwise it closes the block, widens
+        /// the overall max address and adds the block size to the total.
         /// </summary>
         private void CloseSRecordBlockIfOpen(SRecordBlock _srecBlock, UInt32 _dwBlockMaxAddress, ref List<SRecordBlock> _liSRecordBlocks, ref UInt32 _dwMaxAddress, ref UInt64 _nDataSize)
         {
-            if ((_srecBlock != null) && (EnumSRecordBlockState.Opened == _srecBlock.State))
+            if (_srecBlock != null)
             {
                 this.CloseAndAddSRecordBlock(_srecBlock, _dwBlockMaxAddress, ref _liSRecordBlocks);
 
