@@ -143,11 +143,11 @@ namespace Dratalix.CS.ServiceApp
       /// <returns>Hash code value for the object.</returns>
       public override int GetHashCode()
       {
-         // Usage and SWVersion are not null-checked here, so a null in either field throws when
-         // the hash is computed, even though Equals tolerates nulls. The unchecked product lets
-         // the constant fold without an overflow error.
-         return ((((unchecked(nHASHING_BASE * nHASHING_MULTIPLIER) ^ Usage.GetHashCode()) * nHASHING_MULTIPLIER) ^
-            SWVersion.GetHashCode()));
+         // Usage and SWVersion may be null; a null field hashes as zero, consistent with Equals,
+         // which tolerates nulls. The unchecked product lets the constant fold without an overflow
+         // error.
+         return ((((unchecked(nHASHING_BASE * nHASHING_MULTIPLIER) ^ (Usage == null ? 0 : Usage.GetHashCode())) * nHASHING_MULTIPLIER) ^
+            (SWVersion == null ? 0 : SWVersion.GetHashCode())));
       }
       #endregion Public methods
    }
