@@ -60,11 +60,11 @@ namespace Dratalix.CS.ServiceApp
          }
 
          bool fAdded = false;
-         if (!Contains(_softwareVersion))
+         if (_softwareVersion is SoftwareVersion && !Contains(_softwareVersion))
          {
             // Contains compares by value, so a second entry with the same usage and version is
             // rejected and false is returned. An ISoftwareVersion that is not a SoftwareVersion
-            // becomes null through the cast.
+            // is rejected as well.
             base.Add(_softwareVersion as SoftwareVersion);
             fAdded = true;
          }
@@ -164,9 +164,8 @@ namespace Dratalix.CS.ServiceApp
 
          foreach (SoftwareVersion sw in this)
          {
-            // The fold depends on order, so [A, B] and [B, A] compare equal but can hash
-            // differently.
-            nRes = (nRes * nHASHING_MULTIPLIER) ^ sw.GetHashCode();
+            // The fold ignores order, so [A, B] and [B, A] hash the same, as they compare equal.
+            nRes = unchecked(nRes + (sw.GetHashCode() * nHASHING_MULTIPLIER));
          }
 
          return nRes;
