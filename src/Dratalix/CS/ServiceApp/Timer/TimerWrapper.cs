@@ -67,7 +67,8 @@ namespace Dratalix.CS.ServiceApp.Timer
 
 				if (m_timer != null)
 				{
-					// Only the Tick handler is detached; the timer itself is not stopped here.
+					// The timer is stopped and its Tick handler detached.
+					m_timer.Stop();
 					m_timer.Tick -= OnTimerElapsed;
 				}
 			}
