@@ -57,7 +57,7 @@ namespace Dratalix.CS.ServiceApp
          }
 
          bool fAdded = false;
-         if (!Contains(_file))
+         if (_file is UpdateContainerFile && !Contains(_file))
          {
             base.Add(_file as UpdateContainerFile);
             fAdded = true;
@@ -117,7 +117,7 @@ namespace Dratalix.CS.ServiceApp
          }
          else
          {
-            // Membership is tested per item, so order is ignored in equality but not in
+            // Membership is tested per item, so order is ignored in equality and in
             // GetHashCode.
             foreach (UpdateContainerFile ucFile in this)
             {
@@ -144,7 +144,7 @@ namespace Dratalix.CS.ServiceApp
 
          foreach (UpdateContainerFile ucFile in this)
          {
-            nRes = (nRes * nHASHING_MULTIPLIER) ^ ucFile.GetHashCode();
+            nRes = unchecked(nRes + ucFile.GetHashCode() * nHASHING_MULTIPLIER);
          }
 
          return nRes;
