@@ -61,7 +61,7 @@ namespace Dratalix.CS.ServiceApp
          // Duplicates are judged by each entry's Equals, meaning file name and version plus any
          // subclass fields. The Guid and Data are not part of it, so two entries differing only in
          // those count as duplicates.
-         if (!Contains(_updateDataEntry))
+         if (_updateDataEntry is UpdateDataEntryBase && !Contains(_updateDataEntry))
          {
             base.Add(_updateDataEntry as UpdateDataEntryBase);
             fAdded = true;
@@ -156,9 +156,9 @@ namespace Dratalix.CS.ServiceApp
 
          foreach (UpdateDataEntryBase ude in this)
          {
-            // The fold depends on order, and entry hashes include Data and Guid, so entries that
-            // are equal can still hash differently.
-            nRes = (nRes * nHASHING_MULTIPLIER) ^ ude.GetHashCode();
+            // The fold ignores order, as Equals does; entry hashes include Data and Guid, so entries
+            // that are equal can still hash differently.
+            nRes = unchecked(nRes + (ude.GetHashCode() * nHASHING_MULTIPLIER));
          }
 
          return nRes;
