@@ -43,6 +43,7 @@ namespace Zenvidex.CS.ServiceApp.Tests
                 "2026-03-05 14:07:09,123 [1] INFO  " + sPLUGIN + " - ReportEntry: App loaded",
                 "2026-03-05 14:07:11,001 [12] DEBUG " + sPLUGIN + " - Function 'X.OnDoWork(...)' End",
                 "2026-03-05 14:09:00,000 [7] WARN  Knx.Ets.SomeModule - ReportEntry: foreign line",
+                "2026-03-05 14:09:01,000 [7]", // ends at the service reference
                 "   continuation line of the previous entry",
                 "2026-03-06 09:00:00,000 [3] INFO  " + sPLUGIN + " - ReportEntry: Download finish - device 1.1.5 - success",
             });
