@@ -112,7 +112,7 @@ namespace Dratalix.CS.Controls
             // value are not shown in any part.
             TimeControl tc = obj as TimeControl;
 
-            (obj as TimeControl).Hours = ((TimeSpan)e.NewValue).Hours;
+            tc.Hours = ((TimeSpan)e.NewValue).Hours;
             tc.Minutes = ((TimeSpan)e.NewValue).Minutes;
             tc.Seconds = ((TimeSpan)e.NewValue).Seconds;
         }

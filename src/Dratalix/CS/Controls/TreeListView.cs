@@ -84,10 +84,8 @@ namespace Dratalix.CS.Controls
 
         private void OnTreeListView_Loaded(Object sender, RoutedEventArgs e)
         {
-            TreeListView view = sender as TreeListView;
-
             OptimizeGridViewColumnsWidthsForETS6(this);
-            ResizeGridViewColumnsWidths(view);
+            ResizeGridViewColumnsWidths(this);
         }
 
         private void OnScrollViewer_ScrollChanged(Object sender, ScrollChangedEventArgs e)

@@ -66,7 +66,7 @@ namespace Dratalix.CS.KnxEtsAppLibrary
 				Current = viewModel;
 				try
 				{
-					return viewModel.Show(_sMessage, _sTitle, _sTitleExt, _eImage, (object)_operation);
+					return viewModel.Show(_sMessage, _sTitle, _sTitleExt, _eImage, _operation);
 				}
 				finally
 				{

@@ -57,13 +57,9 @@ namespace Dratalix.CS.KnxEtsAppLibrary.Converter
 
 			for (int nIndex = 0; nIndex < nPHYS_ADDRESS_PARTS; nIndex++)
 			{
-				Byte rValue = 0;
-				string sAddress = aAddressItems[nIndex];
 				try
 				{
-					rValue = System.Convert.ToByte(sAddress);
-
-					aBytes[nIndex] = rValue;
+					aBytes[nIndex] = System.Convert.ToByte(aAddressItems[nIndex]);
 				}
 				catch
 				{

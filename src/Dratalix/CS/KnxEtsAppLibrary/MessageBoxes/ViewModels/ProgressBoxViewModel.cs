@@ -695,12 +695,11 @@ namespace Dratalix.CS.KnxEtsAppLibrary.MessageBoxes.ViewModels
                 try
                 {
                     BackgroundWorker worker = sender as BackgroundWorker;
-                    System.ComponentModel.DoWorkEventArgs eDoWork = e;
 
                     // The context is created on the worker thread with the worker and its
                     // arguments. The running operation reaches it through the ProgressContext
                     // property to report messages and check for cancellation.
-                    m_currentProgressContext = new ProgressContext(worker, eDoWork);
+                    m_currentProgressContext = new ProgressContext(worker, e);
 
                     // An Action produces no result. A Func<object> result is stored in e.Result.
                     // Because of covariance, a Func<string> also matches, but a Func<int> does
