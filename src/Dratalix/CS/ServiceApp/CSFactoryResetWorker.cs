@@ -105,10 +105,10 @@ namespace Dratalix.CS.ServiceApp
 
                 //DoReset
                 bool fDoUpdate = false;
-                byte nChannelNo = 255;
-                // 255 is passed as the channel number together with the fixed code 233; both
-                // values are handed through as they are.
-                if (m_download.DoResetToFactorySettings(csDevice, 233, nChannelNo))
+                byte bUpdateObjectIndex = 255;
+                // 255 as the update object index lets the download look the object up on the
+                // device; the maximum APDU length is handed through as it is.
+                if (m_download.DoResetToFactorySettings(csDevice, 233, bUpdateObjectIndex))
                 {
                     csDevice.ResetDeviceStateAndInterfaceObjectsOfDevice();
                     fDoUpdate = true;

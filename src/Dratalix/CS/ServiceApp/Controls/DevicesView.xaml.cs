@@ -272,8 +272,8 @@ namespace Dratalix.CS.ServiceApp.Controls
 
             if (IsTreeViewItemTypeDevice(_tvi))
             {
-                var cssTag = _tvi.Tag as TreeElementTag;
-                ICSDevice csDevice = cssTag.Device;
+                var ttTag = _tvi.Tag as TreeElementTag;
+                ICSDevice csDevice = ttTag.Device;
                 if (null != csDevice)
                 {
                     if (csDevice.IsMatchDevice(_fnIsSelected, _enStates))
@@ -597,14 +597,14 @@ namespace Dratalix.CS.ServiceApp.Controls
 
         private static bool GetIsSelectedFromDevice(ICSDevice _csDevice)
         {
-            bool nIsSelected = false;
+            bool fIsSelected = false;
 
             if (null != _csDevice.Info)
             {
-                nIsSelected = _csDevice.Info.IsSelected;
+                fIsSelected = _csDevice.Info.IsSelected;
             }
 
-            return nIsSelected;
+            return fIsSelected;
         }
 
         /// <summary>
@@ -771,9 +771,9 @@ namespace Dratalix.CS.ServiceApp.Controls
         {
             m_log.Debug(string.Format("Function '{0}.{1}(...)' Start", GetType().Name, new StackFrame().GetMethod().Name));
 
-            foreach (var cssDevice in m_deviceManager.GetDevicesFromCache())
+            foreach (var csDevice in m_deviceManager.GetDevicesFromCache())
             {
-                TreeListViewItem tvi = CreateTreeViewItemDevice(cssDevice);
+                TreeListViewItem tvi = CreateTreeViewItemDevice(csDevice);
 
                 _tvDevs.Items.Add(tvi);
             }
@@ -804,8 +804,7 @@ namespace Dratalix.CS.ServiceApp.Controls
 
         private IComparableCustomTreeViewItemObject CreateCustomTreeViewItemObject(ImageSource _imgNodeImage, string _sNodeText, string _sOptionalText = null, Viewbox _vbOptionalViewbox = null, bool _fOptionalViewboxDoRotate = false, IComparable _objectToCompare = null)
         {
-            var ctvioot = new ComparableCustomTreeViewItemObject(_imgNodeImage, _sNodeText, _sOptionalText, _vbOptionalViewbox, _fOptionalViewboxDoRotate, _objectToCompare);
-            return ctvioot;
+            return new ComparableCustomTreeViewItemObject(_imgNodeImage, _sNodeText, _sOptionalText, _vbOptionalViewbox, _fOptionalViewboxDoRotate, _objectToCompare);
         }
 
         /// <summary>
@@ -1474,8 +1473,7 @@ namespace Dratalix.CS.ServiceApp.Controls
             if (IsUpdating())
                 return;
 
-            var ettivac = new SelectedTreeViewItemChangedEventArgs(_tvi);
-            SelectedTreeViewItemChanged?.Invoke(this, ettivac);
+            SelectedTreeViewItemChanged?.Invoke(this, new SelectedTreeViewItemChangedEventArgs(_tvi));
         }
 
         private void OnCbPossibleDeviceViews_SelectionChanged(object sender, SelectionChangedEventArgs e)
@@ -1608,7 +1606,7 @@ namespace Dratalix.CS.ServiceApp.Controls
                 fIsMatchDevice = csDevice.IsMatchDevice(true, enStates);
             }
 
-            bool nHasValidIndividualAddressFromSelectedDevices = GetHasValidIndividualAddressFromSelectedDevices(tvi);
+            bool fHasValidIndividualAddressFromSelectedDevices = GetHasValidIndividualAddressFromSelectedDevices(tvi);
             #endregion
 
             #region Set some variables
@@ -1620,7 +1618,7 @@ namespace Dratalix.CS.ServiceApp.Controls
             #endregion
 
             #region CheckDeviceStatus ME
-            m_cmiCheckDeviceStatus.IsEnabled = nHasValidIndividualAddressFromSelectedDevices;
+            m_cmiCheckDeviceStatus.IsEnabled = fHasValidIndividualAddressFromSelectedDevices;
             m_cmiCheckDeviceStatus.Visibility = Visibility.Visible;
             #endregion
 

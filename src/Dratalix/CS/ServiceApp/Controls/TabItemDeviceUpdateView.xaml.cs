@@ -859,12 +859,8 @@ namespace Dratalix.CS.ServiceApp.Controls
         {
             UpdateCloudUpdateControls(m_cloudUpdateManager.CloudUpdateState);
 
-            var btnStartCheck = btnCheckDeviceStatus as Button;
-            if (btnStartCheck != null)
-            {
-                //set check devices button to disabled at the beginning
-                btnStartCheck.IsEnabled = false;
-            }
+            //set check devices button to disabled at the beginning
+            btnCheckDeviceStatus.IsEnabled = false;
 
             RegisterEventHandlerOfUpdateBaseView();
         }
@@ -1563,18 +1559,18 @@ namespace Dratalix.CS.ServiceApp.Controls
             }
 
             // The folder of the previous import is preferred while it still exists.
-            string sSelectedFilter = m_sSelectedDirectoryFromPreviousFirmwareImport;
+            string sInitialDirectory = m_sSelectedDirectoryFromPreviousFirmwareImport;
 
-            if (string.IsNullOrEmpty(sSelectedFilter) || !Directory.Exists(sSelectedFilter))
+            if (string.IsNullOrEmpty(sInitialDirectory) || !Directory.Exists(sInitialDirectory))
             {
-                sSelectedFilter = InitialFolderFileImport;
+                sInitialDirectory = InitialFolderFileImport;
             }
 
             // The filter lists all files first and ZIP files second. FilterIndex is 1-based, so 2
             // preselects the ZIP filter.
             OpenFileDialog dlgFirmwareFile = new OpenFileDialog
             {
-                InitialDirectory = sSelectedFilter,
+                InitialDirectory = sInitialDirectory,
                 DefaultExt = sFILE_EXT_ZIP_FILE_WITH_SEP,
                 Filter = sFILTER_FILES_ALL + "|" + sFILTER_FILES_ZIP,
                 FilterIndex = 2,
@@ -4310,7 +4306,7 @@ namespace Dratalix.CS.ServiceApp.Controls
                 if ((checkdevicesresult != null) && (updatefirmwareresult != null))
                 {
                     Dictionary<string, ICSDevice> dicFailedDevices = checkdevicesresult.FailedDevices;
-                    Dictionary<string, ICSDevice> dicDevicesToBeRemoved = new Dictionary<string, ICSDevice>();
+                    Dictionary<string, ICSDevice> dicDevicesToKeep = new Dictionary<string, ICSDevice>();
                     // The devices to keep are collected in a second dictionary first. Removing
                     // entries from dicFailedDevices while enumerating it would throw
                     // InvalidOperationException.
@@ -4322,9 +4318,9 @@ namespace Dratalix.CS.ServiceApp.Controls
                         {
                             case EnumLoadedFirmwareType.Update:
                             {
-                                if (dicDevicesToBeRemoved.ContainsKey(sDeviceId) == false)
+                                if (dicDevicesToKeep.ContainsKey(sDeviceId) == false)
                                 {
-                                    dicDevicesToBeRemoved.Add(sDeviceId, csDevice);
+                                    dicDevicesToKeep.Add(sDeviceId, csDevice);
 
                                     // A failed Update device is also taken out of the
                                     // commissioning list, so it is not reported both as failed and
@@ -4351,7 +4347,7 @@ namespace Dratalix.CS.ServiceApp.Controls
                     // The result's own dictionary is cleared and refilled, so its contents match
                     // the count computed below.
                     dicFailedDevices.Clear();
-                    foreach (KeyValuePair<string, ICSDevice> keyValuePair in dicDevicesToBeRemoved)
+                    foreach (KeyValuePair<string, ICSDevice> keyValuePair in dicDevicesToKeep)
                     {
                         var sDeviceId = keyValuePair.Key;
                         var csDevice = keyValuePair.Value;
@@ -4515,7 +4511,7 @@ namespace Dratalix.CS.ServiceApp.Controls
         /// </summary>
         private void UpdateUpdateBaseView()
         {
-            bool fHasInterface = m_deviceManager.HasDevice();
+            bool fHasDevices = m_deviceManager.HasDevice();
             btnCheckDeviceStatus.Visibility = Visibility.Visible;
             btnDeviceUpdateSettings.IsEnabled = true;
             if (IsStartWizardVisible())
@@ -4523,7 +4519,7 @@ namespace Dratalix.CS.ServiceApp.Controls
                 btnCheckDeviceStatus.Visibility = Visibility.Hidden;
                 btnDeviceUpdateSettings.IsEnabled = false;
             }
-            btnCheckDeviceStatus.IsEnabled = fHasInterface;
+            btnCheckDeviceStatus.IsEnabled = fHasDevices;
 
             UpdateCloudUpdateControls(m_cloudUpdateManager.CloudUpdateState);
         }
@@ -4917,14 +4913,14 @@ namespace Dratalix.CS.ServiceApp.Controls
             }
             else
             {
-                TimeSpan dTimeleft = (DateTime)_dtnScheduler - DateTime.Now;
+                TimeSpan tsTimeLeft = (DateTime)_dtnScheduler - DateTime.Now;
 
-                m_timerFWDownloadScheduler.IntervalInMilliseconds = dTimeleft.TotalMilliseconds;
+                m_timerFWDownloadScheduler.IntervalInMilliseconds = tsTimeLeft.TotalMilliseconds;
                 m_timerFWDownloadScheduler.StartTimer();
                 // In custom TimeSpan format strings, '.' and ':' must be escaped to appear as
                 // literal separators.
                 m_log.Report("Download timer started - intervall \"{0:dd\\.hh\\:mm\\:ss}\" - time \"{1}\"",
-                    dTimeleft, ((DateTime)_dtnScheduler).ToString("dd.MM.yyyy HH:mm:ss"));
+                    tsTimeLeft, ((DateTime)_dtnScheduler).ToString("dd.MM.yyyy HH:mm:ss"));
             }
         }
 

@@ -15,12 +15,9 @@ namespace Dratalix.CS.ServiceApp.Events
 
 		#region Constructors
 
-		/// <summary>
-		/// The parameter name differs, but the value is stored as the remaining wait time.
-		/// </summary>
-		public WaitProgressEventArgs(int _nRemainingActivationDurationInSeconds)
+		public WaitProgressEventArgs(int _nRemainingTimeToWaitInSeconds)
 		{
-			m_nRemainingTimeToWaitInSeconds = _nRemainingActivationDurationInSeconds;
+			m_nRemainingTimeToWaitInSeconds = _nRemainingTimeToWaitInSeconds;
 		}
 
 		#endregion
