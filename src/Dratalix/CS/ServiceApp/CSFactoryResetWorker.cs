@@ -108,7 +108,7 @@ namespace Dratalix.CS.ServiceApp
                 byte bUpdateObjectIndex = 255;
                 // 255 as the update object index lets the download look the object up on the
                 // device; the maximum APDU length is handed through as it is.
-                if (m_download.DoResetToFactorySettings(csDevice, 233, bUpdateObjectIndex))
+                if (m_download.DoResetToFactorySettings(csDevice, CSDLConst.nMAX_APDU_LENGTH, bUpdateObjectIndex))
                 {
                     csDevice.ResetDeviceStateAndInterfaceObjectsOfDevice();
                     fDoUpdate = true;

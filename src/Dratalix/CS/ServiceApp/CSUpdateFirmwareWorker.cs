@@ -175,7 +175,7 @@ namespace Dratalix.CS.ServiceApp
                     m_log.Info(sErrMessage);
                 }
                 
-                if (m_download.DoUpdate(csDevice, 233,
+                if (m_download.DoUpdate(csDevice, CSDLConst.nMAX_APDU_LENGTH,
                                         nFwAppInterfaceObjIdx, fEtsComissioningNeeded, fIsDowndate))
                 {
                     csDevice.ResetDeviceStateAndInterfaceObjectsOfDevice();

@@ -1214,7 +1214,7 @@ namespace Dratalix.CS.ServiceApp.Controls
         /// </summary>
         private void PrepareUpdateViewSetDurationAsync(List<ICSDevice> _liDevices)
         {
-            ushort wSelectedFirmwareVersion = 0xFFFF;
+            ushort wSelectedFirmwareVersion = CSInterfaceObject.wVERSION_INVALID;
             ushort? wnSelectedFirmwareVersion = GetSelectedFirmwareVersion();
 
             if (wnSelectedFirmwareVersion.HasValue && IsVersionForResetToFactorySettings(wnSelectedFirmwareVersion) == false)
@@ -3047,19 +3047,19 @@ namespace Dratalix.CS.ServiceApp.Controls
             ShowDLProgressView();
 
             CSDownloadWorkerArgs args = new CSDownloadWorkerArgs(m_deviceManager, _liDevices,
-                233, Knx.Ets.Sdk.Network.WriteOptions.NoVerify,
-                Knx.Ets.Sdk.Network.ResourceAddressSpace.Entity, 233u,
-                0u, _fDownloadAndAutoUpdate);
+                CSDLConst.nMAX_APDU_LENGTH, Knx.Ets.Sdk.Network.WriteOptions.NoVerify,
+                Knx.Ets.Sdk.Network.ResourceAddressSpace.Entity, CSDLConst.nMAX_BLOCK_SIZE,
+                CSDLConst.nINITIAL_PRIORITY, _fDownloadAndAutoUpdate);
 
             // Low priority sets the worker delay to 100, otherwise 0. The duration estimate adds
             // its 20 % buffer under the same condition.
             if (ucPrepareUpdateView.GetSelectedDownloadPriority() == EnumDownloadPriority.Low)
             {
-                args.Delay = Convert.ToUInt32(100u);
+                args.Delay = CSDLConst.nLOW_PRIORITY_DELAY;
             }
             else
             {
-                args.Delay = Convert.ToUInt32(0u);
+                args.Delay = CSDLConst.nHIGH_PRIORITY;
             }
 
             // Continue and start-update stay disabled until the download completion handler sets
@@ -3100,7 +3100,7 @@ namespace Dratalix.CS.ServiceApp.Controls
 
             if (ucPrepareUpdateView.GetSelectedDownloadPriority() == EnumDownloadPriority.Low)
             {
-                var dTimeInSecPlusBuffer = (dTimeInSec) * 1.2;
+                var dTimeInSecPlusBuffer = (dTimeInSec) * CSDLConst.dLOW_PRIO_FACTOR;
                 tsTimespan = new TimeSpan(0, 0, Convert.ToInt32(dTimeInSecPlusBuffer));
             }
 
@@ -3130,7 +3130,7 @@ namespace Dratalix.CS.ServiceApp.Controls
         /// </summary>
         private void FillListOfDevicesToBeCommissionedAsync(List<ICSDevice> _liDevices, bool _fActivationOnly = false)
         {
-            ushort wSelectedFirmwareVersion = 0xFFFF;
+            ushort wSelectedFirmwareVersion = CSInterfaceObject.wVERSION_INVALID;
 
             ushort? wnSelectedFirmwareVersion = GetSelectedFirmwareVersion();
             if (wnSelectedFirmwareVersion.HasValue)
