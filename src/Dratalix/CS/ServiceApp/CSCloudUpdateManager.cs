@@ -50,7 +50,7 @@ namespace Dratalix.CS.ServiceApp
 			get { return m_eCloudUpdateState; }
 		}
 
-		#region Interface ICloudUpdater
+		#region Interface IHasBackgroundWorker
 
 		public bool IsWorkerBusy
 		{
@@ -199,7 +199,7 @@ namespace Dratalix.CS.ServiceApp
 		}
 		#endregion
 
-		#region Interface ICloudUpdater
+		#region Interface IHasBackgroundWorker
 
 		public void DoCancelWorker()
 		{

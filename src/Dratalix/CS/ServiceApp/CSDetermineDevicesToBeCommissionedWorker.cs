@@ -144,7 +144,7 @@ namespace Dratalix.CS.ServiceApp
             Dictionary<ICSDevice, ushort> selectedDeviceToFWVersionDict = new Dictionary<ICSDevice, ushort>();
             // A result of zero or less means no devices were checked or the check was cancelled;
             // then the next step is skipped.
-            int nCurrentProgress = m_updateDataManager.GetAndCheckFirmwareVersionForDevices(liDevices,
+            int nCountOfDevicesToCommission = m_updateDataManager.GetAndCheckFirmwareVersionForDevices(liDevices,
                                                                                             wSelectedFirmwareVersion,
                                                                                             fUseLatestVersion,
                                                                                             fActivationOnly,
@@ -154,7 +154,7 @@ namespace Dratalix.CS.ServiceApp
             // Starts empty, so a run with no progress still returns an empty result.
             List<ICSDevice> liDevicesToBeCommissioned = new List<ICSDevice>();
             // This step only runs when the version check above produced something to work with.
-            if (nCurrentProgress > 0)
+            if (nCountOfDevicesToCommission > 0)
             {
                 // determine devices to be commissioned
                 m_updateDataManager.DetermineDevicesToBeCommissioned(selectedDeviceToFWVersionDict,

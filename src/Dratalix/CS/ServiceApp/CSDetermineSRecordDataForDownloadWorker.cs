@@ -49,11 +49,11 @@ namespace Dratalix.CS.ServiceApp
       Func<bool> fncDoCancel = () => { return worker.CancellationPending; };
       Dictionary<ICSDevice, ushort> dicDevicesAndFirmwareVersion = new Dictionary<ICSDevice, ushort>();
 
-      bool fSetHwTypeAndFwVersionForDevice = false;
+      bool fActivationOnly = false;
       // The flag goes into the activation-only parameter: false, so a download may choose any
       // offered version, not only one waiting for activation. The returned count alone decides
       // whether any update data is gathered.
-      int nCountOfDevicesToCommission = updateDataManager.GetAndCheckFirmwareVersionForDevices(liDevices, wSelectedFirmwareVersion, fUseLatestVersion, fSetHwTypeAndFwVersionForDevice, ref dicDevicesAndFirmwareVersion, fncDoCancel);
+      int nCountOfDevicesToCommission = updateDataManager.GetAndCheckFirmwareVersionForDevices(liDevices, wSelectedFirmwareVersion, fUseLatestVersion, fActivationOnly, ref dicDevicesAndFirmwareVersion, fncDoCancel);
       ulong nTotalNumberOfSRecordDataBytes = 0;
       List<ICSDevice> liDevicesToBeCommissioned = new List<ICSDevice>();
       // With no devices to commission, the result holds zero bytes and an empty list and is never
@@ -110,8 +110,7 @@ namespace Dratalix.CS.ServiceApp
     /// </summary>
     private bool IsCanceled(Func<bool> _fncDoCancel)
     {
-      bool fDoCancel = (_fncDoCancel != null) ? _fncDoCancel() : false;
-      return fDoCancel;
+      return (_fncDoCancel != null) ? _fncDoCancel() : false;
     }
   }
   public class CSDetermineSRecordDataForDownloadWorkerArgs

@@ -141,20 +141,20 @@ namespace Dratalix.CS.ServiceApp
                 throw new ArgumentNullException(string.Format("Argument is not valid. ['{0}' must not be 'null']", "_device"));
             }
 
-            string strIndividualAddress = string.Empty;
+            string strName = string.Empty;
             string strCheckIndividualAddress = _device.IndividualAddressString;
             if (!string.IsNullOrEmpty(strCheckIndividualAddress))
             {
-                strIndividualAddress = strIndividualAddress + strCheckIndividualAddress + sSPACE;
+                strName = strName + strCheckIndividualAddress + sSPACE;
             }
 
             string strProductName = GetDescriptionAndNameFromDevice(_device);
             if (!string.IsNullOrEmpty(strProductName))
             {
-                strIndividualAddress += strProductName;
+                strName += strProductName;
             }
 
-            return strIndividualAddress;
+            return strName;
         }
 
         public static bool DoesDeviceSupportExtendedMemoryServices(IDevice _device)
