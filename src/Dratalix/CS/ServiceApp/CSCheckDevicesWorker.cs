@@ -137,7 +137,7 @@ namespace Dratalix.CS.ServiceApp
         devMgr.CheckAndUpdateDeviceState(csDevice, false, null);
         
         // report progress
-        iPercent = Convert.ToInt32((double) ((double) iIndex / (double) devices.Count) * 100);
+        iPercent = Convert.ToInt32((double) iIndex / devices.Count * 100);
         progressArgs = new CheckDevicesProgressEventArgs(devices.Count, iIndex, new CSDevice(csDevice), ref errors);
         backgroundWorker.ReportProgress(iPercent, progressArgs);
       }
@@ -243,14 +243,11 @@ namespace Dratalix.CS.ServiceApp
       return fRet;
     } // DoCheckDevice
 
-    /// <summary>
-    /// m_download must also implement ICanShowDebugMsg, or this cast throws.
-    /// </summary>
     public void ShowDebugMsg( string _sFormat
                             , params object[] _obj
                             )
     {
-      ((ICanShowDebugMsg) m_download).ShowDebugMsg(_sFormat, _obj);
+      m_download.ShowDebugMsg(_sFormat, _obj);
     }
     #endregion
   } // class CSCheckDevicesWorker

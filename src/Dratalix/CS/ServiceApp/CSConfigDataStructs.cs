@@ -451,8 +451,7 @@ namespace Dratalix.CS.ServiceApp
 		{
 			// Removes every parameter not looked up or set since load or creation; a parameter
 			// found by name always counts as used.
-			int count = RemoveAll(param => { return (!param.IsUsed); });
-			return count;
+			return RemoveAll(param => { return (!param.IsUsed); });
 		}
 
 		/// <summary>

@@ -91,7 +91,7 @@ namespace Dratalix.CS.ServiceApp
         private void InitDebugControls()
         {
             cbxTolerantDeviceDownload.IsChecked = m_tempConfigParameters.TolerantDeviceDownload.Value;
-            tbCloudUpdateUrl.Text = Convert.ToString(m_tempConfigParameters.CloudUpdateUrl.Value);
+            tbCloudUpdateUrl.Text = m_tempConfigParameters.CloudUpdateUrl.Value;
         }
 
         private void EnableDebugControls()

@@ -226,7 +226,7 @@ namespace Dratalix.CS.ServiceApp
     /// </summary>
     public IInterfaceObjectDevice GetInterfaceObjectDevice(Func<bool> _fncDoCancel)
     {
-      return GetInterfaceObject(0, _fncDoCancel) as IInterfaceObjectDevice;
+      return GetInterfaceObject(ConstsIntObj.bINTERFACE_OBJECT_INDEX_DEVICE, _fncDoCancel) as IInterfaceObjectDevice;
     }
 
 

@@ -285,7 +285,7 @@ namespace Dratalix.CS.ServiceApp
         /// </summary>
         public void ShowDebugMsg(string _sFormat, params object[] _obj)
         {
-            ((ICanShowDebugMsg)m_download).ShowDebugMsg(_sFormat, _obj);
+            m_download.ShowDebugMsg(_sFormat, _obj);
         }
         #endregion
     }
