@@ -657,7 +657,7 @@ namespace Dratalix.CS.ServiceApp.Controls
             // derived ones, only log the method name.
             if (e.GetType().Equals(typeof(CmdExecuteButtonClickEventArgs)))
             {
-                CmdExecuteButtonClickEventArgs      cmdExecuteButtonClickEventArgs  = (object) e as CmdExecuteButtonClickEventArgs;
+                CmdExecuteButtonClickEventArgs      cmdExecuteButtonClickEventArgs  = e as CmdExecuteButtonClickEventArgs;
 
                 if (cmdExecuteButtonClickEventArgs != null)
                 {

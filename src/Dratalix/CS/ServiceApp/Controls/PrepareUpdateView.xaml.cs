@@ -291,7 +291,7 @@ namespace Dratalix.CS.ServiceApp.Controls
             EnumUpdateType eRetUpdateType = EnumUpdateType.DownloadAndManualUpdate;
             if (_cbItem != null)
             {
-                eRetUpdateType = (EnumUpdateType)((KeyValuePair<EnumUpdateType, string>)_cbItem).Key;
+                eRetUpdateType = ((KeyValuePair<EnumUpdateType, string>)_cbItem).Key;
             }
             return eRetUpdateType;
         }
@@ -302,8 +302,7 @@ namespace Dratalix.CS.ServiceApp.Controls
             {
                 throw new ArgumentNullException(string.Format("Argument is not valid. ['{0}' must not be 'null']", nameof(_csDevice)));
             }
-            ushort? retVersion = GetSelectedFirmwareVersion();
-            return GetSelectedFirmwareVersionAndCheckForDevice(_csDevice, retVersion);
+            return GetSelectedFirmwareVersionAndCheckForDevice(_csDevice, GetSelectedFirmwareVersion());
         }
 
         /// <summary>
@@ -463,12 +462,8 @@ namespace Dratalix.CS.ServiceApp.Controls
         /// </summary>
         private void SetDurationValue(TextBlock _tbDurationValue, TimeSpan _tsDuration)
         {
-            string sDurationValue = string.Empty;
-
             // Ausgabe, welche nur im Minutentakt aktualisiert werden soll
-            sDurationValue = HelperViews.GenerateTimeDurationString(_tsDuration, EnumTimeDurationUnit.Minutes);
-
-            _tbDurationValue.Text = sDurationValue;
+            _tbDurationValue.Text = HelperViews.GenerateTimeDurationString(_tsDuration, EnumTimeDurationUnit.Minutes);
         }
 
         /// <summary>
@@ -659,16 +654,16 @@ namespace Dratalix.CS.ServiceApp.Controls
             if (_liSelectedDevices.Count == 1)
             {
                 List<IUpdateDataEntrySoftwareApp> liAvailableFWVersions = new List<IUpdateDataEntrySoftwareApp>();
-                List<IUpdateDataEntrySoftwareApp> liAvailableAndLoadablePWVersions = new List<IUpdateDataEntrySoftwareApp>();
+                List<IUpdateDataEntrySoftwareApp> liAvailableAndLoadableFWVersions = new List<IUpdateDataEntrySoftwareApp>();
                 // Both lists are filled for the single device. The first holds versions already
                 // present on the device, the second versions that can still be loaded from the
                 // update data.
-                m_updateDataManager.GetFirmwareDataInfoForDevice(_liSelectedDevices.First(), ref liAvailableFWVersions, ref liAvailableAndLoadablePWVersions);
+                m_updateDataManager.GetFirmwareDataInfoForDevice(_liSelectedDevices.First(), ref liAvailableFWVersions, ref liAvailableAndLoadableFWVersions);
 
                 bool fAvailableFWVersions = liAvailableFWVersions.Count > 0;
-                bool fAvailableAndLoadablePWVersions = liAvailableAndLoadablePWVersions.Count > 0;
+                bool fAvailableAndLoadableFWVersions = liAvailableAndLoadableFWVersions.Count > 0;
 
-                if (fAvailableAndLoadablePWVersions || fAvailableFWVersions)
+                if (fAvailableAndLoadableFWVersions || fAvailableFWVersions)
                 {
                     fRet_FWDownloadAvailable = true;
                     List<KeyValuePair<ushort?, DropDownElementVersionFW>> liEntries2Sort = new List<KeyValuePair<ushort?, DropDownElementVersionFW>>();
@@ -677,7 +672,7 @@ namespace Dratalix.CS.ServiceApp.Controls
 
                     ICSDevice csDevice = _liSelectedDevices.First();
                     ushort? wnLoadedFirmwareVersion = csDevice.GetLoadedFirmwareVersion();
-                    foreach (IUpdateDataEntrySoftwareApp updateDataEntrySoftwareApp in liAvailableAndLoadablePWVersions)
+                    foreach (IUpdateDataEntrySoftwareApp updateDataEntrySoftwareApp in liAvailableAndLoadableFWVersions)
                     {
                         ushort wFirmwareVersion = updateDataEntrySoftwareApp.Version;
 
@@ -741,7 +736,7 @@ namespace Dratalix.CS.ServiceApp.Controls
                                     // The "latest" marker is given only when loadable versions
                                     // exist. If only versions already on the device are listed,
                                     // the top entry at most gets the "to activate" suffix.
-                                    if (fAvailableAndLoadablePWVersions)
+                                    if (fAvailableAndLoadableFWVersions)
                                     {
                                         entry2.Value.VersionIsLatest = true;
                                         sTextExtLatestVersion = GetTextExtDropDownElementVersionFW(m_sTextExtLatestVersion, null);
@@ -852,14 +847,7 @@ namespace Dratalix.CS.ServiceApp.Controls
         {
             spPriority.Visibility = Visibility.Hidden;
 
-            bool fFWDownloadAvailable = false;
-
             if (_fFWDownloadAvailable)
-            {
-                fFWDownloadAvailable = true;
-            }
-
-            if (fFWDownloadAvailable)
             {
                 spPriority.Visibility = Visibility.Visible;
             }
@@ -869,14 +857,7 @@ namespace Dratalix.CS.ServiceApp.Controls
         {
             spUpdateType.Visibility = Visibility.Hidden;
 
-            bool fFWDownloadAvailable = false;
-
             if (_fFWDownloadAvailable)
-            {
-                fFWDownloadAvailable = true;
-            }
-
-            if (fFWDownloadAvailable)
             {
                 spUpdateType.Visibility = Visibility.Visible;
             }
@@ -920,11 +901,8 @@ namespace Dratalix.CS.ServiceApp.Controls
         {
             gridDuration.Visibility = Visibility.Hidden;
 
-            bool fFWDownloadAvailable = false;
-
             if (_fFWDownloadAvailable)
             {
-                fFWDownloadAvailable = true;
                 if (_fResetToFactorySettings)
                 {
                     tbDurationText.Text = Properties.Resources.sLbDurationTextFactoryReset;
@@ -935,7 +913,7 @@ namespace Dratalix.CS.ServiceApp.Controls
                 }
             }
 
-            if (fFWDownloadAvailable)
+            if (_fFWDownloadAvailable)
             {
                 gridDuration.Visibility = Visibility.Visible;
             }
@@ -946,14 +924,7 @@ namespace Dratalix.CS.ServiceApp.Controls
             // Download FW
             dpDownloadFW.Visibility = Visibility.Hidden;
 
-            bool fFWDownloadAvailable = false;
-
             if (_fFWDownloadAvailable)
-            {
-                fFWDownloadAvailable = true;
-            }
-
-            if (fFWDownloadAvailable)
             {
                 dpDownloadFW.Visibility = Visibility.Visible;
             }
@@ -986,14 +957,7 @@ namespace Dratalix.CS.ServiceApp.Controls
             // Update FW
             dpUpdateFW.Visibility = Visibility.Hidden;
 
-            bool fFWDownloadAvailable = false;
-
             if (_fFWUpdateAvailable)
-            {
-                fFWDownloadAvailable = true;
-            }
-
-            if (fFWDownloadAvailable)
             {
                 dpUpdateFW.Visibility = Visibility.Visible;
             }
@@ -1011,14 +975,7 @@ namespace Dratalix.CS.ServiceApp.Controls
             // Reset to factory settings
             dpFactoryReset.Visibility = Visibility.Hidden;
 
-            bool fFWDownloadAvailable = false;
-
             if (_fResetToFactorySettings)
-            {
-                fFWDownloadAvailable = true;
-            }
-
-            if (fFWDownloadAvailable)
             {
                 dpFactoryReset.Visibility = Visibility.Visible;
             }
@@ -1143,10 +1100,9 @@ namespace Dratalix.CS.ServiceApp.Controls
 
         private void OnCbScheduler_Checked(object sender, RoutedEventArgs e)
         {
-            // The sender is assumed to be a CheckBox; despite the variable name it is not a date
-            // picker.
-            CheckBox dtpicker = sender as CheckBox;
-            bool fSchedulerEnabled = dtpicker.IsChecked != null ? (bool)dtpicker.IsChecked : false;
+            // The sender is assumed to be a CheckBox.
+            CheckBox chkbx = sender as CheckBox;
+            bool fSchedulerEnabled = chkbx.IsChecked != null ? (bool)chkbx.IsChecked : false;
             // Passing true for showing the scheduler skips the hide path, so the checkbox is not
             // reset. Only the date and time row follows the check state.
             UpdateViewScheduler(true, true, fSchedulerEnabled);
@@ -1154,17 +1110,17 @@ namespace Dratalix.CS.ServiceApp.Controls
 
         private void OnCbScheduler_Unchecked(object sender, RoutedEventArgs e)
         {
-            CheckBox dtpicker = sender as CheckBox;
-            bool fSchedulerEnabled = dtpicker.IsChecked != null ? (bool)dtpicker.IsChecked : false;
+            CheckBox chkbx = sender as CheckBox;
+            bool fSchedulerEnabled = chkbx.IsChecked != null ? (bool)chkbx.IsChecked : false;
             UpdateViewScheduler(true, true, fSchedulerEnabled);
         }
 
         private void OnTimeControlSchedulerTime_LostFocus(object sender, RoutedEventArgs e)
         {
-            TimeControl dtpicker = sender as TimeControl;
+            TimeControl tc = sender as TimeControl;
             // Hours and minutes are taken only when the time control loses focus. A value typed
             // but not yet left is not stored.
-            SetSchedulerTime(dtpicker.Hours, dtpicker.Minutes);
+            SetSchedulerTime(tc.Hours, tc.Minutes);
         }
 
         private void OnBtnStartDL_Click(object sender, RoutedEventArgs e)

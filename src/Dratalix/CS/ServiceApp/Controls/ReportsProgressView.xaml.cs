@@ -116,8 +116,7 @@ namespace Dratalix.CS.ServiceApp.Controls
         {
             // Negative counts wrap when cast to uint, so both values are expected to be zero or
             // more.
-            var sProgressValue = GenerateElementProgressString((uint)_nNumberOfReports, (uint)_nTotalNumberOfReports);
-            tbReportsProgressValue.Text = sProgressValue;
+            tbReportsProgressValue.Text = GenerateElementProgressString((uint)_nNumberOfReports, (uint)_nTotalNumberOfReports);
         }
 
         private string GenerateElementProgressString(uint _nNumberOfElementsDone, uint _nTotalNumberOfElements)

@@ -76,11 +76,8 @@ namespace Dratalix.CS.ServiceApp.Controls
 
 		private void SetDurationValue(TextBlock _tbDurationValue, TimeSpan _tsDuration)
 		{
-			string sDuration = string.Empty;
 			// Duration is rendered in minutes by the helper, e.g. a zero TimeSpan after Init.
-			sDuration = HelperViews.GenerateTimeDurationString(_tsDuration, EnumTimeDurationUnit.Minutes);
-
-			_tbDurationValue.Text = sDuration;
+			_tbDurationValue.Text = HelperViews.GenerateTimeDurationString(_tsDuration, EnumTimeDurationUnit.Minutes);
 		}
 
 		public void SetProgressDevicesValue(string _sProgressDevicesValue)

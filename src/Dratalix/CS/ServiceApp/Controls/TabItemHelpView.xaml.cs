@@ -43,32 +43,32 @@ namespace Dratalix.CS.ServiceApp.Controls
             // Help files are looked up next to the add-in assembly, not in the working directory.
             string sHelpLocation = Path.GetDirectoryName(GetType().Assembly.Location);
             string sHelpFolder = @"help\en-US\";
-            string sLanguage = sHelpFolder;
+            string sHelpRelativePath = sHelpFolder;
             // Only de and fr have their own folders; every other language, including en, uses
             // en-US.
             switch (_etsInfo.PresentationCulture.TwoLetterISOLanguageName)
             {
                 case "de":
-                    sLanguage = @"help\de-DE\";
+                    sHelpRelativePath = @"help\de-DE\";
                     break;
                 case "fr":
-                    sLanguage = @"help\fr-FR\";
+                    sHelpRelativePath = @"help\fr-FR\";
                     break;
                 case "en":
                     break;
             }
             // A missing language folder falls back to en-US, so the path points to en-US even when
             // that folder is absent too.
-            if (!Directory.Exists(Path.Combine(sHelpLocation, sLanguage)))
+            if (!Directory.Exists(Path.Combine(sHelpLocation, sHelpRelativePath)))
             {
-                sLanguage = sHelpFolder;
+                sHelpRelativePath = sHelpFolder;
             }
-            sLanguage += "index.html";
-            m_sHelpLocation = Path.Combine(sHelpLocation, sLanguage);
+            sHelpRelativePath += "index.html";
+            m_sHelpLocation = Path.Combine(sHelpLocation, sHelpRelativePath);
             var uriHelpLocation = new Uri(m_sHelpLocation);
             // Versions below 6 show the page in the embedded frame; newer versions hide the frame
             // and open the file in an external viewer through the button.
-            if (CSVersion.GetMajorEtsVersion() < 6)
+            if (CSVersion.GetMajorEtsVersion() < CSEtsInfo.nMAJOR_ETS_VERSION_6)
             {
                 this.ShowHelpFrame();
                 frHelp.Navigate(uriHelpLocation);

@@ -73,7 +73,7 @@ namespace Dratalix.CS.ServiceApp.Controls
 		private	const	string		sFORMAT_CONTENT_ROW						= "{0} - {1}";
 		private	const	string		sSPACE									= " ";
 		private	const	string		sUNDERSCORE								= "_";
-		private	const	string		sFOMRAT_FILE_DATE						= "yyyyMMdd";
+		private	const	string		sFORMAT_FILE_DATE						= "yyyyMMdd";
 		#endregion
 	
 		#region <<<<<<<<<< Member Variables >>>>>>>>>>
@@ -542,14 +542,14 @@ namespace Dratalix.CS.ServiceApp.Controls
 		{
 			ClearListBoxItems(libxReportsTimeSpan);
 
-			DateTime?									MaxTimeSpanInKey			= null;
+			DateTime?									dtnLastTimeSpan			= null;
 			foreach (DateTime dtKey in m_dicReportsContent.Keys)
 			{
 				string									sTimeSpan				= string.Format(sFORMAT_TIME_SPAN_ENTRY, dtKey.ToString(sFORMAT_TIME_SPAN_DATE_TIME));
 				KeyValuePair<DateTime, string>			kv						= new KeyValuePair<DateTime, string>(dtKey, sTimeSpan);
 			
 				libxReportsTimeSpan.Items.Add(kv);
-				MaxTimeSpanInKey										= dtKey;
+				dtnLastTimeSpan										= dtKey;
 			}
 
 			if (libxReportsTimeSpan.Items.Count > 0)
@@ -557,7 +557,7 @@ namespace Dratalix.CS.ServiceApp.Controls
 				int										nSelectedIndex			= libxReportsTimeSpan.Items.Count - 1;
 				libxReportsTimeSpan.SelectedIndex									= nSelectedIndex;
 			}
-			return MaxTimeSpanInKey;
+			return dtnLastTimeSpan;
 		}
 
 		private		void	UpdateTextBoxReportsContent(DateTime? _dtnReports)
@@ -652,9 +652,9 @@ namespace Dratalix.CS.ServiceApp.Controls
 		#region <<<<<<<<<< Reports Section ... >>>>>>>>>>
 		private		void	InitReportsManager(ILogger _log)
 		{
-			ILogFilesManager					logFIlesManager		= new LogFilesManager();
+			ILogFilesManager					logFilesManager		= new LogFilesManager();
 
-			m_reportsManager					= new ReportsManager(_log, logFIlesManager);
+			m_reportsManager					= new ReportsManager(_log, logFilesManager);
 
 			m_reportsManager.ImportLogFilesStarted				+= OnReportManager_ImportLogFilesStarted;
 			m_reportsManager.ImportLogFilesProgressChanged		+= OnReportManager_ImportLogFilesProgressChanged;
@@ -713,9 +713,8 @@ namespace Dratalix.CS.ServiceApp.Controls
 			// Items are added only by UpdateListBoxReportsTimeSpan, always as this pair type, so
 			// the cast holds.
 			KeyValuePair<DateTime, string>			kv						= (KeyValuePair<DateTime, string>)listBoxArgs.SelectedItem;
-			DateTime								dt						= kv.Key;
 			
-			UpdateTextBoxReportsContent(dt);
+			UpdateTextBoxReportsContent(kv.Key);
 		} 
 
 		private		void	OnTbReportsContent_TextChanged(object sender, TextChangedEventArgs e)
@@ -743,7 +742,7 @@ namespace Dratalix.CS.ServiceApp.Controls
 
 			SaveFileDialog							dlgSaveFile				= new SaveFileDialog();
 			// The inserted part is an underscore followed by today's date as yyyyMMdd.
-			dlgSaveFile.FileName											= string.Format(Properties.Resources.sFormatFileNameInitialReports, sUNDERSCORE + DateTime.Now.Date.ToString(sFOMRAT_FILE_DATE));
+			dlgSaveFile.FileName											= string.Format(Properties.Resources.sFormatFileNameInitialReports, sUNDERSCORE + DateTime.Now.Date.ToString(sFORMAT_FILE_DATE));
 			dlgSaveFile.InitialDirectory									= InitialFolderFileExport;
 			dlgSaveFile.DefaultExt											= sFILE_EXT_CSV_FILE_WITH_SEP;
 			dlgSaveFile.Filter												= sFILTER_FILES_ALL + "|" + sFILTER_FILES_CSV;
