@@ -984,18 +984,18 @@ namespace Dratalix.CS.ServiceApp
                     IPropertyParameter propPara = paraInstRef.ParameterRef.Parameter as IPropertyParameter;
 
                     // Get data of device system parameter - HardwareType
-                    if (propPara.ObjectIndex == 0 && propPara.PropertyId == 78)
+                    if (propPara.ObjectIndex == ConstsIntObj.bINTERFACE_OBJECT_INDEX_DEVICE && propPara.PropertyId == ConstsIntObj.bPID_HARDWARE_TYPE)
                     {
                         // Ignore other parameter
                         if (paraInstRef.IsActive)
                         {
                             if (paraInstRef.ParameterRef.Parameter.ParameterType is IParameterTypeRestriction)
                             {
-                                IParameterTypeRestriction secondParameter = paraInstRef.ParameterRef.Parameter.ParameterType as IParameterTypeRestriction;
+                                IParameterTypeRestriction parameterTypeRestriction = paraInstRef.ParameterRef.Parameter.ParameterType as IParameterTypeRestriction;
 
-                                if (secondParameter.BaseType == Enumerations.BaseTypes.BinaryValue)
+                                if (parameterTypeRestriction.BaseType == Enumerations.BaseTypes.BinaryValue)
                                 {
-                                    foreach (ITypeRestrictionEnumeration enumeration in secondParameter.Enumerations)
+                                    foreach (ITypeRestrictionEnumeration enumeration in parameterTypeRestriction.Enumerations)
                                     {
                                         // The instance value selects the enumeration entry, and
                                         // that entry's binary value is returned as the hardware
@@ -1226,7 +1226,7 @@ namespace Dratalix.CS.ServiceApp
         public static ushort GetAreaAddress(ushort _wIndividualAddress)
         {
             // Area address: the top 4 bits. Example: 0x1203 (1.2.3) gives 0x1000.
-            return (ushort)(_wIndividualAddress & (ushort)0xF000);
+            return (ushort)(_wIndividualAddress & CSDLConst.wMASK_AREA_ADDRESS);
         }
 
         /// <summary>
@@ -1237,7 +1237,7 @@ namespace Dratalix.CS.ServiceApp
         public static ushort GetLineAddress(ushort _wIndividualAddress)
         {
             // Line address: bits 8 to 11. Example: 0x1203 gives 0x0200.
-            return (ushort)(_wIndividualAddress & (ushort)0x0F00);
+            return (ushort)(_wIndividualAddress & CSDLConst.wMASK_LINE_ADDRESS);
         }
 
         /// <summary>
@@ -1248,7 +1248,7 @@ namespace Dratalix.CS.ServiceApp
         public static ushort GetDeviceAddress(ushort _wIndividualAddress)
         {
             // Device number within the line: the low byte. Example: 0x1203 gives 0x03.
-            return (ushort)(_wIndividualAddress & (ushort)0x00FF);
+            return (ushort)(_wIndividualAddress & CSDLConst.wMASK_DEVICE_ADDRESS);
         }
 
         /// <summary>
@@ -1288,7 +1288,7 @@ namespace Dratalix.CS.ServiceApp
             int nBackboneAreaCouplerMaxApduLength = int.MaxValue;
             int nBackboneAreaCouplerOtherMaxApduLength = int.MaxValue;
 
-            int nOtherAddresBackboneAreaCouplerMaxApduLength = int.MaxValue;
+            int nOtherAreaBackboneAreaCouplerMaxApduLength = int.MaxValue;
             int nOtherAreaBackboneAreaCouplerOtherMaxApduLength = int.MaxValue;
 
             int nOtherAreaOtherLineCouplerMaxApduLength = int.MaxValue;
@@ -1376,7 +1376,7 @@ namespace Dratalix.CS.ServiceApp
                     }
                     #endregion
 
-                    #region Determine nOtherAddresBackboneAreaCouplerMaxApduLength and nOtherAreaBackboneAreaCouplerOtherMaxApduLength
+                    #region Determine nOtherAreaBackboneAreaCouplerMaxApduLength and nOtherAreaBackboneAreaCouplerOtherMaxApduLength
                     // The same split for the backbone line (line 0) of the target device's area.
                     if (GetAreaAddress((ushort)device.IndividualAddress) == nOtherArea &&
                         GetLineAddress((ushort)device.IndividualAddress) == 0x00)
@@ -1384,7 +1384,7 @@ namespace Dratalix.CS.ServiceApp
                         if (GetDeviceAddress((ushort)device.IndividualAddress) == 0x00)
                         {
                             // other backbone line area coupler
-                            nOtherAddresBackboneAreaCouplerMaxApduLength = device.MaxRoutingApduLength;
+                            nOtherAreaBackboneAreaCouplerMaxApduLength = device.MaxRoutingApduLength;
                         }
                         else
                         {
@@ -1439,7 +1439,7 @@ namespace Dratalix.CS.ServiceApp
             // Area coupler in both of backbone line is mandatory
             int[] aMaxApduLengthsWhenUsingAreaCouplers = new[] {
                                                         nBackboneAreaCouplerMaxApduLength,
-                                                        nOtherAddresBackboneAreaCouplerMaxApduLength
+                                                        nOtherAreaBackboneAreaCouplerMaxApduLength
                                                         };
             // These lengths limit every route, including a device in the local line: the gateway's
             // own APDU length, other couplers in the local line, and other couplers in the target
@@ -1468,8 +1468,8 @@ namespace Dratalix.CS.ServiceApp
             int nMaxUsableApduLength = CSHelper.Min(allMaxApduLengths);
 
             // Special case: devices with too small native RoutingAPDULengths
-            if (nMaxUsableApduLength < 15)
-                nMaxUsableApduLength = 15;
+            if (nMaxUsableApduLength < CSDLConst.nMIN_APDU_LENGTH)
+                nMaxUsableApduLength = CSDLConst.nMIN_APDU_LENGTH;
 
             return nMaxUsableApduLength;
         }
@@ -1515,8 +1515,7 @@ namespace Dratalix.CS.ServiceApp
             // programming flag setters.
             if (_fNewState != null)
             {
-                bool fState = _fNewState.Value;
-                _device.ApplicationProgramLoaded = fState;
+                _device.ApplicationProgramLoaded = _fNewState.Value;
             }
             else
             {
@@ -1533,8 +1532,7 @@ namespace Dratalix.CS.ServiceApp
         {
             if (_fNewState != null)
             {
-                bool fState = _fNewState.Value;
-                _device.CommunicationPartLoaded = fState;
+                _device.CommunicationPartLoaded = _fNewState.Value;
             }
             else
             {
@@ -1551,8 +1549,7 @@ namespace Dratalix.CS.ServiceApp
         {
             if (_fNewState != null)
             {
-                bool fState = _fNewState.Value;
-                _device.IndividualAddressLoaded = fState;
+                _device.IndividualAddressLoaded = _fNewState.Value;
             }
             else
             {
@@ -1569,8 +1566,7 @@ namespace Dratalix.CS.ServiceApp
         {
             if (_fNewState != null)
             {
-                bool fState = _fNewState.Value;
-                _device.MediumConfigLoaded = fState;
+                _device.MediumConfigLoaded = _fNewState.Value;
             }
             else
             {
@@ -1587,8 +1583,7 @@ namespace Dratalix.CS.ServiceApp
         {
             if (_fNewState != null)
             {
-                bool fState = _fNewState.Value;
-                _device.ParametersLoaded = fState;
+                _device.ParametersLoaded = _fNewState.Value;
             }
             else
             {

@@ -241,20 +241,19 @@ namespace Dratalix.CS.ServiceApp
       }
 
       ICSDevice csDeviceFound = null;
-      bool      fFound        = false;
+      bool      fNotFound        = false;
 
       try
       {
-        // The flag is true when the Id was NOT found; it is inverted relative to its name.
-        fFound = !m_dicDevicesCache.TryGetValue(_sId, out csDeviceFound);
+        fNotFound = !m_dicDevicesCache.TryGetValue(_sId, out csDeviceFound);
       }
       catch
       {
         // Any failure of the lookup is treated like a missing Id and returns null.
-        fFound = true;
+        fNotFound = true;
       }
 
-      if (fFound)
+      if (fNotFound)
       {
         csDeviceFound = null;
       }

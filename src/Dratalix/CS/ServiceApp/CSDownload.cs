@@ -467,9 +467,9 @@ namespace Dratalix.CS.ServiceApp
             string sManufacturerId = string.Format(sFORMAT_2_OCTET_HEX, wManufacturerId);
             ShowDebugMsg("Manufacturer id      : {0} ({1})", sManufacturerId, wManufacturerId);
 
-            byte[] ba = CSPropertyAccess.ReadPropertyHardwareType(_devMgmnt, ConstsIntObj.bINTERFACE_OBJECT_INDEX_DEVICE);
-            string s = CSHelper.ConvertByteArrayToString(ba);
-            ShowDebugMsgData("Hardware type        : ", ba);
+            byte[] baHardwareType = CSPropertyAccess.ReadPropertyHardwareType(_devMgmnt, ConstsIntObj.bINTERFACE_OBJECT_INDEX_DEVICE);
+            string sHardwareType = CSHelper.ConvertByteArrayToString(baHardwareType);
+            ShowDebugMsgData("Hardware type        : ", baHardwareType);
 
             byte[] baSerialNumber = CSPropertyAccess.ReadPropertySerialNumber(_devMgmnt, ConstsIntObj.bINTERFACE_OBJECT_INDEX_DEVICE);
             string sSerialNumber = CSHelper.ConvertByteArrayToString(baSerialNumber);
@@ -492,7 +492,7 @@ namespace Dratalix.CS.ServiceApp
             IInterfaceObjectDevice devInterfaceObject = new CSInterfaceObjectDevice(
                                                          wDeviceRunningFirmwareVersion, 
                                                          wManufacturerId, 
-                                                         ba, 
+                                                         baHardwareType, 
                                                          baSerialNumber, 
                                                          baSWVersion, 
                                                          wSchemaVersion, 
@@ -525,7 +525,7 @@ namespace Dratalix.CS.ServiceApp
 
                 // A version of 0xFFFF marks an object whose firmware is not loaded. The version
                 // property is only read when the load state reports Loaded.
-                ushort wFirmwareVersion = 0xFFFF;
+                ushort wFirmwareVersion = CSInterfaceObject.wVERSION_INVALID;
                 if (bLoadState == (byte)EnumbLoadState.Loaded)
                 {
                     wFirmwareVersion = CSPropertyAccess.ReadPropertyVersion(_devMgmnt, csInterfaceObject.ObjectIndex);
@@ -685,10 +685,10 @@ namespace Dratalix.CS.ServiceApp
             ushort wManufacturerId = wManufacturerId_DB.HasValue ? wManufacturerId_DB.Value : (ushort)0;
             ushort wApplicationNumber = _device.Hardware2Program.ApplicationProgram.ApplicationNumber;
             byte bApplicationVersion = _device.Hardware2Program.ApplicationProgram.ApplicationVersion;
-            // This is the property id used to read the program version.
-            byte bPropertyId = 4;
+            // The program version is read from the application program object.
+            byte bObjectIndex = ConstsIntObj.bINTERFACE_OBJECT_INDEX_APPLICATION_PROGRAM_1;
 
-            byte[] baProgramVersion = CSPropertyAccess.ReadPropertyProgramVersion(_devMgmnt, bPropertyId);
+            byte[] baProgramVersion = CSPropertyAccess.ReadPropertyProgramVersion(_devMgmnt, bObjectIndex);
 
             fSuccess = true;
 
@@ -774,10 +774,10 @@ namespace Dratalix.CS.ServiceApp
                     liInterfaceObjectsUpdate.Add(new CSInterfaceObjectUpdate(bUpdateObjectIndex, eUsage));
 
                     int nCount = liInterfaceObjectsUpdate.Count;
-                    if (nCount > 2)
+                    if (nCount > MetaUpdateFileInfo.nMAX_NUMBER_OF_SUPPORTED_UPDATE_INTERFACE_OBJECTS)
                     {
                         m_log.Report("Error: Unknown device model! Device has {0} 'Download interface object(s)'. Expected max number: {1}",
-                                    nCount, 2);
+                                    nCount, MetaUpdateFileInfo.nMAX_NUMBER_OF_SUPPORTED_UPDATE_INTERFACE_OBJECTS);
                     }
                 }
             }
@@ -790,7 +790,7 @@ namespace Dratalix.CS.ServiceApp
         /// Determination of S-record data for required firmware for a device. The device must be online and the ETS database already loaded.
         /// </summary>
         /// <param name="_csDevice">Device for which S-record data is to be determined.</param>
-        /// <param name="_wFirmwareVersion">Wanted firmware version number (not BDC-coded).</param>
+        /// <param name="_wFirmwareVersion">Wanted firmware version number (not BCD-coded).</param>
         /// <param name="_updateDataManager">Data manager for update data.</param>
         public void DetermineAndAddSRecordDataForDownload(ICSDevice _csDevice, ushort _wFirmwareVersion, IUpdateDataManager _updateDataManager, ref List<ICSDevice> _liDevicesToBeCommissioned, Func<bool> _fncDoCancel)
         {
@@ -803,7 +803,7 @@ namespace Dratalix.CS.ServiceApp
         /// Determination of S-record data for required firmware for a device. The device must be online and the ETS database already loaded.
         /// </summary>
         /// <param name="_csDevice">Device for which S-record data is to be determined.</param>
-        /// <param name="_wFirmwareVersion">Wanted firmware version number (not BDC-coded).</param>
+        /// <param name="_wFirmwareVersion">Wanted firmware version number (not BCD-coded).</param>
         /// <param name="_updateDataManager">Data manager for update data.</param>
         /// <param name="_srecDataContainer">Data container for S-record data.</param>
         private void DetermineAndAddSRecordDataForDownload(ICSDevice _csDevice, ushort _wFirmwareVersion, IUpdateDataManager _updateDataManager, ISRecordDataContainerMinimal _srecDataContainer, ref List<ICSDevice> _liDevicesToBeCommissioned, Func<bool> _fncDoCancel)
@@ -830,7 +830,7 @@ namespace Dratalix.CS.ServiceApp
         /// Determination of update data for required firmware.
         /// </summary>
         /// <param name="_csDevice">CSDevice.</param>
-        /// <param name="_wFirmwareVersion">Wanted firmware version number (not BDC-coded).</param>
+        /// <param name="_wFirmwareVersion">Wanted firmware version number (not BCD-coded).</param>
         /// <param name="_updateDataManager">Update data manager.</param>
         private void DetermineAndAddUpdateDataForDownloadForVersion(ICSDevice _csDevice, ushort _wFirmwareVersion, IUpdateDataManager _updateDataManager, ref List<IUpdateDataEntry> _liUpdateData, Func<bool> _fncDoCancel)
         {
@@ -1003,8 +1003,7 @@ namespace Dratalix.CS.ServiceApp
         //---------------------------------------------------------------------
         public bool DoUpdate(ICSDevice _csDevice, int _nApduLength, byte _bUpdateObjectIndex, bool _fEtsCommissioning, bool _fIsDowndate)
         {
-            IDevice device = _csDevice.Device;
-            return DoUpdate(device, _nApduLength, _bUpdateObjectIndex, _fEtsCommissioning, _fIsDowndate);
+            return DoUpdate(_csDevice.Device, _nApduLength, _bUpdateObjectIndex, _fEtsCommissioning, _fIsDowndate);
         }
 
         //---------------------------------------------------------------------
@@ -1024,8 +1023,7 @@ namespace Dratalix.CS.ServiceApp
         //---------------------------------------------------------------------
         public bool DoResetToFactorySettings(ICSDevice _csDevice, int _nApduLength, byte _bUpdateObjectIndex)
         {
-            IDevice device = _csDevice.Device;
-            return DoResetToFactorySettings(device, _nApduLength, _bUpdateObjectIndex);
+            return DoResetToFactorySettings(_csDevice.Device, _nApduLength, _bUpdateObjectIndex);
         }
 
         //---------------------------------------------------------------------
@@ -1035,9 +1033,7 @@ namespace Dratalix.CS.ServiceApp
         //---------------------------------------------------------------------
         private bool DoResetToFactorySettings(IDevice _device, int _nApduLength, byte _bUpdateObjectIndex)
         {
-            bool fOK = DoUpdateOrResetToFactorySettings(_device, _nApduLength, _bUpdateObjectIndex, true, false, false);
-
-            return fOK;
+            return DoUpdateOrResetToFactorySettings(_device, _nApduLength, _bUpdateObjectIndex, true, false, false);
         }
 
         //---------------------------------------------------------------------
@@ -1086,12 +1082,12 @@ namespace Dratalix.CS.ServiceApp
                             ShowDebugMsg("Passendes Gerät");
 
                             // Determine index of interface object update
-                            byte bIOUpdateIdx = 255;
+                            byte bIOUpdateIdx = ConstsIntObj.bINTERFACE_OBJECT_INDEX_INVALID;
 
                             // The value 255 means "not given". The update object index is then
                             // looked up on the device. The first update object classed as
                             // Application or ApplicationAndStack is used.
-                            if (_bUpdateObjectIndex == 255)
+                            if (_bUpdateObjectIndex == ConstsIntObj.bINTERFACE_OBJECT_INDEX_INVALID)
                             {
                                 // Determine interface object update index
                                 List<IInterfaceObjectUpdate> liInterfaceObjectsUpdate = DetermineInterfaceObjectsUpdate(devMgmnt);
@@ -1108,7 +1104,7 @@ namespace Dratalix.CS.ServiceApp
                                 // When no matching object is found, the index stays 255 and fOK
                                 // becomes false. The update-control write, the flag changes and
                                 // the restart below still run with that index.
-                                if (bIOUpdateIdx == 255)
+                                if (bIOUpdateIdx == ConstsIntObj.bINTERFACE_OBJECT_INDEX_INVALID)
                                 {
                                     // Error: Interface object not found
                                     ShowDebugMsg("Es konnte kein Interface Objekt ermittelt werden");
@@ -1189,9 +1185,9 @@ namespace Dratalix.CS.ServiceApp
             {
                 m_log.Report("Update finish - device {0} - error devicemanagement - {1}", sDeviceName, ex.Message);
 
-                string sMethodName = "IDeviceManagement";
+                string sErrorPosition = "IDeviceManagement";
 
-                string sDebugMsg = string.Format("Exception ist in {0} aufgetreten: {1}", sMethodName, ex.Message);
+                string sDebugMsg = string.Format("Exception ist in {0} aufgetreten: {1}", sErrorPosition, ex.Message);
                 ShowDebugMsg(sDebugMsg);
 
                 fOK = false;
@@ -1516,8 +1512,7 @@ namespace Dratalix.CS.ServiceApp
         private bool IsCanceled(Func<bool> _fncDoCancel)
         {
             // A null cancel delegate means the operation never cancels.
-            bool fIsCanceled = (_fncDoCancel != null) && _fncDoCancel();
-            return fIsCanceled;
+            return (_fncDoCancel != null) && _fncDoCancel();
         }
 
         #endregion

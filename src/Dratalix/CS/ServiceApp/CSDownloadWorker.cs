@@ -195,7 +195,7 @@ namespace Dratalix.CS.ServiceApp
       int nBytesTransmittedOverall = 0;
       uint dwBytesTransmittedOverall = 0;
 
-      DateTime dtClockStartDowndate = DateTime.Now;
+      DateTime dtClockStartDownload = DateTime.Now;
       DateTime dtClockStart = DateTime.Now;
       DateTime dtClockEnd;
 
@@ -203,7 +203,7 @@ namespace Dratalix.CS.ServiceApp
       m_log.Info(sMessageTotal);
       ShowDebugMsg(sMessageTotal);
 
-      piDuo.InfoTotal.SetEnvironment(dwDataSizeOverall, (uint)args.Devices.Count, dtClockStartDowndate, m_dLastTransmissionSpeed);
+      piDuo.InfoTotal.SetEnvironment(dwDataSizeOverall, (uint)args.Devices.Count, dtClockStartDownload, m_dLastTransmissionSpeed);
       piDuo.InfoTotal.CalculateState(0);
 
       foreach (ICSDevice dev in args.Devices)
@@ -215,14 +215,14 @@ namespace Dratalix.CS.ServiceApp
         string sDownloadType = args.DoDownloadAndAutoUpdate ? "auto" : "manual";
         // A non-zero delay between blocks slows the download, so the device is logged as "low"
         // priority.
-        string sDeviceState = args.Delay == 0 ? "high" : "low";
+        string sPriority = args.Delay == CSDLConst.nHIGH_PRIORITY ? "high" : "low";
 
         IDevice iDev = dev.Device;
         string sDeviceName = dev.CreateName();
 
         ShowDebugMsg("Beginne FW-Download für Gerät: " + sDeviceName);
 
-        m_log.Report("Download start - device {0} - properties: update type \"{1}\"; priority \"{2}\"", sDeviceName, sDownloadType, sDeviceState);
+        m_log.Report("Download start - device {0} - properties: update type \"{1}\"; priority \"{2}\"", sDeviceName, sDownloadType, sPriority);
 
         // Cancellation is checked once per device before connecting. Breaking here skips the
         // per-device result handling below, so the device is neither counted nor added to a result
@@ -309,11 +309,11 @@ namespace Dratalix.CS.ServiceApp
                       // bytes, or 37 with a tool key. APDU lengths below the overhead wrap the
                       // unsigned result to a huge value. The later Math.Min with BlockSize then
                       // lets BlockSize win.
-                      dwMaxUsableFreeApdu = (uint)(nMaxUsedApduLength - 5);
+                      dwMaxUsableFreeApdu = (uint)(nMaxUsedApduLength - CSDLConst.nMAX_APDU_LENGTH_REDUCTION_UNSEC);
                     }
                     else
                     {
-                      dwMaxUsableFreeApdu = (uint)(nMaxUsedApduLength - 18);
+                      dwMaxUsableFreeApdu = (uint)(nMaxUsedApduLength - CSDLConst.nMAX_APDU_LENGTH_REDUCTION_SEC);
                     }
 
                     // A BlockSize of 0 disables splitting: each binary block is then sent with a
@@ -324,7 +324,7 @@ namespace Dratalix.CS.ServiceApp
                     {
                       ShowDebugMsg("Passendes Gerät");
                       ISRecord oSRecord = null;
-                      byte bUpdInterfaceObjectIndex = 0xFF;
+                      byte bUpdInterfaceObjectIndex = ConstsIntObj.bINTERFACE_OBJECT_INDEX_INVALID;
                       EnumUpdateFileUsage usageUpdFile = EnumUpdateFileUsage.Unknown;
 
                       // The entries are processed in order, and the loop stops at the first entry
@@ -362,7 +362,7 @@ namespace Dratalix.CS.ServiceApp
 
                           // 0xFF marks an entry without a usable update interface object. Such an
                           // entry fails the whole device.
-                          if (0xFF != bUpdInterfaceObjectIndex)
+                          if (ConstsIntObj.bINTERFACE_OBJECT_INDEX_INVALID != bUpdInterfaceObjectIndex)
                           {
                             byte[] baDataWrite = new byte[] { };
                             byte[] baDataMask = new byte[] { };
@@ -391,7 +391,7 @@ namespace Dratalix.CS.ServiceApp
                             if (objIfcUpdate != null)
                             {
                               objIfcUpdate.LoadState = EnumbLoadState.Loading;
-                              objIfcUpdate.Version = 0xFFFF;
+                              objIfcUpdate.Version = CSInterfaceObject.wVERSION_INVALID;
                               ShowDebugMsg("Update-Objekt-Info initialisiert");
                             }
 
@@ -535,7 +535,7 @@ namespace Dratalix.CS.ServiceApp
                                   break;
                                 }
 
-                                Thread.Sleep(1000);
+                                Thread.Sleep(CSDLConst.nWAIT_TIME_BETWEEN_LOADSTATE_POLLS);
                                 bLoadstateRet = ReadPropertyLoadStateControl(devMgmnt, bUpdInterfaceObjectIndex);
 
                                 switch (bLoadstateRet)
@@ -707,12 +707,12 @@ namespace Dratalix.CS.ServiceApp
         }
       }
 
-      DateTime dtClockEndDowndate = DateTime.Now;
-      sMessageTotalEnd = string.Format(sFORMAT_TIME_WRITE_END, sTOTAL, dtClockEndDowndate.ToString(sFORMAT_DATE_TIME));
+      DateTime dtClockEndDownload = DateTime.Now;
+      sMessageTotalEnd = string.Format(sFORMAT_TIME_WRITE_END, sTOTAL, dtClockEndDownload.ToString(sFORMAT_DATE_TIME));
       // This uses the wall-clock span of the whole run, including connects, allocation and
       // load-state polling. The per-block sums collected in the loop are overwritten, so the
       // stored speed is lower than the raw write rate.
-      tsDurationOverallDevices = dtClockEndDowndate - dtClockStart;
+      tsDurationOverallDevices = dtClockEndDownload - dtClockStart;
       sMessageTotalOverallTime = string.Format(sFORMAT_TIME_WRITE, sTOTAL, tsDurationOverallDevices.ToString(sFORMAT_TIME));
 
       m_log.Info(sMessageTotal);
@@ -724,7 +724,7 @@ namespace Dratalix.CS.ServiceApp
 
       ShowDebugMsg("-------------------------------------------------");
 
-      bool fIsDelayedDownload = args.Delay != 0;
+      bool fIsDelayedDownload = args.Delay != CSDLConst.nHIGH_PRIORITY;
       // The configured speed is updated only after a run with no device error, no cancellation and
       // some bytes sent. The same value also seeds the progress estimates of later runs of this
       // instance.
@@ -914,7 +914,7 @@ namespace Dratalix.CS.ServiceApp
     /// <param name="_eWriteOptionsActive">The <see cref="WriteOptions"/> to use.</param>
     private void WriteMemoryMonitored(IDeviceManagement _devMgmnt, ResourceAddressSpace _resAddrSpc, uint _dwAktAddr, byte[] _baDataBlockWrite, byte[] _baDataBlockMask, WriteOptions _eWriteOptionsActive)
     {
-      int nMaxWriteRetrys = 3;
+      int nMaxWriteRetrys = CSDLConst.nMAX_TRYS_WRITING;
       int nBackupOfCurrentApduLength = _devMgmnt.MaxUsedApduLength;
 
       bool fContinue = false;
@@ -939,7 +939,7 @@ namespace Dratalix.CS.ServiceApp
             int nMaxUsableApduLength;
             // The reduced length stays in effect after a later success, so the following blocks
             // use the smaller APDU length. Only the final failure restores the original.
-            nMaxUsableApduLength = (int)Math.Max(Math.Ceiling(_devMgmnt.MaxUsedApduLength / 2d), 15);
+            nMaxUsableApduLength = (int)Math.Max(Math.Ceiling(_devMgmnt.MaxUsedApduLength / 2d), CSDLConst.nMIN_APDU_LENGTH);
             _devMgmnt.MaxUsedApduLength = nMaxUsableApduLength;
             string sMessage = string.Format("Download - WriteMemory failed. Retry: {0}, Exception: {1}", nWriteRetryCount, ex.Message);
             m_log.Report(sMessage);
@@ -997,7 +997,7 @@ namespace Dratalix.CS.ServiceApp
       {
         // A delayed download runs slower than the bus allows, so the measured rate is raised by 20
         // %. For example, 500 B/s measured is stored as 600 B/s.
-        dTransmissionSpeed = dTransmissionSpeed * 1.2;
+        dTransmissionSpeed = dTransmissionSpeed * CSDLConst.dLOW_PRIO_FACTOR;
         ShowDebugMsg("Übertragungsgeschwindigkeit wurde korrigiert! (Download war gebremst)");
       }
 

@@ -71,7 +71,7 @@ namespace Dratalix.CS.ServiceApp
         /// Default constructor.
         /// </summary>
         public CSInterfaceObject()
-            : this(0xFF)
+            : this(ConstsIntObj.bINTERFACE_OBJECT_INDEX_INVALID)
         {
         }
 

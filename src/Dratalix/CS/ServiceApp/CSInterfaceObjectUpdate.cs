@@ -38,7 +38,7 @@ namespace Dratalix.CS.ServiceApp
         /// Same 0xFF placeholder index as the base default constructor, with Unknown usage.
         /// </summary>
         public CSInterfaceObjectUpdate()
-            : this(0xFF)
+            : this(ConstsIntObj.bINTERFACE_OBJECT_INDEX_INVALID)
         {
         }
 

@@ -176,8 +176,8 @@ namespace Dratalix.CS.ServiceApp
                             // Each child of Meta is taken as a language whose element name,
                             // lower-cased, is the language key, for example "DE" becomes "de".
                             String sLanguage = languageNode.LocalName.ToLower();
-                            List<string> sUpdateNotes = new List<string>();
-                            List<string> sChangeLog = new List<string>();
+                            List<string> liReleaseNotes = new List<string>();
+                            List<string> liChangelog = new List<string>();
                             foreach (XmlNode releaseNotesElementNode in languageNode.ChildNodes)
                             {
                                 String sNodeName = releaseNotesElementNode.LocalName;
@@ -188,18 +188,18 @@ namespace Dratalix.CS.ServiceApp
                                     case "Changelog":
                                         foreach (XmlNode node1 in releaseNotesElementNode.ChildNodes)
                                         {
-                                            sChangeLog.Add(node1.InnerText);
+                                            liChangelog.Add(node1.InnerText);
                                         }
                                         break;
                                     case "Releasenotes":
                                         foreach (XmlNode node1 in releaseNotesElementNode.ChildNodes)
                                         {
-                                            sUpdateNotes.Add(node1.InnerText);
+                                            liReleaseNotes.Add(node1.InnerText);
                                         }
                                         break;
                                 }
                             }
-                            languageDependentMetaReleaseNote = new CSLanguageDependentMetaReleaseNotes(sLanguage, sChangeLog, sUpdateNotes);
+                            languageDependentMetaReleaseNote = new CSLanguageDependentMetaReleaseNotes(sLanguage, liChangelog, liReleaseNotes);
                             LanguageDependentMetaReleaseNotesList.Add(languageDependentMetaReleaseNote);
                         }
                     }

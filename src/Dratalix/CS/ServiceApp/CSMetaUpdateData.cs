@@ -74,8 +74,8 @@ namespace Dratalix.CS.ServiceApp
         /// </summary>
         public MetaUpdateFileInfo()
             : this(String.Empty,
-                   0xff,
-                   0xffff,
+                   ConstsIntObj.bINTERFACE_OBJECT_INDEX_INVALID,
+                   ConstsIntObj.wINTERFACE_OBJECT_TYPE_INVALID,
                    null,
                    EnumCategory.None,
                    0,
@@ -259,7 +259,7 @@ namespace Dratalix.CS.ServiceApp
         #region Constructors
 
         public CSMetaUpdateData(ILogger _log)
-            : this(_log, new List<UInt16>(), 0x00, new List<byte[]>(), new List<MetaUpdateFileInfo>())
+            : this(_log, new List<UInt16>(), bDEFAULT_HARDWARE_VERSION, new List<byte[]>(), new List<MetaUpdateFileInfo>())
         {
         }
 
@@ -448,7 +448,7 @@ namespace Dratalix.CS.ServiceApp
                 {
                     // Without a hw_version attribute the hardware version is 0; it is decimal
                     // text, and values above 255 throw and fail the whole read.
-                    byte bHardwareVersion = 0;
+                    byte bHardwareVersion = bDEFAULT_HARDWARE_VERSION;
                     XmlNode hwVersionNode = hwtypes.Attributes.GetNamedItem("hw_version");
                     if (hwVersionNode != null)
                     {
@@ -477,8 +477,8 @@ namespace Dratalix.CS.ServiceApp
                     String sFileName = String.Empty;
                     // Missing attributes keep these defaults; numeric attributes are decimal and
                     // any bad value throws, failing the whole read.
-                    byte bInterfaceObjectIndex = 0xff;
-                    UInt16 wInterfaceObjectType = 0xffff;
+                    byte bInterfaceObjectIndex = ConstsIntObj.bINTERFACE_OBJECT_INDEX_INVALID;
+                    UInt16 wInterfaceObjectType = ConstsIntObj.wINTERFACE_OBJECT_TYPE_INVALID;
                     bool? fnEtsCommissioning = null;
                     EnumCategory eCategory = EnumCategory.None;
                     int nProcessingOrder = 0;

@@ -38,7 +38,7 @@ namespace Dratalix.CS.ServiceApp
         /// Used as the speed until a real rate can be measured, so a time left can still be
         /// estimated before any bytes arrive.
         /// </summary>
-        private double m_dDefaultTransmissionSpeed = 450; // bytes/s
+        private double m_dDefaultTransmissionSpeed = CSDLConst.dDEFAULT_TRANSMISSION_SPEED; // bytes/s
 
         public uint TotalDevices
         {
@@ -156,13 +156,13 @@ namespace Dratalix.CS.ServiceApp
                 }
                 else
                 {
-                    m_dDefaultTransmissionSpeed = 450; // bytes/s
+                    m_dDefaultTransmissionSpeed = CSDLConst.dDEFAULT_TRANSMISSION_SPEED; // bytes/s
                 }
             }
         }
 
         public CSProgressInfo()
-            : this(450)
+            : this(CSDLConst.dDEFAULT_TRANSMISSION_SPEED)
         {
         }
 

@@ -156,8 +156,7 @@ namespace Dratalix.CS.ServiceApp
         
         private bool DoRestart(ICSDevice _csDevice)
         {
-            IDevice device = _csDevice.Device;
-            return DoRestart(device);
+            return DoRestart(_csDevice.Device);
         }
         
         /// <summary>Startet den Reset bzw das Neustarten eines KNX Device.</summary>

@@ -52,7 +52,7 @@ namespace Dratalix.CS.ServiceApp
         /// <param name="_dDefaultTransmissionSpeed">
         /// The default transmission speed
         /// </param>
-        public CSSRecordDataContainer(ILogger _log, double _dDefaultTransmissionSpeed = 450.0)
+        public CSSRecordDataContainer(ILogger _log, double _dDefaultTransmissionSpeed = CSDLConst.dDEFAULT_TRANSMISSION_SPEED)
         {
             m_log = _log;
 

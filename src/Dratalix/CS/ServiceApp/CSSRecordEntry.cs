@@ -78,7 +78,7 @@ namespace Dratalix.CS.ServiceApp
         /// Creates a new empty instance of the class <see cref="CSSRecordEntry"/>.
         /// </summary>
         public CSSRecordEntry()
-            : this(null, String.Empty, EnumUpdateFileUsage.Unknown, 0xFF, -1, false, false)
+            : this(null, String.Empty, EnumUpdateFileUsage.Unknown, ConstsIntObj.bINTERFACE_OBJECT_INDEX_INVALID, -1, false, false)
         {
         }
 
