@@ -105,8 +105,8 @@ namespace Dratalix.CS.ServiceApp
 
                 //DoReset
                 bool fDoUpdate = false;
-                byte bUpdateObjectIndex = 255;
-                // 255 as the update object index lets the download look the object up on the
+                byte bUpdateObjectIndex = ConstsIntObj.bINTERFACE_OBJECT_INDEX_INVALID;
+                // The invalid update object index lets the download look the object up on the
                 // device; the maximum APDU length is handed through as it is.
                 if (m_download.DoResetToFactorySettings(csDevice, CSDLConst.nMAX_APDU_LENGTH, bUpdateObjectIndex))
                 {

@@ -283,7 +283,7 @@ private CSMetaReleaseNotes CreateMetaReleaseNotesFromZipArchive(
             ZipArchive _zipArchive,
             string _sFilePath)
         {
-            CSMetaReleaseNotes metaUpdateData = null;
+            CSMetaReleaseNotes metaReleaseNotes = null;
 
             try
             {
@@ -296,7 +296,7 @@ private CSMetaReleaseNotes CreateMetaReleaseNotesFromZipArchive(
                     zipUpdateXML.Open().CopyTo(mem);
                     mem.Position = 0; // Reset Stream
 
-                    metaUpdateData = new CSMetaReleaseNotes(m_log, mem);
+                    metaReleaseNotes = new CSMetaReleaseNotes(m_log, mem);
                 }
             }
             }
@@ -305,7 +305,7 @@ private CSMetaReleaseNotes CreateMetaReleaseNotesFromZipArchive(
                 m_log.Error(sLOG_ERROR_GET_ENTRY_FROM_ZIP_ARCHIV, e.Message);
             }
 
-            return metaUpdateData;
+            return metaReleaseNotes;
         }
 
         private byte[] GetUpdateFileDataFromZipArchive(

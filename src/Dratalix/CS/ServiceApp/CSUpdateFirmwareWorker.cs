@@ -90,7 +90,7 @@ namespace Dratalix.CS.ServiceApp
             List<ICSDevice> liCSDevices = csUpdateFirmwareWorkerArgs.Devices;
             
             //closure
-            Func<bool> fCancellationPending = () =>
+            Func<bool> fncDoCancel = () =>
             {
                 return worker.CancellationPending;
             };
@@ -130,10 +130,10 @@ namespace Dratalix.CS.ServiceApp
                 worker.ReportProgress(-1, progressArgs);
 
                 //determine firmware app interfaceobject and get version of firmware app
-                Byte nFwAppInterfaceObjIdx = 255;
+                Byte nFwAppInterfaceObjIdx = ConstsIntObj.bINTERFACE_OBJECT_INDEX_INVALID;
                 UInt16 nFirmwareAppVersionInDevice = 0;
                 
-                IInterfaceObjectUpdate fwAppInterfaceObjUpdate = csDevice.GetInterfaceObjectUpdateFirmwareApp(fCancellationPending);
+                IInterfaceObjectUpdate fwAppInterfaceObjUpdate = csDevice.GetInterfaceObjectUpdateFirmwareApp(fncDoCancel);
                 if (fwAppInterfaceObjUpdate != null)
                 {
                     nFwAppInterfaceObjIdx = fwAppInterfaceObjUpdate.ObjectIndex;
@@ -148,12 +148,12 @@ namespace Dratalix.CS.ServiceApp
                 //determine update data
                 IUpdateDataEntrySoftwareApp updateData
                     = updateDataManager.GetUpdateDataWithFirmwareAppForDeviceAndFWVersion(csDevice, nFirmwareAppVersionInDevice,
-                                                                                          fCancellationPending);
+                                                                                          fncDoCancel);
                 
                 if (updateData != null)
                 {
                     //check if new firmware needs Execution of function ETS.Commisioning()
-                    fEtsComissioningNeeded = updateDataManager.DetermineEtsCommissioning(csDevice, updateData, fCancellationPending);
+                    fEtsComissioningNeeded = updateDataManager.DetermineEtsCommissioning(csDevice, updateData, fncDoCancel);
                     
                     //calculate max waitingtime -> loop only progresspercentage
                     nMaxWaitTimeAfterActivationInSecs = Math.Max(nMaxWaitTimeAfterActivationInSecs, updateData.ActivationDuration);

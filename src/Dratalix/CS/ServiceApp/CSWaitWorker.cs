@@ -113,7 +113,6 @@ namespace Dratalix.CS.ServiceApp
         
         
         #region Implements ICanFireDebugMsgEvent
-        //Ticket #125
         //Cross-Thread debugging message requests are expensive and may result
         //in cross-thread COM marshalling exceptions (RPC_E_WRONG_THREAD).
         //This is a normal behavior when working with ETS COM.

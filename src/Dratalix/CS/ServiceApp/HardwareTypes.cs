@@ -75,14 +75,14 @@ namespace Dratalix.CS.ServiceApp
                 return false;
             }
             int nIndex = IndexOf(_baHardwareType);
-            bool flag = false;
-            if (nIndex != -1)
+            bool fRemoved = false;
+            if (nIndex != nINVALID_INDEX)
             {
                 // Only the first match is removed; Add prevents duplicates anyway.
                 RemoveAt(nIndex);
-                flag = true;
+                fRemoved = true;
             }
-            return flag;
+            return fRemoved;
         }
 
         /// <summary>

@@ -92,7 +92,7 @@ namespace Dratalix.CS.ServiceApp
     /// Placeholder buffers: a 6-byte hardware type, a 6-byte serial number, a 10-byte SwVersion and
     /// an 8-byte hardware reference, all zero.
     /// </summary>
-    public CSInterfaceObjectDevice(ushort _wVersion) : this(_wVersion, 0, new byte[6], new byte[6], new byte[10], ConstsIntObj.wINTERFACE_OBJECT_TYPE_INVALID, new byte[8]) { }
+    public CSInterfaceObjectDevice(ushort _wVersion) : this(_wVersion, 0, new byte[6], new byte[6], new byte[10], ConstsIntObj.wINTERFACE_OBJECT_TYPE_INVALID, new byte[ConstsIntObj.bSIZE_DRATALIX_HARDWARE_REFERENCE]) { }
 
     public CSInterfaceObjectDevice(ushort _wVersion, ushort _wManufacturerId, byte[] _baHardwareType, byte [] _baSerialNumber, byte[] _baSwVersion, ushort _wSchemaVersion, byte[] _baHardwareReference)
       : this(EnumbLoadState.Loaded, _wVersion, _wManufacturerId, _baHardwareType, _baSerialNumber, _baSwVersion, _wSchemaVersion, _baHardwareReference)
@@ -141,12 +141,10 @@ namespace Dratalix.CS.ServiceApp
 
     private string GetStackVersionAsStringFromSwVersion(byte[] _baSwVersion)
     {
-      _ = string.Empty;
       return CSHelper.MakeVersionStringFromArray(GetStackVersionFromSwVersion(_baSwVersion), m_baBuildId);
     }
     private string GetAppVersionAsStringFromSwVersion(byte[] _baSwVersion)
     {
-      _ = string.Empty;
       return CSHelper.MakeVersionStringFromArray(GetAppVersionFromSwVersion(_baSwVersion), m_baBuildId);
     }
 
@@ -158,7 +156,7 @@ namespace Dratalix.CS.ServiceApp
     {
       byte bHardwareVersion = 0x00;
       // 配列の最後の値がハードウェアのバージョンです。
-      if ((_baHardwareReference != null) && (_baHardwareReference.Length >= 1) && (_baHardwareReference.Length <= 8))
+      if ((_baHardwareReference != null) && (_baHardwareReference.Length >= 1) && (_baHardwareReference.Length <= ConstsIntObj.bSIZE_DRATALIX_HARDWARE_REFERENCE))
       {
         bHardwareVersion = _baHardwareReference[_baHardwareReference.Length - 1];
       }

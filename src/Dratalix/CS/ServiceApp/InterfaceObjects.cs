@@ -192,9 +192,7 @@ namespace Dratalix.CS.ServiceApp
 
       byte bPropertyId = ConstsIntObj.bPID_UPDATE_CONTROL;
       var baOutData = new byte[10];
-      byte[] baInData = _baCommand;
-
-      return _devMgmnt.InvokeFunctionProperty(_bObjectIndex, bPropertyId, baInData, ref baOutData);
+      return _devMgmnt.InvokeFunctionProperty(_bObjectIndex, bPropertyId, _baCommand, ref baOutData);
     }
 
     public static ushort ReadPropertyIoList_Element(IDeviceManagement _devMgmnt, byte _bObjectIndex, ushort _wStartElement)

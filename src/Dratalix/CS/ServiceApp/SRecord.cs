@@ -619,12 +619,7 @@ namespace Dratalix.CS.ServiceApp
                     // not close it again.
                     msXmlData = null;
                     XmlSerializer xmlSerializer = new XmlSerializer(typeof(SRecord));
-                    ISRecord isRec = (ISRecord)xmlSerializer.Deserialize(xmlReader);
-
-                    if (isRec != null)
-                    {
-                        isRecord = isRec;
-                    }
+                    isRecord = (ISRecord)xmlSerializer.Deserialize(xmlReader);
                 }
             }
             catch (Exception ex)
@@ -656,12 +651,7 @@ namespace Dratalix.CS.ServiceApp
                 XmlSerializer xmlSerializer = new XmlSerializer(typeof(SRecord));
                 using (XmlReader xmlReader = XmlReader.Create(_sFilePath, xmlReaderSettings))
                 {
-                    var isRec = (ISRecord)xmlSerializer.Deserialize(xmlReader);
-
-                    if (isRec != null)
-                    {
-                        isRecord = isRec;
-                    }
+                    isRecord = (ISRecord)xmlSerializer.Deserialize(xmlReader);
                 }
             }
             catch (Exception ex)

@@ -364,7 +364,7 @@ namespace Dratalix.CS.ServiceApp
 
         private byte GetByteFromDataString(string _sData, int _iByteIndex)
         {
-            return Convert.ToByte(_sData.Substring(_iByteIndex * nNUMBER_OF_CHARS_PER_BYTE, 2), nCONVERT_FROM_BASE_HEX);
+            return Convert.ToByte(_sData.Substring(_iByteIndex * nNUMBER_OF_CHARS_PER_BYTE, nNUMBER_OF_CHARS_PER_BYTE), nCONVERT_FROM_BASE_HEX);
         }
 
         private byte[] GetDataFromRawData(byte[] _abRawData, EnumRecordType _eRecordType)

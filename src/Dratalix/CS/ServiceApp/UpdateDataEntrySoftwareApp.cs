@@ -156,7 +156,7 @@ namespace Dratalix.CS.ServiceApp
       /// Standard constructor
       /// </summary>
       public UpdateDataEntrySoftwareApp() :
-         this(string.Empty, wDEFAULT_VERSION, (byte)0xFF, wINVALID_SCHEMA_VERSION, EnumCategory.None,
+         this(string.Empty, wDEFAULT_VERSION, ConstsIntObj.bINTERFACE_OBJECT_INDEX_INVALID, ConstsIntObj.wINTERFACE_OBJECT_TYPE_INVALID, EnumCategory.None,
          0, null, null, -1, new SoftwareVersions(), new byte[] { })
       {
       }

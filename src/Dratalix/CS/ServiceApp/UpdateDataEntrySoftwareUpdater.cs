@@ -17,7 +17,7 @@ namespace Dratalix.CS.ServiceApp
         /// <summary>
         /// Initializes a new instance of the <see cref="UpdateDataEntrySoftwareUpdater" /> class.
         /// </summary>
-        public UpdateDataEntrySoftwareUpdater() : this(string.Empty, 0, 255, 65535, 0, new SoftwareVersions(), new byte[0]) { }
+        public UpdateDataEntrySoftwareUpdater() : this(string.Empty, wDEFAULT_VERSION, ConstsIntObj.bINTERFACE_OBJECT_INDEX_INVALID, ConstsIntObj.wINTERFACE_OBJECT_TYPE_INVALID, 0, new SoftwareVersions(), new byte[0]) { }
 
         /// <summary>
         /// Initializes a new instance of the <see cref="UpdateDataEntrySoftwareUpdater" /> class.
