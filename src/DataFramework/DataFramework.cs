@@ -90,14 +90,14 @@ namespace DataFramework
     /// </summary>
     public virtual bool HasAdditionalData()
     {
-      bool fBool = false;
+      bool fHasAdditionalData = false;
 
       if (!String.IsNullOrEmpty(AdditionalData))
       {
-        fBool = true;
+        fHasAdditionalData = true;
       }
 
-      return fBool;
+      return fHasAdditionalData;
     }
 
     /// <summary>
@@ -1477,11 +1477,11 @@ namespace DataFramework
       {
         // Only files directly in the directory are looked at, not subdirectories; the first file
         // of a known group ends the search.
-        IEnumerable<string> sDirectories = Directory.EnumerateFiles(_sLogFilesDirectory);
+        IEnumerable<string> sFilePaths = Directory.EnumerateFiles(_sLogFilesDirectory);
 
-        foreach (string sDirectory in sDirectories)
+        foreach (string sFilePath in sFilePaths)
         {
-          var logFilesGroup = GetLogFilesGroupFromFile(sDirectory);
+          var logFilesGroup = GetLogFilesGroupFromFile(sFilePath);
           if (logFilesGroup != EnumLogFilesGroup.None)
           {
             _eLogFilesGroup = logFilesGroup;

@@ -167,8 +167,8 @@ namespace Dratalix.CS.DevHelperShared
             m_eCommunicationMode = EnumCommunicationMode.Server;
             CommunicationState = EnumCommunicationState.Searching;
 
-            m_UdpSendPort = 45450;
-            m_UdpListenPort = 45451;
+            m_UdpSendPort = LVConstants.nUDP_PORT;
+            m_UdpListenPort = LVConstants.nUDP_REMOTEPORT;
             m_UdpServer = new UdpServerImpl();
             m_UdpServer.DebugMessage += On_m_UdpServer_DebugMessage;
             m_UdpServer.StartServer(m_UdpListenPort, m_resDelegateUdp);
@@ -177,8 +177,8 @@ namespace Dratalix.CS.DevHelperShared
             m_UdpClient = new UdpClientImpl();
             ShowDebugMsg("UDP Client (Port {0}) gestartet", m_UdpSendPort);
 
-            m_TcpSendPort = 45452;
-            m_TcpListenPort = 45453;
+            m_TcpSendPort = LVConstants.nTCP_PORT;
+            m_TcpListenPort = LVConstants.nTCP_REMOTEPORT;
             m_TcpServer = new TcpServer();
             m_TcpServer.DebugMessage += On_m_TcpServer_DebugMessage;
             m_resDelegateTcp = IncommingMessageTcp;
@@ -191,8 +191,8 @@ namespace Dratalix.CS.DevHelperShared
             m_eCommunicationMode = EnumCommunicationMode.Client;
             CommunicationState = EnumCommunicationState.Searching;
 
-            m_UdpSendPort = 45451;
-            m_UdpListenPort = 45450;
+            m_UdpSendPort = LVConstants.nUDP_REMOTEPORT;
+            m_UdpListenPort = LVConstants.nUDP_PORT;
             m_UdpServer = new UdpServerImpl();
             m_UdpServer.DebugMessage += On_m_UdpServer_DebugMessage;
             m_UdpServer.StartServer(m_UdpListenPort, m_resDelegateUdp);
@@ -201,8 +201,8 @@ namespace Dratalix.CS.DevHelperShared
             m_UdpClient = new UdpClientImpl();
             ShowDebugMsg("UDP Client (Port {0}) gestartet", m_UdpSendPort);
 
-            m_TcpSendPort = 45453;
-            m_TcpListenPort = 45452;
+            m_TcpSendPort = LVConstants.nTCP_REMOTEPORT;
+            m_TcpListenPort = LVConstants.nTCP_PORT;
             m_TcpServer = new TcpServer();
             m_TcpServer.DebugMessage += On_m_TcpServer_DebugMessage;
             m_resDelegateTcp = IncommingMessageTcp;
@@ -479,7 +479,7 @@ namespace Dratalix.CS.DevHelperShared
         {
             m_ServerWaitTimer = new System.Timers.Timer();
             m_ServerWaitTimer.Elapsed += On_m_ServerWaitTimer_Tick;
-            m_ServerWaitTimer.Interval = 10000; // 10 Sec
+            m_ServerWaitTimer.Interval = LVConstants.nReceiveServerWaitTime; // 10 Sec
         }
 
         private void StartServerWaitTimer()
@@ -757,19 +757,19 @@ namespace Dratalix.CS.DevHelperShared
                     FireCmdLogMessageReceivedEvent(lm);
                     break;
                 case "ACK_MESSAGE":
-                    CmdAcknowledgeFunctionEventArgs cda = msg.ToCmdAcknowledgeFunctionEventArgs(ref sError);
-                    if (cda == null) break;
-                    FireCmdAckFunctionReceivedEvent(cda);
+                    CmdAcknowledgeFunctionEventArgs cmdAck = msg.ToCmdAcknowledgeFunctionEventArgs(ref sError);
+                    if (cmdAck == null) break;
+                    FireCmdAckFunctionReceivedEvent(cmdAck);
                     break;
                 case "COUNTDEVICES_MESSAGE":
-                    CmdCountDevicesEventArgs cda2 = msg.ToCmdCountDevicesEventArgs(ref sError);
-                    if (cda2 == null) break;
-                    FireCmdCountDevicesReceivedEvent(cda2);
+                    CmdCountDevicesEventArgs cmdCountDevices = msg.ToCmdCountDevicesEventArgs(ref sError);
+                    if (cmdCountDevices == null) break;
+                    FireCmdCountDevicesReceivedEvent(cmdCountDevices);
                     break;
                 case "REPORTDEVICES_MESSAGE":
-                    CmdReportDevicesEventArgs cda3 = msg.ToCmdReportDevicesEventArgs(ref sError);
-                    if (cda3 == null) break;
-                    FireCmdReportDevicesReceivedEvent(cda3);
+                    CmdReportDevicesEventArgs cmdReportDevices = msg.ToCmdReportDevicesEventArgs(ref sError);
+                    if (cmdReportDevices == null) break;
+                    FireCmdReportDevicesReceivedEvent(cmdReportDevices);
                     break;
                 case "ADVERTISE_BUTTON_COMMAND":
                     CmdAdvertiseButtonEventArgs cmdAdBtn = msg.ToCmdAdvertiseButtonEventArgs(ref sError);
