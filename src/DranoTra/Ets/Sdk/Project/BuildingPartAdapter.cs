@@ -62,8 +62,11 @@ namespace DranoTra.Ets.Sdk.Project
             get
             {
                 // As in DeviceAdapter.Line, the result is null when the SDK parent is null.
-                var parent = this.m_buildingPart.ParentBuildingPart;
-                return parent == null ? null : new BuildingPartAdapter(parent);
+                if (this.m_buildingPart.ParentBuildingPart == null)
+                {
+                    return null;
+                }
+                return new BuildingPartAdapter(this.m_buildingPart.ParentBuildingPart);
             }
         }
 
