@@ -3,6 +3,7 @@ using System.Linq;
 
 using Dratalix.CS.ServiceApp;
 using Dratalix.CS.ServiceApp.Events;
+using Dratalix.CS.ServiceApp.Helper;
 using Knx.Ets.Common.Types.Enumerations;
 using Knx.Ets.Sdk.Network;
 using Xunit;
@@ -248,6 +249,28 @@ namespace Zenvidex.CS.ServiceApp.Tests
                 Assert.True(bench.DownloadLatest(List(device)).FailedDevices.Contains(device));
                 Assert.Equal(EnumDeviceState.dsError, device.GetDeviceState());
                 Assert.Equal(new byte[] { 0x03 }, test.BusDevice.GetProperty(6, 0x05));
+            }
+        }
+
+        /// <summary>
+        /// The order of the list of devices to be commissioned (TDUV.SortDeviceCollection): two devices parked on one
+        /// line go by description, and the one without a description comes first from either side.
+        /// </summary>
+        [Fact]
+        public void ParkedDeviceWithoutADescriptionSortsFirstInTheListToBeCommissioned()
+        {
+            using (TestProject test = new TestProject())
+            {
+                var foreign = test.Project.DefaultInstallation.AllDevices[(ushort)0x1106];
+                foreign.Address = test.Updatable.Address = null;
+                foreign.Description = null;
+                test.Updatable.Description = "Dimmer";
+                ICSDevice without = new CSDevice(new DranoTra.Ets.Sdk.Project.DeviceAdapter(foreign));
+                ICSDevice with = new CSDevice(new DranoTra.Ets.Sdk.Project.DeviceAdapter(test.Updatable));
+
+                var comparer = new ComparerCSDevice(ComparableDevice.EnumCompareBy.IndividualAddress);
+                Assert.True(comparer.Compare(without, with) < 0);
+                Assert.True(comparer.Compare(with, without) > 0);
             }
         }
     }

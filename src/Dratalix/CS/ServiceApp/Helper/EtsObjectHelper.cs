@@ -172,8 +172,7 @@ namespace Dratalix.CS.ServiceApp.Helper
         }
         /// <summary>
         /// Orders by description, then by name when the descriptions are equal. The default of -1
-        /// applies when either side is null, and also when this description is null and the other
-        /// is non-empty is not the case.
+        /// applies when either side is null.
         /// </summary>
         public int CompareByDescriptionTo(ComparableDevice _compDevice)
         {
@@ -204,9 +203,9 @@ namespace Dratalix.CS.ServiceApp.Helper
                     }
                     else if (String.IsNullOrEmpty(m_Device.Description) && !String.IsNullOrEmpty(_compDevice.Device.Description))
                     {
-                        // This device's name is compared against the other's description, so a
-                        // device without a description is ranked by its name.
-                        iRetVal = m_Device.Name.CompareTo(_compDevice.Device.Description);
+                        // A device without a description comes first, as the other device
+                        // ranks this one.
+                        iRetVal = -1;
                     }
                 }
             }

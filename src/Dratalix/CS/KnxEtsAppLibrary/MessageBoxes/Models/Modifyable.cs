@@ -5,7 +5,7 @@ namespace Dratalix.CS.KnxEtsAppLibrary.MessageBoxes.Models
 {
     /// <summary>
     /// This is the base class for models with change notification. Notifications are held back
-    /// between BeginUpdate and EndUpdate, and every notification that is raised marks the object as
+    /// between BeginUpdate and EndUpdate, and every change, held back or raised, marks the object as
     /// modified.
     /// </summary>
     public abstract class Modifyable : INotifyPropertyChanged
@@ -163,12 +163,11 @@ namespace Dratalix.CS.KnxEtsAppLibrary.MessageBoxes.Models
         /// <param name="info">Name of the property, with changed value</param>
         protected virtual void NotifyPropertyChanged(string info)
         {
-            // A suppressed change also leaves Modified untouched, so changes made inside an update
-            // bracket are not flagged.
+            // Any change marks the object as modified until ClearModified is called, also inside an
+            // update bracket, where only the notification is held back.
+            m_fModified = true;
             if (0 < m_nUpdateCounter) return;
 
-            // Any notification marks the object as modified until ClearModified is called.
-            m_fModified = true;
             if (PropertyChanged != null)
             {
                 PropertyChanged(this, new PropertyChangedEventArgs(info));
@@ -181,14 +180,14 @@ namespace Dratalix.CS.KnxEtsAppLibrary.MessageBoxes.Models
         /// </summary>
         protected virtual void NotifyPropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            // This is the same rule as the string overload: while updating, nothing is raised and
-            // Modified is not set.
+            // This is the same rule as the string overload: Modified is set, and while updating,
+            // nothing is raised.
+            m_fModified = true;
             if (IsUpdating())
             {
                 return;
             }
 
-            m_fModified = true;
             if (PropertyChanged != null)
             {
                 PropertyChanged(sender, e);
